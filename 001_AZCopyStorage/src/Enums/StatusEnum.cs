@@ -1,0 +1,25 @@
+using System.ComponentModel;
+
+namespace AZCopyStorage.Enums
+{
+    /// <summary>
+    /// Estados de subida de archivo.
+    /// </summary>
+    public enum StatusEnum
+    {
+        /// <summary>
+        /// Description texts match the member names exactly.
+        /// </summary>
+        [Description("InProcess")]
+        InProcess,
+
+        [Description("Completed")]
+        Completed,
+
+        [Description("Failed")]
+        Failed,        
+
+        [Description("NotFound")]
+        NotFound,
+    }
+}
