@@ -4,6 +4,7 @@ namespace AZCopyStorage.Enums
 {
     /// <summary>
     /// Estados de subida de archivo.
+    /// Progress state of a transfer. InProcess is 0, so it is the default value.
     /// </summary>
     public enum StatusEnum
     {
