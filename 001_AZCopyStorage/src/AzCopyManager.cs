@@ -67,11 +67,10 @@ namespace AZCopyStorage {
         /// <param name="sasToken">Token SAS</param>
         public async Task<bool> UploadDirectoryAsync(string sourceDirectoryPath, string destinationUrl, string sasToken) {
             try {
+                _uploadLogger.StartUpload(sourceDirectoryPath); // Registrar el inicio de la subida
                 if (!Directory.Exists(sourceDirectoryPath)) {
                     throw new FileNotFoundException("La carpeta no existe.");
                 }
-
-                _uploadLogger.StartUpload(sourceDirectoryPath); // Registrar el inicio de la subida
 
                 // The trailing \* copies the folder's contents, not the folder itself, into the
                 // destination.

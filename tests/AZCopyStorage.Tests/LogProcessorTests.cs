@@ -30,5 +30,23 @@ namespace AZCopyStorage.Tests
             Assert.Equal(3000000000L, result.TotalBytesTransferred);
             Assert.Equal(FinalJobStatusEnum.CompletedWithErrors, result.FinalJobStatus);
         }
+
+        [Theory]
+        [InlineData("Completed", FinalJobStatusEnum.Completed)]
+        [InlineData("CompletedWithSkipped", FinalJobStatusEnum.CompletedWithSkipped)]
+        [InlineData("CompletedWithError", FinalJobStatusEnum.CompletedWithError)]
+        [InlineData("CompletedWithErrors", FinalJobStatusEnum.CompletedWithErrors)]
+        [InlineData("failed", FinalJobStatusEnum.Failed)]
+        [InlineData("Cancelled", FinalJobStatusEnum.Cancelled)]
+        public void ParseLog_CadaPalabraDeEstadoSeLee(string palabra, FinalJobStatusEnum esperado)
+        {
+            Assert.Equal(esperado, new LogProcessor().ParseLog(WriteLog("Final Job Status: " + palabra + "\n")).FinalJobStatus);
+        }
+
+        [Fact]
+        public void ParseLog_EstadoDesconocidoLanza()
+        {
+            Assert.Throws<FileNotFoundException>(() => new LogProcessor().ParseLog(WriteLog("Job 7 has started\nFinal Job Status: Paused\n")));
+        }
     }
 }
