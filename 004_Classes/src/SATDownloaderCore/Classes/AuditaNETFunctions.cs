@@ -1,4 +1,5 @@
 using System;
+using SATDownloaderCore.Entities;
 using System.Configuration;
 using System.Data;
 using System.IO;
