@@ -1,4 +1,4 @@
-namespace Global
+namespace ServerZeroCore.Global
 {
     /// <summary>
     /// Corresponde a la definición de los nuevos Enumeradores globales
@@ -53,7 +53,8 @@ namespace Global
             DIARIO = 2,
             SEMANAL = 3,
             MENSUAL = 4,
-            MONITOREO = 5
+            MONITOREO = 5,
+            Diario = DIARIO
         }
 
         /// <summary>
@@ -101,7 +102,13 @@ namespace Global
             CUARTA_SEMANA = 4,
             ULTIMA_SEMANA = 5,
             DIAS = 6,
-            ULTIMO_DIA = 7
+            ULTIMO_DIA = 7,
+            PRIMER = PRIMERA_SEMANA,
+            SEGUNDO = SEGUNDA_SEMANA,
+            TERCER = TERCERA_SEMANA,
+            CUARTO = CUARTA_SEMANA,
+            ULTIMO = ULTIMA_SEMANA,
+            DIAS_ESPECIFICOS = DIAS
         }
 
         /// <summary>
@@ -114,7 +121,10 @@ namespace Global
             OK,
             ERROR,
             RETRY_OK,
-            TIME_OUT
+            TIME_OUT,
+            Success = OK,
+            Error = ERROR,
+            TimedOut = TIME_OUT
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service;
 using LORVAVEX.MINETRA.WinForms;
 using LORVAVEX.PROCNASA.BackgroundTask;
 using LORVAVEX.PROCNASA.Classes;
-using LORVAVEX.PROCNASA.GLOBAL;
+using static LORVAVEX.PROCNASA.GLOBAL;
 using SATProcessCore.BusinessLayer;
 using SATProcessCore.BusinessLayer.Configuration.Service;
 using SATProcessCore.BusinessLayer.PHPCFDI;

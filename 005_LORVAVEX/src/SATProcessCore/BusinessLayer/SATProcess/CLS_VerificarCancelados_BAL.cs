@@ -7,7 +7,7 @@ using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.PROCNASA.BackgroundTask;
 using LORVAVEX.PROCNASA.DataAccess;
-using LORVAVEX.PROCNASA.GLOBAL;
+using static LORVAVEX.PROCNASA.GLOBAL;
 using SATDownloaderCore.Global.Struct;
 using SATProcessCore.BusinessLayer.DownloadCenter;
 using SATProcessCore.BusinessLayer.DownloadCenter.DocumentsTypes;

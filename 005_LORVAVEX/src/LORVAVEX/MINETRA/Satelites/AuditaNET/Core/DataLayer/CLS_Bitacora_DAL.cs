@@ -1,6 +1,5 @@
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using LORVAVEX.PROCNASA.ENTITYOBJECTS;
 using LORVAVEX.PROCNASA.DataAccess;
 using System;
 using System.Data;

@@ -1,5 +1,3 @@
-using LORVAVEX.PROCNASA.ENTITYOBJECTS;
-
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
 {
     /// <summary>

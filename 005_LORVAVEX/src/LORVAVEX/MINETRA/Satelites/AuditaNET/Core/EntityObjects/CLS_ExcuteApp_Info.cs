@@ -1,4 +1,4 @@
-namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
+namespace ServerZeroCore.EntityObjects
 {
     /// <summary>
     /// Path, arguments and timeout for starting an external application.

@@ -1,7 +1,7 @@
-using Global;
+using ServerZeroCore.Global;
 using System;
 
-namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
+namespace ServerZeroCore.EntityObjects
 {
     /// <summary>
     /// Encapsula todos los mensajes que devuelve una petición web service.
