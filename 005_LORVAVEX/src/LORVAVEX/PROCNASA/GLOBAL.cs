@@ -16,6 +16,11 @@ namespace LORVAVEX.PROCNASA
         public static CLS_Config99 CONFIG { get; set; } = new CLS_Config99("Lorvavex", AppDomain.CurrentDomain.BaseDirectory);
 
         /// <summary>
+        /// Configuración de la base corporativa (archivo MinetraCorp.sys), en el mismo formato que la Lorvavex.
+        /// </summary>
+        public static CLS_Config99 CONFIG_CORP { get; set; } = new CLS_Config99("MinetraCorp", AppDomain.CurrentDomain.BaseDirectory);
+
+        /// <summary>
         /// Usuario en sesión; null hasta que el programa lo carga.
         /// </summary>
         public static CLS_USUARIO gUsuario { get; set; }

@@ -1,3 +1,6 @@
+using System.Data.SqlClient;
+using static LORVAVEX.PROCNASA.GLOBAL;
+
 namespace LORVAVEX.PROCNASA.Classes
 {
     /// <summary>
@@ -9,6 +12,30 @@ namespace LORVAVEX.PROCNASA.Classes
         public string Iniciales { get; set; }
         public string Login { get; set; }
         public string Password { get; set; }
+        #endregion
+
+        #region Funciones
+        /// <summary>
+        /// Usuario con esas iniciales en la tabla dbTABPASS de la base de contraseñas (CONFIG.PassConnectionString);
+        /// null si no existe. Se entra con las iniciales, y la contraseña es la guardada (PASET).
+        /// </summary>
+        public static CLS_USUARIO GetUsuaurioByInicialesDbPass(string Iniciales)
+        {
+            using (SqlConnection connection = new SqlConnection(CONFIG.PassConnectionString))
+            using (SqlCommand command = new SqlCommand("SELECT INICPW, PASET FROM dbTABPASS WHERE INICPW = @INICPW", connection))
+            {
+                command.Parameters.AddWithValue("@INICPW", Iniciales);
+                connection.Open();
+                using (SqlDataReader reader = command.ExecuteReader())
+                {
+                    if (!reader.Read())
+                        return null;
+
+                    string iniciales = reader["INICPW"] as string;
+                    return new CLS_USUARIO { Iniciales = iniciales, Login = iniciales, Password = reader["PASET"] as string };
+                }
+            }
+        }
         #endregion
     }
 }
