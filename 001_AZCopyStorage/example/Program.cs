@@ -21,7 +21,7 @@ namespace AZCopyStorage.Example
                 Console.Error.WriteLine("uso: AZCopyStorage.Example.exe CONTENEDOR ARCHIVO|CARPETA RUTA_AZCOPY [CADENA_CONEXION]");
                 return 2;
             }
-            string contenedor = args[0], origen = args[1], rutaAzCopy = args[2];
+            string contenedor = args[0], origen = args[1], rutaAzCopy = Path.GetFullPath(args[2]);
             string conexion = args.Length > 3 ? args[3] : ConfigurationManager.AppSettings["ConexionBlob"];
 
             // Parte del llamador: GenerateSasToken exige que el contenedor ya exista.
