@@ -33,6 +33,21 @@ namespace SATDownloaderCore.Tests
         }
 
         [Fact]
+        public void SinCarpetas_UsaLaEfirmaDeLaBaseEImportacionXml()
+        {
+            var (ebook, password) = Entorno.Bases();
+            Entorno.Ejecutar(SATDownloaderCore.Classes.Global.EbookConnectionString, "INSERT INTO SATFiel (NUM_DOC, ArchivoCer, ArchivoKey, ContrasenaFiel) VALUES (1, @p0, @p1, @p2)",
+                File.ReadAllBytes(Path.Combine(Entorno.FielEjemplo, "certificado.cer")), File.ReadAllBytes(Path.Combine(Entorno.FielEjemplo, "llave.key")), "12345678a");
+            Entorno.LorvavexSys(trabajo, true, ebook, password);
+
+            var respuesta = (ServerZeroResponse)new CLS_Execute().ExecuteOption("1", $"A 2024-01-01 2024-01-31 1 0 0 path={trabajo}", "/");
+
+            Assert.True(respuesta.OK, respuesta.Description);
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(trabajo, "Importacion xml"), "*.xml").Length);
+            Assert.Equal("12345678a", File.ReadAllText(Path.Combine(trabajo, "Temp", "contrasena.txt")));
+        }
+
+        [Fact]
         public void DiasAnteriores_ReemplazanLasFechas()
         {
             Entorno.LorvavexSys(trabajo, false, "EBOOK", "PASS");

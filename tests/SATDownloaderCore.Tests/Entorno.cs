@@ -1,9 +1,12 @@
 using System;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
+using SATDownloaderCore.Classes;
 using Encryption = Global.Encryption;
+using G = SATDownloaderCore.Classes.Global;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -35,6 +38,35 @@ namespace SATDownloaderCore.Tests
             var dir = Path.Combine(Environment.GetEnvironmentVariable("TEST_DATA_DIR") ?? Path.GetTempPath(), "SATDownloaderCore", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        /// <summary>
+        /// Crea una base de empresa y una de contraseñas nuevas con el esquema de 004_Classes/sql y deja sus
+        /// conexiones en Global (proyecto 7).
+        /// </summary>
+        public static (string ebook, string password) Bases()
+        {
+            var id = Guid.NewGuid().ToString("N").Substring(0, 12);
+            var bases = ("EBOOK_" + id, "PASS_" + id);
+            G.EbookConnectionString = SysFunctions.GenerateConnectionString(Servidor, "sa", "sa", bases.Item1);
+            G.PasswordConnectionString = SysFunctions.GenerateConnectionString(Servidor, "sa", "sa", bases.Item2);
+            G.ProjectId = 7;
+            Ejecutar(G.EbookConnectionString, File.ReadAllText(Path.Combine(Raiz, "004_Classes", "sql", "ebook.sql")));
+            Ejecutar(G.PasswordConnectionString, File.ReadAllText(Path.Combine(Raiz, "004_Classes", "sql", "password.sql")));
+            return bases;
+        }
+
+        /// <summary>Ejecuta SQL con parámetros @p0, @p1, ...</summary>
+        public static void Ejecutar(string conexion, string sql, params object[] valores)
+        {
+            using (var connection = new SqlConnection(conexion))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                for (var i = 0; i < valores.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, valores[i]);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         /// <summary>Escribe Lorvavex.sys: valores cifrados y, si se pide, el archivo entero cifrado.</summary>

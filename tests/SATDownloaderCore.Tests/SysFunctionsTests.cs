@@ -68,5 +68,16 @@ namespace SATDownloaderCore.Tests
             Assert.ThrowsAny<Exception>(() => SysFunctions.ConfigureConnectionString(9));
             Assert.Null(G.EbookConnectionString);
         }
+
+        [Theory]
+        [InlineData("!4202xevroL")]
+        [InlineData(null)]
+        public void ContrasenaLORVAVEX_EnSusDosFormatos(string guardada)
+        {
+            Entorno.Bases();
+            Entorno.Ejecutar(G.PasswordConnectionString, "INSERT INTO dbTABPASS (INICPW, PASET) VALUES ('LORVAVEX', @p0)", guardada ?? Encryption.Encrypt("Lorvex2024!"));
+
+            Assert.Equal("Lorvex2024!", SysFunctions.GetLORVAVEXPassword());
+        }
     }
 }
