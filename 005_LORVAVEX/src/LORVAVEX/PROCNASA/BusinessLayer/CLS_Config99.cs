@@ -60,8 +60,8 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
         {
             this._Config = new DataSet("configuration");
             DataTable table = this._Config.Tables.Add("add");
-            table.Columns.Add("key", typeof(string));
-            table.Columns.Add("value", typeof(string));
+            table.Columns.Add("key", typeof(string)).ColumnMapping = MappingType.Attribute;
+            table.Columns.Add("value", typeof(string)).ColumnMapping = MappingType.Attribute;
         }
 
         /// <summary>

@@ -19,10 +19,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         }
 
         /// <summary>
-        /// Solicitudes del usuario con esas iniciales en la base corporativa.
+        /// Solicitudes del usuario con esas iniciales en la base corporativa. La configuración corporativa se lee
+        /// la primera vez que se necesita.
         /// </summary>
         public DataTable GetSolicitudesCorp(string iniciales)
         {
+            if (string.IsNullOrWhiteSpace(CONFIG_CORP.SystemConnectionString))
+                CONFIG_CORP.Read();
             return new CLS_SolicitudUsuario_DAL(CONFIG_CORP.SystemConnectionString).GetByUsuario(iniciales);
         }
 
