@@ -70,12 +70,12 @@ namespace SATDownloaderCore.Tests
         }
 
         [Theory]
-        [InlineData("!4202xevroL")]
-        [InlineData(null)]
-        public void ContrasenaLORVAVEX_EnSusDosFormatos(string guardada)
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ContrasenaLORVAVEX_EnSusDosFormatos(bool aes)
         {
             Entorno.Bases();
-            Entorno.Ejecutar(G.PasswordConnectionString, "INSERT INTO dbTABPASS (INICPW, PASET) VALUES ('LORVAVEX', @p0)", guardada ?? Encryption.Encrypt("Lorvex2024!"));
+            Entorno.Ejecutar(G.PasswordConnectionString, "INSERT INTO dbTABPASS (INICPW, PASET) VALUES ('LORVAVEX', @p0)", aes ? Encryption.Encrypt("Lorvex2024!") : "!4202xevroL");
 
             Assert.Equal("Lorvex2024!", SysFunctions.GetLORVAVEXPassword());
         }
