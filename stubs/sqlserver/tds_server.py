@@ -759,6 +759,256 @@ class Session(socketserver.BaseRequestHandler):
         return bytes(body)
 
 
+# ------------------------------------------------------------------ T-SQL of 005 CLS_Bitacora_DAL
+# What the log book's given SQL uses beyond the rules above: local variables and table variables
+# (DECLARE, SET @x = ...), '+' on text and dates, CAST/CONVERT to date types (CONVERT style 103 is
+# dd/mm/yyyy), LEFT/RIGHT, DATEADD/DATEDIFF, master..spt_values and sp_spaceused. Dates that these
+# functions return are 'yyyy-mm-dd' at midnight and 'yyyy-mm-dd hh:mm:ss.fff' otherwise, so they
+# compare as text with date literals.
+DATE_TYPES = {'date', 'datetime', 'datetime2', 'smalldatetime'}
+DATEPARTS = {'year': 'year', 'yy': 'year', 'yyyy': 'year', 'quarter': 'quarter', 'qq': 'quarter', 'q': 'quarter',
+             'month': 'month', 'mm': 'month', 'm': 'month', 'day': 'day', 'dd': 'day', 'd': 'day', 'dayofyear': 'day',
+             'dy': 'day', 'y': 'day', 'week': 'week', 'wk': 'week', 'ww': 'week', 'hour': 'hour', 'hh': 'hour',
+             'minute': 'minute', 'mi': 'minute', 'n': 'minute', 'second': 'second', 'ss': 'second', 's': 'second'}
+PLUS_STOPS = {'select', 'from', 'where', 'and', 'or', 'not', 'like', 'as', 'on', 'then', 'when', 'else', 'set',
+              'values', 'between', 'in', 'is', 'by', 'group', 'order', 'having', 'join', 'left', 'right', 'inner',
+              'outer', 'cross', 'full', 'union', 'all', 'except', 'intersect', 'into', 'exists', 'top', 'distinct',
+              'return', 'print', 'escape', 'collate', 'asc', 'desc', 'with', 'declare', 'if', 'while', 'begin',
+              'insert', 'update', 'delete', 'over', 'partition', 'case', 'end'}
+TABLE_VARIABLES = set()                                 # '@name' of each DECLARE @name TABLE seen
+
+
+def tds_datetime(value):
+    """SQL date value (0 = 1900-01-01, text in ISO form) -> datetime."""
+    if value is None:
+        return None
+    if isinstance(value, (int, float)):
+        return datetime.datetime(1900, 1, 1) + datetime.timedelta(days=value)
+    text = str(value).strip().replace('T', ' ')
+    for fmt in ('%Y-%m-%d %H:%M:%S.%f', '%Y-%m-%d %H:%M:%S', '%Y-%m-%d %H:%M', '%Y-%m-%d', '%Y%m%d'):
+        try:
+            return datetime.datetime.strptime(text, fmt)
+        except ValueError:
+            pass
+    raise ValueError('Conversion failed when converting date and/or time from character string.')
+
+
+def tds_datetext(d):
+    return None if d is None else d.strftime('%Y-%m-%d') if d.time() == datetime.time() else now_text(d)
+
+
+def tds_cast(value, kind, style=None):
+    if value is None:
+        return None
+    if style in (3, 103) and isinstance(value, str):                       # dd/mm/yyyy
+        d = datetime.datetime.strptime(value.strip()[:10].strip(), '%d/%m/%Y')
+    elif style in (1, 101) and isinstance(value, str):                     # mm/dd/yyyy
+        d = datetime.datetime.strptime(value.strip()[:10].strip(), '%m/%d/%Y')
+    else:
+        d = tds_datetime(value)
+    return tds_datetext(datetime.datetime(d.year, d.month, d.day) if kind == 'date' else d)
+
+
+def tds_add(a, b):
+    """T-SQL '+': numbers add, texts join, a date plus a number adds days."""
+    if a is None or b is None:
+        return None
+    if isinstance(a, str) and isinstance(b, str) or isinstance(a, bytes) and isinstance(b, bytes):
+        return a + b
+    if not isinstance(a, str) and not isinstance(b, str):
+        return a + b
+    text, number = (a, b) if isinstance(a, str) else (b, a)
+    if re.match(r'\d{4}-\d\d-\d\d([ T]\d\d:\d\d(:\d\d(\.\d+)?)?)?$', text.strip()):
+        return tds_datetext(tds_datetime(text) + datetime.timedelta(days=number))
+    try:
+        return (float(text) if '.' in text else int(text)) + number
+    except ValueError:
+        raise ValueError("Conversion failed when converting the varchar value '%s' to data type int." % text)
+
+
+def tds_dateadd(part, number, value):
+    d, part, number = tds_datetime(value), DATEPARTS[part.lower()], int(number)
+    if d is None:
+        return None
+    if part in ('year', 'quarter', 'month'):
+        months = d.month - 1 + number * {'year': 12, 'quarter': 3, 'month': 1}[part]
+        year, month = d.year + months // 12, months % 12 + 1
+        last = (datetime.date(year + month // 12, month % 12 + 1, 1) - datetime.timedelta(days=1)).day
+        return tds_datetext(d.replace(year=year, month=month, day=min(d.day, last)))
+    seconds = {'week': 604800, 'day': 86400, 'hour': 3600, 'minute': 60, 'second': 1}[part]
+    return tds_datetext(d + datetime.timedelta(seconds=number * seconds))
+
+
+def tds_datediff(part, start, end):
+    """Boundaries crossed between two dates, as SQL Server counts them."""
+    a, b, part = tds_datetime(start), tds_datetime(end), DATEPARTS[part.lower()]
+    if a is None or b is None:
+        return None
+    if part in ('year', 'quarter', 'month'):
+        months = (b.year - a.year) * 12 + b.month - a.month
+        return {'year': b.year - a.year, 'quarter': (b.year * 12 + b.month - 1) // 3 - (a.year * 12 + a.month - 1) // 3,
+                'month': months}[part]
+    days = (b.date() - a.date()).days
+    if part == 'day':
+        return days
+    if part == 'week':
+        return (days + (a.isoweekday() % 7)) // 7
+    size = {'hour': 3600, 'minute': 60, 'second': 1}[part]
+    base = datetime.datetime(1900, 1, 1)
+    return int((b - base).total_seconds() // size - (a - base).total_seconds() // size)
+
+
+SEQUENCES.update({('master', '.', '.', 'spt_values'):             # the numbers 0-2047 of type 'P'
+                  "(WITH RECURSIVE tds_numbers(number) AS (SELECT 0 UNION ALL SELECT number + 1 FROM tds_numbers "
+                  "WHERE number < 2047) SELECT 'P' AS type, number FROM tds_numbers)"})
+RENAMES.update({'left': 'tds_left', 'right': 'tds_right'})
+FUNCTIONS.update({
+    'tds_left': (2, lambda s, n: None if s is None or n is None else str(s)[:max(0, int(n))]),
+    'tds_right': (2, lambda s, n: None if s is None or n is None else str(s)[len(str(s)) - max(0, int(n)):]),
+    'tds_add': (2, tds_add), 'tds_cast': (2, tds_cast), 'tds_convert': (-1, lambda kind, value, style=None: tds_cast(value, kind, style)),
+    'dateadd': (3, tds_dateadd), 'datediff': (3, tds_datediff),
+})
+
+
+def _closing_case(toks, i, step):
+    """Index of the END (step 1) or CASE (step -1) that pairs with toks[i]."""
+    depth = 0
+    while 0 <= i < len(toks):
+        depth += (toks[i].key == ('case' if step == 1 else 'end')) - (toks[i].key == ('end' if step == 1 else 'case'))
+        if depth == 0:
+            return i
+        i += step
+    return i - step
+
+
+def _opening(toks, j):
+    """Index of the '(' that opens the ')' at toks[j]."""
+    depth = 0
+    for i in range(j, -1, -1):
+        depth += (toks[i] == ')') - (toks[i] == '(')
+        if depth == 0:
+            return i
+    return 0
+
+
+def _stop(toks, i):
+    t = toks[i]
+    if t.kind == 'op':
+        return t in (',', '=', '<', '>', '<=', '>=', '<>', '!=', '+', '(', ')', ';')
+    return t.kind == 'word' and t.key in PLUS_STOPS and t.key not in ('case', 'end') \
+        and not (i + 1 < len(toks) and toks[i + 1] == '(')
+
+
+def bitacora_tokens(toks):
+    """Token rules of this block, before rewrite(): table variables, date casts, CONVERT, date parts, '+'."""
+    out, i = [], 0
+    while i < len(toks):
+        t = toks[i]
+        nxt = toks[i + 1] if i + 1 < len(toks) else None
+        if t.kind == 'var' and t.key in TABLE_VARIABLES:
+            out.append(Tok('tds_tv_' + t.key[1:], 'word', t.pos))
+        elif t.key == 'cast' and nxt == '(':
+            end = matching(toks, i + 1)
+            depth, cut = 0, None
+            for k in range(i + 2, end):
+                depth += (toks[k] == '(') - (toks[k] == ')')
+                cut = k if depth == 0 and toks[k].key == 'as' else cut
+            if cut is None or toks[cut + 1].key not in DATE_TYPES:
+                out += toks[i:i + 2]
+                i += 2
+                continue
+            out += [Tok('tds_cast', 'word'), Tok('(', 'op')] + bitacora_tokens(toks[i + 2:cut]) \
+                + [Tok(',', 'op'), Tok("'%s'" % toks[cut + 1].key, 'str'), Tok(')', 'op')]
+            i = end
+        elif t.key == 'convert' and nxt == '(' and toks[i + 2].key in DATE_TYPES:
+            out += [Tok('tds_convert', 'word'), Tok('(', 'op'), Tok("'%s'" % toks[i + 2].key, 'str')]
+            i += 2
+        elif t.key in ('dateadd', 'datediff') and nxt == '(' and toks[i + 2].key in DATEPARTS:
+            out += [t, nxt, Tok("'%s'" % toks[i + 2].key, 'str')]
+            i += 2
+        else:
+            out.append(t)
+        i += 1
+    i = 0
+    while i < len(out):                                                   # leftmost '+' first: left-associative
+        if out[i] != '+' or out[i].kind != 'op':
+            i += 1
+            continue
+        j = i - 1                                                         # left operand: out[j + 1:i]
+        while j >= 0 and out[j].key != 'case' and (out[j] == ')' or not _stop(out, j)):
+            j = _opening(out, j) if out[j] == ')' else _closing_case(out, j, -1) if out[j].key == 'end' else j
+            j -= 1
+        k = i + 1                                                         # right operand: out[i + 1:k]
+        while k < len(out) and out[k].key != 'end' and (out[k] == '(' or k == i + 1 and out[k] == '-' or not _stop(out, k)):
+            k = matching(out, k) if out[k] == '(' else _closing_case(out, k, 1) if out[k].key == 'case' else k
+            k += 1
+        if j == i - 1 or k == i + 1:                                      # unary plus
+            i += 1
+            continue
+        out[j + 1:k] = [Tok('tds_add', 'word'), Tok('(', 'op')] + out[j + 1:i] + [Tok(',', 'op')] + out[i + 1:k] + [Tok(')', 'op')]
+    return out
+
+
+_rewrite_tsql = rewrite
+rewrite = lambda toks: _rewrite_tsql(bitacora_tokens(list(toks)))
+
+
+def _declare(self, stmt, params, out, kind, sql):
+    """DECLARE @a INT [= v], @b ... : variables of the batch; DECLARE @t TABLE (...): a TEMP table."""
+    if len(stmt) > 2 and stmt[2].key == 'table':
+        name = 'tds_tv_' + stmt[1].key[1:]
+        TABLE_VARIABLES.add(stmt[1].key)
+        self.db.execute('DROP TABLE IF EXISTS temp.%s' % name)
+        ddl = _rewrite_tsql([Tok('create', 'word'), Tok('table', 'word'), Tok(name, 'word')] + stmt[3:])
+        self.db.execute('CREATE TEMP TABLE' + ddl[len('create table'):])
+        return
+    cur = []
+    for t in stmt[1:] + [Tok(',', 'op')]:
+        if t == ',' and cur and (cur.count(Tok('(', 'op')) == cur.count(Tok(')', 'op'))):
+            eq = next((n for n, x in enumerate(cur) if x == '='), None)
+            params[cur[0].key[1:]] = self.db.execute('SELECT ' + rewrite(cur[eq + 1:]), self.bind(params)).fetchone()[0] \
+                if eq else None
+            cur = []
+        else:
+            cur.append(t)
+
+
+def _set_variable(self, stmt, params, out, kind, sql):
+    """SET @x = expression."""
+    params[stmt[1].key[1:]] = self.db.execute('SELECT ' + rewrite(stmt[3:]), self.bind(params)).fetchone()[0]
+
+
+def _sp_spaceused(self, named, positional, out):
+    """Rows and pages of one table, in sp_spaceused's result set."""
+    name = object_name((list(named.values()) + positional + [''])[0])
+    if not self.db.execute('SELECT 1 FROM sys_tables WHERE name = ?', (name,)).fetchone():
+        raise TSqlError("The object '%s' does not exist in database '%s' or is invalid for this operation."
+                        % (name, self.dbname), 15009)
+    rows = self.db.execute('SELECT COUNT(*) FROM "%s"' % name.replace('"', '')).fetchone()[0]
+    try:
+        data, index = self.db.execute(
+            "SELECT COALESCE(SUM(CASE WHEN name = ?1 THEN pgsize END), 0), COALESCE(SUM(CASE WHEN name <> ?1 THEN pgsize END), 0)"
+            " FROM dbstat WHERE name = ?1 OR name IN (SELECT name FROM sqlite_master WHERE type = 'index' AND tbl_name = ?1)",
+            (name,)).fetchone()
+    except sqlite3.Error:
+        data = index = 0
+    kb = lambda n: '%d KB' % (n // 1024)
+    out += self.result_set([('name',), ('rows',), ('reserved',), ('data',), ('index_size',), ('unused',)],
+                           [(name, str(rows).rjust(11), kb(data + index), kb(data), kb(index), '0 KB')]) + done(DONEINPROC, MORE | COUNT, 0xc1, 1)
+
+
+BUILTIN_PROCEDURES = {'sp_spaceused': _sp_spaceused}
+_call_procedure = Session.call
+
+
+def _call_builtin(self, name, named, positional, out):
+    builtin = BUILTIN_PROCEDURES.get(object_name(name).lower())
+    return builtin(self, named, positional, out) if builtin else _call_procedure(self, name, named, positional, out)
+
+
+Session.STATEMENTS = Session.STATEMENTS + [(r'DECLARE\b', 'declare'), (r'SET @\w+ =', 'set_variable')]
+Session.declare, Session.set_variable, Session.call = _declare, _set_variable, _call_builtin
+
 class Server(socketserver.ThreadingTCPServer):
     allow_reuse_address = daemon_threads = True
 

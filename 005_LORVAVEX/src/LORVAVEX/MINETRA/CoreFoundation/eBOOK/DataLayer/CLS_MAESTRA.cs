@@ -5,8 +5,8 @@ using LORVAVEX.PROCNASA;
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer
 {
     /// <summary>
-    /// Acceso al catálogo de libros (dbMAESTRA): por cada libro, la tabla física que guarda sus
-    /// registros (TAB_ENC).
+    /// Acceso al catálogo de libros (dbMAESTRA): el bloque activo (dbCONF_BLOQ) cuya descripción
+    /// menciona el libro da la tabla física que guarda sus registros (TAB_ENC).
     /// </summary>
     public class CLS_MAESTRA
     {
@@ -28,9 +28,9 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer
             try
             {
                 using (SqlConnection connection = new SqlConnection(this.ConnectionString))
-                using (SqlCommand command = new SqlCommand("SELECT TOP 1 TAB_ENC FROM dbMAESTRA WHERE NOM_LIBRO = @NOM_LIBRO AND NUM_DOC > 0 ORDER BY NUM_DOC DESC", connection))
+                using (SqlCommand command = new SqlCommand("SELECT TOP 1 M.TAB_ENC FROM dbMAESTRA M INNER JOIN dbCONF_BLOQ B ON B.CVE_BLOQ = M.CVE_BLOQ WHERE B.DES_BLOQ LIKE @DES_BLOQ AND B.ESTATUS = 'A' ORDER BY B.CVE_BLOQ", connection))
                 {
-                    command.Parameters.AddWithValue("@NOM_LIBRO", BookName ?? string.Empty);
+                    command.Parameters.AddWithValue("@DES_BLOQ", "%" + (BookName ?? string.Empty) + "%");
                     connection.Open();
                     object table = command.ExecuteScalar();
                     return table == null || table == DBNull.Value ? null : table.ToString().Trim();
