@@ -79,6 +79,13 @@ namespace LORVAVEX.Tests
         }
 
         [Fact]
+        public void BuildSQLConnectionString_ExigeLosCuatroValores()
+        {
+            Assert.Contains("Initial Catalog=Sistema", Funciones.BuildSQLConnectionString("127.0.0.1,14330", "sa", "clave", "Sistema"));
+            Assert.Equal("BuildSQLConnectionString: No se recibió la contraseña", Assert.Throws<Exception>(() => Funciones.BuildSQLConnectionString("127.0.0.1", "sa", " ", "Sistema")).Message);
+        }
+
+        [Fact]
         public void IsHostAvailable_ResponderLoopback()
         {
             Assert.True(Funciones.IsHostAvailable("127.0.0.1", out string error, 2000));
@@ -101,6 +108,19 @@ namespace LORVAVEX.Tests
             Exception ex = Assert.Throws<Exception>(() => Funciones.CheckDllToExecute(Path.Combine(BaseDir, "AZCopyStorage.dll")));
             Assert.Contains("CLS_Execute", ex.Message);
             Assert.Contains("no se encontró", Assert.Throws<Exception>(() => Funciones.CheckDllToExecute(Path.Combine(BaseDir, "no.dll"))).Message);
+        }
+
+        [Fact]
+        public void AssemblyManager_EjecutaLaOpcionDelModuloEnSuDominioConLaCarpetaDelPrograma()
+        {
+            var manager = new CLS_AssemblyManager();
+            manager.LoadAssembly("ExecuteProcess", Path.Combine(BaseDir, "SATDownloaderCore.dll"));
+            var respuesta = (System.Collections.Generic.Dictionary<string, object>)manager.ExecuteOption("1", "Z");
+            manager.UnloadAssembly();
+            // El módulo busca su configuración en la carpeta que recibe, que aquí no tiene Lorvavex.sys.
+            Assert.False((bool)respuesta["OK"]);
+            Assert.Contains("Lorvavex.sys", (string)respuesta["Description"]);
+            Assert.Equal("No hay un ensamblado cargado.", Assert.Throws<Exception>(() => manager.ExecuteOption("1", "Z")).Message);
         }
 
         [Fact]

@@ -9,8 +9,7 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
     /// <summary>
     /// Carga un módulo (DLL) en su propio dominio de aplicación, verifica que cumpla con lo que el
     /// servicio necesita, ejecuta su opción y lo descarga. La entrada del módulo es la clase pública
-    /// CLS_Execute (espacio de nombres global) con <c>object ExecuteOption(string id, string args, string path)</c>;
-    /// lo que devuelve debe ser serializable para volver a este dominio.
+    /// CLS_Execute (espacio de nombres global) con <c>object ExecuteOption(string id, string args, string path)</c>.
     /// </summary>
     public class CLS_AssemblyManager
     {
@@ -64,7 +63,9 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
 
         /// <summary>
         /// Ejecuta la opción del módulo. La carpeta del programa se pasa como ruta de trabajo, que es
-        /// donde están sus archivos de configuración.
+        /// donde están sus archivos de configuración. El tipo de la respuesta vive en el módulo, que este
+        /// dominio no carga: vuelve como sus propiedades públicas por nombre (OK, Description, Data...),
+        /// o null si el módulo no respondió nada.
         /// </summary>
         public object ExecuteOption(string Id, string Parameters)
         {
@@ -134,7 +135,7 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
                 return missing;
             }
 
-            public object ExecuteOption(string TypeName, string MethodName, string Id, string Parameters, string Path)
+            public Dictionary<string, object> ExecuteOption(string TypeName, string MethodName, string Id, string Parameters, string Path)
             {
                 Type type = _Assembly.GetType(TypeName, true);
                 MethodInfo method = GetEntryMethod(type, MethodName);
@@ -144,7 +145,9 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
                 }
                 try
                 {
-                    return method.Invoke(Activator.CreateInstance(type), new object[] { Id, Parameters, Path });
+                    object response = method.Invoke(Activator.CreateInstance(type), new object[] { Id, Parameters, Path });
+                    return response == null ? null : response.GetType().GetProperties().Where(x => x.CanRead && x.GetIndexParameters().Length == 0)
+                        .ToDictionary(x => x.Name, x => x.GetValue(response));
                 }
                 catch (TargetInvocationException ex)
                 {
