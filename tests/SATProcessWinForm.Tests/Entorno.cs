@@ -174,6 +174,9 @@ namespace SATProcessWinForm.Tests
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 marshal = new Control();
                 marshal.CreateControl();
+                // El puntero va a una esquina: una ventana de otro hilo (un mensaje del trabajo en segundo plano)
+                // que aparece bajo el puntero arranca en Mono el temporizador de "hover", que es del primer hilo.
+                Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
                 listo.Set();
                 Application.Run();
             }) { IsBackground = true };

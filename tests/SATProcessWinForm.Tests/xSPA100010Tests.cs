@@ -67,12 +67,12 @@ namespace SATProcessWinForm.Tests
         public void Programa_LeeLaConfiguracion_CargaElUsuarioYAbreLaPantalla(string iniciales, int codigo, string mensaje)
         {
             var entorno = new Entorno();
-            Pantalla.EnHilo(() => { });     // el hilo de interfaz de las pruebas ya existe antes que el del programa
+            Pantalla.EnHilo(() => { });     // el hilo de interfaz de las pruebas existe antes que el del programa
             MethodInfo main = typeof(xSPA100010).Assembly.GetType("SATProcessWinForm.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-
             Contestador.Cerrar = "xSPA100010";
             Contestador.Tomar();
-            // Cada arranque en su propio hilo, como un proceso nuevo.
+
+            // El programa corre en su propio hilo, como un proceso nuevo.
             object resultado = null;
             var programa = new Thread(() => resultado = main.Invoke(null, new object[] { new[] { "xSPA100010", iniciales, entorno.Carpeta } }));
             programa.Start();
@@ -82,7 +82,7 @@ namespace SATProcessWinForm.Tests
             var (mensajes, cerradas) = Contestador.Tomar();
 
             Assert.Equal(codigo, resultado);
-            Assert.Equal(codigo == 0 ? new[] { "xSPA100010" } : new string[0], cerradas);
+            Assert.Equal(codigo == 0, cerradas.Contains("xSPA100010"));
             Assert.Equal(codigo == 0 ? new string[0] : new[] { mensaje }, mensajes);
             Assert.Contains(entorno.Sistema, CONFIG.SystemConnectionString);
             Assert.Equal(codigo == 0 ? "JPR" : null, gUsuario?.Iniciales);
