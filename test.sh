@@ -2,6 +2,7 @@
 # Compila Enterprise.sln, levanta los servicios locales que piden las pruebas (Azurite y los
 # sustitutos de stubs/), corre cada ensamblado de pruebas con xunit.runner.console bajo Mono y
 # termina con una linea "N passed, N failed" (todos los ensamblados juntos).
+# Un argumento opcional corre solo ese proyecto de pruebas: bash test.sh LORVAVEX.Tests
 set -u
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 cd "$ROOT"
@@ -34,7 +35,7 @@ fi
 export TEST_DATA_DIR="$RUN"
 
 XUNIT="$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)"
-for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
+for dll in tests/${1:-*}/bin/Debug/net48/*.Tests.dll; do
   name="$(basename "$dll" .dll)"
   if [ "$name" = "SATProcessWinForm.Tests" ] && [ -z "${DISPLAY:-}" ]; then
     xvfb-run -a mono "$XUNIT" "$dll" -nologo -noshadow -parallel none -xml "$RUN/$name.xml"
