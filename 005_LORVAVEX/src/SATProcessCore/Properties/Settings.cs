@@ -22,5 +22,15 @@ namespace SATProcessCore.Properties
             get { return ((int)(this["AuditaNetServicePort"])); }
             set { this["AuditaNetServicePort"] = value; }
         }
+
+        /// <summary>
+        /// Dirección del servicio web de descarga masiva del SAT (y de la descarga de documentos del portal).
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8095/")]
+        public string SATDescargaMasivaURL
+        {
+            get { return ((string)(this["SATDescargaMasivaURL"])); }
+        }
     }
 }

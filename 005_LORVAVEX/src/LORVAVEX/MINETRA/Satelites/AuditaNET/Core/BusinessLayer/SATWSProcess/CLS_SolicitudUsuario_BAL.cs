@@ -1,4 +1,6 @@
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
+using System.Collections.Generic;
 using System.Data;
 using static LORVAVEX.PROCNASA.GLOBAL;
 
@@ -36,6 +38,32 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         public void SaveSolicitudUsuario(DataTable solicitudes, string iniciales)
         {
             new CLS_SolicitudUsuario_DAL(ConnectionString).Save(solicitudes, iniciales);
+        }
+
+        /// <summary>
+        /// Solicitudes del proyecto que ya tienen solicitudes del SAT y no están completadas.
+        /// </summary>
+        public List<CLS_SolicitudUsuario_Info> GetAllUserRequestWithoutCompleted(int IdProject)
+        {
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetWithoutCompleted(IdProject);
+        }
+
+        /// <summary>
+        /// Solicitudes del proyecto que esperan turno (EnEspera), de la más antigua a la más nueva.
+        /// </summary>
+        public List<CLS_SolicitudUsuario_Info> GetPendingUserRequests(int IdProject)
+        {
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetByEstatus(IdProject, CLS_SolicitudUsuario_Info.Estatus_Solicitud.EnEspera);
+        }
+
+        public CLS_SolicitudUsuario_Info GetEntityObjectByIdInterno(string IdInterno)
+        {
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetEntityObjectByIdInterno(IdInterno);
+        }
+
+        public void Save(CLS_SolicitudUsuario_Info Info)
+        {
+            new CLS_SolicitudUsuario_DAL(ConnectionString).Save(Info);
         }
     }
 }
