@@ -115,11 +115,12 @@ namespace LORVAVEX.Tests
         {
             var manager = new CLS_AssemblyManager();
             manager.LoadAssembly("ExecuteProcess", Path.Combine(BaseDir, "SATDownloaderCore.dll"));
-            var respuesta = (System.Collections.Generic.Dictionary<string, object>)manager.ExecuteOption("1", "Z");
+            var respuesta = (CLS_ServerZeroClient.Response)manager.ExecuteOption("1", "Z");
             manager.UnloadAssembly();
             // El módulo busca su configuración en la carpeta que recibe, que aquí no tiene Lorvavex.sys.
-            Assert.False((bool)respuesta["OK"]);
-            Assert.Contains("Lorvavex.sys", (string)respuesta["Description"]);
+            Assert.False(respuesta.OK);
+            Assert.Equal("1", respuesta.Id);
+            Assert.Contains("Lorvavex.sys", respuesta.Description);
             Assert.Equal("No hay un ensamblado cargado.", Assert.Throws<Exception>(() => manager.ExecuteOption("1", "Z")).Message);
         }
 

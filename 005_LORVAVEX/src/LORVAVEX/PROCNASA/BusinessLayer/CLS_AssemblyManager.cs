@@ -64,12 +64,27 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
         /// <summary>
         /// Ejecuta la opción del módulo. La carpeta del programa se pasa como ruta de trabajo, que es
         /// donde están sus archivos de configuración. El tipo de la respuesta vive en el módulo, que este
-        /// dominio no carga: vuelve como sus propiedades públicas por nombre (OK, Description, Data...),
+        /// dominio no carga: sus propiedades públicas vuelven por nombre y llenan las del mismo nombre de una
+        /// CLS_ServerZeroClient.Response (OK, Description, Data; Id, si el módulo no lo da, es el recibido),
         /// o null si el módulo no respondió nada.
         /// </summary>
         public object ExecuteOption(string Id, string Parameters)
         {
-            return GetLoader().ExecuteOption(EntryTypeName, EntryMethodName, Id, Parameters, AppDomain.CurrentDomain.BaseDirectory);
+            Dictionary<string, object> values = GetLoader().ExecuteOption(EntryTypeName, EntryMethodName, Id, Parameters, AppDomain.CurrentDomain.BaseDirectory);
+            if (values == null)
+            {
+                return null;
+            }
+
+            CLS_ServerZeroClient.Response response = new CLS_ServerZeroClient.Response(Id);
+            foreach (PropertyInfo property in typeof(CLS_ServerZeroClient.Response).GetProperties())
+            {
+                if (values.TryGetValue(property.Name, out object value) && value != null && property.PropertyType.IsInstanceOfType(value))
+                {
+                    property.SetValue(response, value);
+                }
+            }
+            return response;
         }
 
         /// <summary>
