@@ -22,5 +22,17 @@ namespace SATProcessCore.Properties
             get { return ((int)(this["AuditaNetServicePort"])); }
             set { this["AuditaNetServicePort"] = value; }
         }
+
+        /// <summary>
+        /// Origen de los permisos de proyectos (CLS_ProjectPermissionFactory_BAL.eSourceData): 0 archivo Permisos.cfg,
+        /// 1 base de Minetra Corp.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int SourcePermissionsData
+        {
+            get { return ((int)(this["SourcePermissionsData"])); }
+            set { this["SourcePermissionsData"] = value; }
+        }
     }
 }
