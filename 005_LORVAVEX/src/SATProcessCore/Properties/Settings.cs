@@ -24,13 +24,15 @@ namespace SATProcessCore.Properties
         }
 
         /// <summary>
-        /// Dirección del servicio web de descarga masiva del SAT (y de la descarga de documentos del portal).
+        /// Origen de los permisos de proyectos (CLS_ProjectPermissionFactory_BAL.eSourceData): 0 archivo Permisos.cfg,
+        /// 1 base de Minetra Corp.
         /// </summary>
-        [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8095/")]
-        public string SATDescargaMasivaURL
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int SourcePermissionsData
         {
-            get { return ((string)(this["SATDescargaMasivaURL"])); }
+            get { return ((int)(this["SourcePermissionsData"])); }
+            set { this["SourcePermissionsData"] = value; }
         }
     }
 }
