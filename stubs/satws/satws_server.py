@@ -5,7 +5,7 @@ Habla HTTP con JSON en 127.0.0.1 y hace el trabajo real sobre una carpeta "porta
 stubs/php-downloader/portal: <portal>/<RFC>/emitidos/*.xml, <portal>/<RFC>/recibidos/*.xml y, para el
 centro de descargas, <portal>/<RFC>/documentos/<CLAVE>.* (por ejemplo la opinion de cumplimiento).
 
-    python3 stubs/satws/satws_server.py --port 8095 [--portal DIR] [--en-proceso N] [--por-paquete N]
+    python3 stubs/satws/satws_server.py --port 8096 [--portal DIR] [--en-proceso N] [--por-paquete N]
 
 Operaciones (POST, cuerpo y respuesta JSON; las que no son /autenticacion llevan el encabezado
 Authorization: WRAP access_token="TOKEN"):
@@ -186,7 +186,7 @@ class Handler(BaseHTTPRequestHandler):
 def main():
     global OPTS
     p = argparse.ArgumentParser(description=__doc__.splitlines()[0])
-    p.add_argument("--port", type=int, default=8095)
+    p.add_argument("--port", type=int, default=8096)
     p.add_argument("--portal", default=os.environ.get("SAT_PORTAL_DIR") or
                    os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "php-downloader", "portal"))
     p.add_argument("--en-proceso", type=int, default=1, help="verificaciones que contestan 'en proceso'")
