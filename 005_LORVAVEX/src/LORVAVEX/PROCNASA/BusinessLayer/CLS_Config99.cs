@@ -41,6 +41,21 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
         /// PasswordPassword y DbPassword).
         /// </summary>
         public string PassConnectionString { get; private set; }
+
+        /// <summary>
+        /// Cadena de conexión a la base Estuder (llaves ServerEstuder, UsernameEstuder, PasswordEstuder y
+        /// DbEstuder); null si el archivo no la trae.
+        /// </summary>
+        public string EstuderConnectionString { get; private set; }
+
+        /// <summary>
+        /// Conexiones con que trabaja el programa (sistema, contraseñas y libros) y clave del sistema; las
+        /// asigna quien inicia el programa.
+        /// </summary>
+        public string CONN_STRING_SIST { get; set; }
+        public string CONN_STRING_PASS { get; set; }
+        public string CONN_STRING_BOOK { get; set; }
+        public string CLAVE_SISTEMA { get; set; }
         #endregion
 
         #region Constructor
@@ -93,6 +108,7 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
                 this.ProjectCode = GetValue("ProjectCode");
                 this.SystemConnectionString = BuildConnectionString(GetValue("Server"), GetValue("Username"), GetValue("Password"), this.DbSystem);
                 this.PassConnectionString = BuildConnectionString(GetValue("ServerPassword"), GetValue("UsernamePassword"), GetValue("PasswordPassword"), GetValue("DbPassword"));
+                this.EstuderConnectionString = BuildConnectionString(GetValue("ServerEstuder"), GetValue("UsernameEstuder"), GetValue("PasswordEstuder"), GetValue("DbEstuder"));
             }
             catch (Exception ex)
             {
