@@ -49,11 +49,19 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         }
 
         /// <summary>
-        /// Solicitudes del proyecto que esperan turno (EnEspera), de la más antigua a la más nueva.
+        /// Solicitudes hijas (ParentUserRequest) de la solicitud.
         /// </summary>
-        public List<CLS_SolicitudUsuario_Info> GetPendingUserRequests(int IdProject)
+        public List<CLS_SolicitudUsuario_Info> GetChildUserRequests(string IdInterno)
         {
-            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetByEstatus(IdProject, CLS_SolicitudUsuario_Info.Estatus_Solicitud.EnEspera);
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetByParentUserRequest(IdInterno);
+        }
+
+        /// <summary>
+        /// Solicitudes del proyecto con ese estatus.
+        /// </summary>
+        public List<CLS_SolicitudUsuario_Info> GetUserRequestsByStatus(int IdProject, CLS_SolicitudUsuario_Info.Estatus_Solicitud Estatus)
+        {
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetByEstatus(IdProject, Estatus);
         }
 
         public CLS_SolicitudUsuario_Info GetEntityObjectByIdInterno(string IdInterno)
