@@ -32,6 +32,11 @@ if [ -f stubs/smtp/smtp_server.py ]; then
   python3 stubs/smtp/smtp_server.py --port 2525 --maildir "$RUN/mail" > "$RUN/smtp.log" 2>&1 &
   PIDS+=($!); wait_port 2525
 fi
+# SAT: sustituto del servicio de descarga masiva en 127.0.0.1:8096, sobre el portal de stubs/php-downloader
+if [ -f stubs/satws/satws_server.py ]; then
+  python3 stubs/satws/satws_server.py --port 8096 > "$RUN/satws.log" 2>&1 &
+  PIDS+=($!); wait_port 8096
+fi
 export TEST_DATA_DIR="$RUN"
 
 XUNIT="$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)"

@@ -15,6 +15,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading;
 using static Procnasa.Cryptography.Enums.Enums;
+using InvoiceType = SATProcessCore.EntityObjects.Enums.SolicitudSAT.InvoiceType;
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 {
     /// <summary>   Code behind for Monitor Sat Requests */

@@ -58,6 +58,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
             CLS_ServiceSettings.ServiceStartDate = Funciones.GetDateTimeNow();
             CLS_ServiceSettings.ProjectsMonitored = GetProjectsMonitored();
+            CLS_PerformAction.UserExecute = LORVAVEX.PROCNASA.GLOBAL.gUsuario;
             Funciones.Log(string.Format("Monitor iniciado con {0} proyecto(s): {1}", CLS_ServiceSettings.ProjectsMonitored.Count,
                 string.Join(", ", CLS_ServiceSettings.ProjectsMonitored.Keys)), "Monitor");
 
@@ -124,6 +125,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         /// </summary>
         private void DispatchRound()
         {
+            RunJob(ref _bProcessUserRequests, ProcessUserRequest);
+            RunJob(ref _bCheckIntegrity, CheckIntegrityOfUserRequests);
+            RunJob(ref _bDownloadDocuments, DownloadDocumentsTask);
         }
 
         /// <summary>

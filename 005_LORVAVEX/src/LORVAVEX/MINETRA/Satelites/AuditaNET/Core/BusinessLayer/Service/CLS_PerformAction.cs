@@ -12,6 +12,7 @@ using LORVAVEX.PROCNASA.Classes;
 using System.IO;
 using System.Diagnostics;
 using SATProcessCore.Global;
+using Funciones = SATProcessCore.Global.Funciones;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 {
