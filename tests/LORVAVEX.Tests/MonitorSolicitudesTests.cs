@@ -150,18 +150,19 @@ namespace LORVAVEX.Tests
         public void SolicitudDividida_SeCierraConSusHijasYCierraLaProgramada()
         {
             // HIJA, programada y detenida, reprograma a ORIG: la solicitud P de ORIG se dividió en S1 y S2 de HIJA, que
-            // fallaron, pero el cuadre diario dice que los comprobantes de cada día ya están.
+            // fallaron, pero el cuadre diario dice que los comprobantes de cada día ya están. Las fechas van en la forma
+            // en que el sustituto guarda las de los parámetros, para que se comparen como texto.
             SolicitudUsuario("ORIG", 7, ", IsScheduled", ", 1");
             SolicitudUsuario("HIJA", 3, ", IsScheduled, ParentUserRequest, TotalComprobantes", ", 1, 'ORIG', 3");
             foreach (var s in new[] { new { Id = "P", Padre = "", Desde = 1, Hasta = 2, Estatus = 16 }, new { Id = "S1", Padre = "P", Desde = 1, Hasta = 1, Estatus = 5 },
                                       new { Id = "S2", Padre = "P", Desde = 2, Hasta = 2, Estatus = 17 } })
                 Sql(Ebook + 1, string.Format(@"INSERT INTO dbSolicitudSAT (IdSolicitud, IdSolicitudUsuario, TipoSolicitud, Padre, FechaInicial, FechaFinal, Estatus, EstatusAuditaNET)
-                    VALUES ('{0}', '{5}', 'CFDI', '{1}', '2024-01-0{2}', '2024-01-0{3}', {4}, {4})", s.Id, s.Padre, s.Desde, s.Hasta, s.Estatus, s.Padre == "" ? "ORIG" : "HIJA"));
+                    VALUES ('{0}', '{5}', 'CFDI', '{1}', '2024-01-0{2} 00:00:00.000', '2024-01-0{3} 00:00:00.000', {4}, {4})", s.Id, s.Padre, s.Desde, s.Hasta, s.Estatus, s.Padre == "" ? "ORIG" : "HIJA"));
             Sql(Ebook + 1, @"INSERT INTO dbControlSolicitud (IdSolicitud, IdSolicitudUsuario) VALUES ('P', 'HIJA');
-                INSERT INTO dbCuadresDiarios (Fecha, TipoComprobantesFaltantes, Estatus, EmitidasMeta, EmitidasCFDI) VALUES ('2024-01-01', 0, 1, 1, 1);
-                INSERT INTO dbCuadresDiarios (Fecha, TipoComprobantesFaltantes, Estatus, EmitidasMeta, EmitidasCFDI) VALUES ('2024-01-02', 0, 1, 2, 2);
-                INSERT INTO dbSatCfdiDiario (Fecha, Tipo, Cantidad) VALUES ('2024-01-01', 0, 1);
-                INSERT INTO dbSatCfdiDiario (Fecha, Tipo, Cantidad) VALUES ('2024-01-02', 0, 2);");
+                INSERT INTO dbCuadresDiarios (Fecha, TipoComprobantesFaltantes, Estatus, EmitidasMeta, EmitidasCFDI) VALUES ('2024-01-01 00:00:00.000', 0, 1, 1, 1);
+                INSERT INTO dbCuadresDiarios (Fecha, TipoComprobantesFaltantes, Estatus, EmitidasMeta, EmitidasCFDI) VALUES ('2024-01-02 00:00:00.000', 0, 1, 2, 2);
+                INSERT INTO dbSatCfdiDiario (Fecha, Tipo, Cantidad) VALUES ('2024-01-01 00:00:00.000', 0, 1);
+                INSERT INTO dbSatCfdiDiario (Fecha, Tipo, Cantidad) VALUES ('2024-01-02 00:00:00.000', 0, 2);");
 
             DataRow origen = Monitorear(Sistema, "SELECT * FROM dbSolicitudUsuario WHERE IdInterno = 'ORIG' AND EstatusSolicitud = 2");
 
