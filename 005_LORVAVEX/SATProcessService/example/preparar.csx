@@ -34,13 +34,24 @@ static class Preparar
         }
     }
 
-    // Tabla de usuarios con el usuario de ejemplo.
-    public static void Usuario(string baseDatos, string iniciales)
+    // Crea la tabla con su archivo de sql/ si aún no está.
+    public static void Crear(string baseDatos, string tabla)
     {
-        if (Convert.ToInt32(Ejecutar(baseDatos, "SELECT COUNT(*) FROM sys.tables WHERE name = 'dbTABPASS'")) == 0)
-            Ejecutar(baseDatos, File.ReadAllText(Path.Combine("sql", "dbTABPASS.sql")));
+        if (Convert.ToInt32(Ejecutar(baseDatos, "SELECT COUNT(*) FROM sys.tables WHERE name = @p0", tabla)) == 0)
+            Ejecutar(baseDatos, File.ReadAllText(Path.Combine("sql", tabla + ".sql")));
+    }
+
+    // Tabla de usuarios con el usuario de ejemplo y, en la base corporativa, su permiso al proyecto 1.
+    public static void Usuario(string baseDatos, string iniciales, bool corporativa)
+    {
+        Crear(baseDatos, "dbTABPASS");
         if (Convert.ToInt32(Ejecutar(baseDatos, "SELECT COUNT(*) FROM dbTABPASS WHERE INICPW = @p0", iniciales)) == 0)
             Ejecutar(baseDatos, "INSERT INTO dbTABPASS (INICPW, NOMBREPW, PASET) VALUES (@p0, @p1, @p2)", iniciales, "Usuario del servicio", "clave");
+        if (!corporativa)
+            return;
+        Crear(baseDatos, "dbProyectosUsuario");
+        if (Convert.ToInt32(Ejecutar(baseDatos, "SELECT COUNT(*) FROM dbProyectosUsuario WHERE Iniciales = @p0", iniciales)) == 0)
+            Ejecutar(baseDatos, "INSERT INTO dbProyectosUsuario (Iniciales, IdProject) VALUES (@p0, 1)", iniciales);
     }
 
     public static void Run()
@@ -50,7 +61,7 @@ static class Preparar
         EscribirSys("Lorvavex", "Server", Servidor, "Username", "sa", "Password", "sa", "DbSystem", "SATProcess",
             "ServerPassword", Servidor, "UsernamePassword", "sa", "PasswordPassword", "sa", "DbPassword", "DbPass");
         EscribirSys("MinetraCorp", "Server", Servidor, "Username", "sa", "Password", "sa", "DbSystem", "MinetraCorp");
-        Usuario(origen == 1 ? "MinetraCorp" : "DbPass", iniciales);
+        Usuario(origen == 1 ? "MinetraCorp" : "DbPass", iniciales, origen == 1);
 
         // Un proyecto (empresa) en Projects.sys, permitido al usuario en Permisos.cfg.
         var proyecto = new XElement("project");
