@@ -1,72 +1,69 @@
 namespace SATProcessCore.Properties
 {
+    /// <summary>
+    /// Configuración del servicio: se cambia en la sección applicationSettings de SATProcessService.exe.config.
+    /// </summary>
     public sealed partial class Settings
     {
         /// <summary>
         /// Equipo del servidor de monitoreo ServerZero con que se registra el servicio.
         /// </summary>
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("localhost")]
         public string ServerZeroHostName
         {
             get { return ((string)(this["ServerZeroHostName"])); }
-            set { this["ServerZeroHostName"] = value; }
         }
 
         /// <summary>
         /// Puerto del servidor ServerZero; 0 deja al servicio sin registrarse.
         /// </summary>
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("8095")]
         public int ServerZeroPort
         {
             get { return ((int)(this["ServerZeroPort"])); }
-            set { this["ServerZeroPort"] = value; }
         }
 
         /// <summary>
         /// Milisegundos entre dos rondas del despachador del monitor de solicitudes (TaskCode.RequestMonitor).
         /// </summary>
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("10000")]
         public int RequestMonitorSleepTime
         {
             get { return ((int)(this["RequestMonitorSleepTime"])); }
-            set { this["RequestMonitorSleepTime"] = value; }
         }
 
         /// <summary>
         /// Milisegundos que espera la verificación de cancelados antes de volver a correr (TaskCode.CanceledVerification).
         /// </summary>
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("300000")]
         public int CanceledVerificationSleepTime
         {
             get { return ((int)(this["CanceledVerificationSleepTime"])); }
-            set { this["CanceledVerificationSleepTime"] = value; }
         }
 
         /// <summary>
         /// Milisegundos que espera la revisión de integridad de las solicitudes antes de volver a correr (TaskCode.Integrity).
         /// </summary>
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("60000")]
         public int IntegritySleepTime
         {
             get { return ((int)(this["IntegritySleepTime"])); }
-            set { this["IntegritySleepTime"] = value; }
         }
 
         /// <summary>
         /// Milisegundos que espera la revisión de los documentos programados antes de volver a correr
         /// (TaskCode.ScheduledDocumentStatus).
         /// </summary>
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("60000")]
         public int ScheduledDocumentStatusSleepTime
         {
             get { return ((int)(this["ScheduledDocumentStatusSleepTime"])); }
-            set { this["ScheduledDocumentStatusSleepTime"] = value; }
         }
     }
 }
