@@ -74,16 +74,18 @@ namespace AZCopyStorage
             // Configurar los detalles del SAS Token
             var sasBuilder = new BlobSasBuilder {
                 BlobContainerName = config.ContainerName,
-                Resource = "c",  // "c" para contenedor, "b" para blob
+                Resource = "c",  // "c" para contenedor, "d" para carpeta virtual
                 ExpiresOn = DateTimeOffset.UtcNow.AddHours(1) // Expira en 1 hora
             };
 
             // validar si el rutafolder tiene un valor
             if (!string.IsNullOrWhiteSpace(config.RouteFolder)) {
-                sasBuilder.Resource = "b";
+                // SAS de directorio (sr=d) sobre la carpeta sin diagonales; el SDK agrega su profundidad (sdd).
+                sasBuilder.Resource = "d";
+                sasBuilder.IsDirectory = true;
                 // Permissions come from the container set, but Read, Write and List are applied
                 // whichever resource type was chosen.
-                sasBuilder.BlobName = config.RouteFolder.TrimEnd('/') + "/*";
+                sasBuilder.BlobName = config.RouteFolder.Trim('/');
             }
 
             // Establecer permisos relevantes

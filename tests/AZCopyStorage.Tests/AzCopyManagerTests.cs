@@ -100,10 +100,11 @@ namespace AZCopyStorage.Tests
             new BlobClient(new Uri(Url + "/nuevo.txt?" + _sas)).Upload(BinaryData.FromString("n"));
             Assert.Equal("n", Blob("nuevo.txt"));
 
-            // Con RouteFolder el token es de blob (sr=b), firmado para "carpeta/*".
-            string sasCarpeta = BlobSasTokenGenerator.GenerateSasToken(new BlobConfig { Connection = Conexion, ContainerName = _contenedor.Name, RouteFolder = "carpeta/" });
-            Assert.Contains("sr=b", sasCarpeta);
-            new BlobClient(new Uri(Url + "/carpeta/*?" + sasCarpeta)).Upload(BinaryData.FromString("c"));
+            // Con RouteFolder el token es de directorio (sr=d) para "a/b", con su profundidad (sdd=2).
+            // Azurite no acepta sr=d, asi que aqui solo se revisa lo que firma.
+            var sasCarpeta = BlobSasTokenGenerator.GenerateSasToken(new BlobConfig { Connection = Conexion, ContainerName = _contenedor.Name, RouteFolder = "/a/b/" }).Split('&');
+            Assert.Contains("sr=d", sasCarpeta);
+            Assert.Contains("sdd=2", sasCarpeta);
         }
 
         [Fact]
