@@ -67,8 +67,8 @@ namespace LORVAVEX.Tests
             }
             GLOBAL.gUsuario = CLS_USUARIO.GetUsuaurioByInicialesDbPass("JPR");
             GeneralProperties.SocketServer = Sockets;
-            Settings.Default.RequestMonitorSleepTime = 200;
-            Settings.Default.IntegritySleepTime = 200;
+            Settings.Default["RequestMonitorSleepTime"] = 200;
+            Settings.Default["IntegritySleepTime"] = 200;
         }
 
         public void Dispose()
@@ -179,7 +179,7 @@ namespace LORVAVEX.Tests
         public void CentroDeDescargas_OpinionPorEmpresaConUnaFallidaYSuResumen()
         {
             string correos = Path.Combine(Environment.GetEnvironmentVariable("TEST_DATA_DIR") ?? Path.GetTempPath(), "mail");
-            Settings.Default.NotificationReceivers = "contador@lorvavex.test";
+            Settings.Default["NotificationReceivers"] = "contador@lorvavex.test";
             Sql(Sistema, @"INSERT INTO dbSchedulingDocument (DocumentKey, SchedulingKey, ExecutionDate, ExecutionType, Manual) VALUES ('OPINION_CUMPLIMIENTO', 'OPN1', '"
                 + DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss") + @"', 0, 1);
                 INSERT INTO dbSchedulingCompanies (SchedulingDocumentId, CompanyId, Rfc) VALUES (1, 1, 'EKU9003173C9');
@@ -203,7 +203,7 @@ namespace LORVAVEX.Tests
             }
             finally
             {
-                Settings.Default.NotificationReceivers = "";
+                Settings.Default["NotificationReceivers"] = "";
                 File.Delete(marca);
             }
         }
