@@ -26,16 +26,17 @@ namespace LORVAVEX.Tests
         private static readonly string Programa = AppDomain.CurrentDomain.BaseDirectory;
 
         /// <summary>
-        /// Projects.sys con los proyectos 1 (Norte) y 2 (Sur), cada valor cifrado y, si se pide, el archivo completo.
+        /// Projects.sys con los proyectos 1 (Norte) y 2 (Sur), bases eBook&lt;Nombre&gt;&lt;sufijo&gt;; cada valor cifrado y, si se
+        /// pide, el archivo completo.
         /// </summary>
-        internal static void EscribirProjectsSys(string carpeta, bool cifrado)
+        internal static void EscribirProjectsSys(string carpeta, bool cifrado, string sufijo = "")
         {
             XElement raiz = new XElement("projects");
             foreach (var p in new[] { new { Id = 1, Nombre = "Norte" }, new { Id = 2, Nombre = "Sur" } })
             {
                 XElement fila = new XElement("project");
                 foreach (var campo in new Dictionary<string, string> { { "ProjectId", p.Id.ToString() }, { "ProjectKey", "K" + p.Id }, { "ProjectName", p.Nombre },
-                    { "EbookServer", Servidor }, { "EbookUser", "sa" }, { "EbookPassword", "sa" }, { "EbookDatabase", "eBook" + p.Nombre },
+                    { "EbookServer", Servidor }, { "EbookUser", "sa" }, { "EbookPassword", "sa" }, { "EbookDatabase", "eBook" + p.Nombre + sufijo },
                     { "PasswordServer", Servidor }, { "PasswordUser", "sa" }, { "PasswordPassword", "sa" }, { "PasswordDatabase", "Pass" + p.Nombre } })
                 {
                     fila.Add(new XElement(campo.Key, AESHelper.Encrypt(campo.Value)));
