@@ -11,5 +11,26 @@ namespace SATProcessCore.Properties
         {
             get { return ((string)(this["ServiceConfigurationFileName"])); }
         }
+
+        /// <summary>
+        /// Dirección del servidor de descargas de donde se baja el paquete PHP CFDI (PHPCFDI.zip, scripts.zip,
+        /// version).
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8095/phpcfdi/")]
+        public string PHPCFDIUrl
+        {
+            get { return ((string)(this["PHPCFDIUrl"])); }
+        }
+
+        /// <summary>
+        /// Dirección del servidor de descargas con los catálogos por omisión (la lista y cada catálogo en CSV).
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8095/catalogos/")]
+        public string DefaultCatalogsUrl
+        {
+            get { return ((string)(this["DefaultCatalogsUrl"])); }
+        }
     }
 }

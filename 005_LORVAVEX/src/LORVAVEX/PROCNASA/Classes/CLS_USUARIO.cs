@@ -1,3 +1,4 @@
+using System.Data;
 using System.Data.SqlClient;
 using static LORVAVEX.PROCNASA.GLOBAL;
 
@@ -34,6 +35,19 @@ namespace LORVAVEX.PROCNASA.Classes
                     string iniciales = reader["INICPW"] as string;
                     return new CLS_USUARIO { Iniciales = iniciales, Login = iniciales, Password = reader["PASET"] as string };
                 }
+            }
+        }
+
+        /// <summary>
+        /// Todos los usuarios de la tabla dbTABPASS (columnas INICPW y NOMBREPW), ordenados por sus iniciales.
+        /// </summary>
+        public static DataTable GetAllUsuarioDbPass()
+        {
+            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT INICPW, NOMBREPW FROM dbTABPASS ORDER BY INICPW", CONFIG.PassConnectionString))
+            {
+                DataTable table = new DataTable("dbTABPASS");
+                adapter.Fill(table);
+                return table;
             }
         }
         #endregion
