@@ -7,7 +7,24 @@ namespace DevExpress.Utils
 {
     public enum DefaultBoolean { True }
 
-    public enum HorzAlignment { Center }
+    public enum HorzAlignment { Default, Center }
+
+    public enum FormatType { None, Numeric, DateTime, Custom }
+
+    /// <summary>How a value is shown as text: a .NET format string such as "p2" for the value's type.</summary>
+    public class FormatInfo
+    {
+        public FormatType FormatType { get; set; }
+        public string FormatString { get; set; } = "";
+
+        public string GetDisplayText(object value)
+        {
+            if (value == null || value is System.DBNull) return "";
+            if (FormatType != FormatType.None && !string.IsNullOrEmpty(FormatString) && value is System.IFormattable formattable)
+                return formattable.ToString(FormatString, System.Globalization.CultureInfo.CurrentCulture);
+            return value.ToString();
+        }
+    }
 
     /// <summary>Serialized images of an ImageCollection, as the designer stores them in the .resx.</summary>
     public sealed class ImageCollectionStreamer

@@ -6,7 +6,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarItemLinkAlignment { Left }
+    public enum BarItemLinkAlignment { Left, Right }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 

@@ -231,6 +231,12 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemLookUpEdit Properties => properties;
         protected override RepositoryItem GetProperties() => properties;
 
+        internal int DropDownRows
+        {
+            get { return Combo.MaxDropDownItems; }
+            set { Combo.MaxDropDownItems = value; }
+        }
+
         public int ItemIndex
         {
             get { return Combo.SelectedIndex; }
@@ -447,6 +453,8 @@ namespace DevExpress.XtraEditors.Controls
 
     public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
 
+    public enum EditValueChangedFiringMode { Default, Buffered }
+
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
 
     public class ButtonPressedEventArgs : EventArgs
@@ -574,10 +582,30 @@ namespace DevExpress.XtraEditors.Repository
 
         internal event EventHandler DataSourceChanged;
 
-        public string DisplayMember { get; set; }
-        public string ValueMember { get; set; }
+        private string displayMember, valueMember;
+
+        /// <summary>Set before or after DataSource: the list is filled again with it.</summary>
+        public string DisplayMember
+        {
+            get { return displayMember; }
+            set { displayMember = value; if (dataSource != null) DataSourceChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public string ValueMember
+        {
+            get { return valueMember; }
+            set { valueMember = value; if (dataSource != null) DataSourceChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
         public string NullText { get; set; }
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
+
+        /// <summary>Rows the open list shows before it scrolls.</summary>
+        public int DropDownRows
+        {
+            get { return (Owner as LookUpEdit)?.DropDownRows ?? 7; }
+            set { if (Owner is LookUpEdit edit) edit.DropDownRows = value; }
+        }
     }
 
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
@@ -597,6 +625,12 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         internal event EventHandler RangeChanged;
+
+        /// <summary>How the value is shown while it is edited; a number shows as plain digits.</summary>
+        public DevExpress.Utils.FormatInfo EditFormat { get; } = new DevExpress.Utils.FormatInfo();
+        public DevExpress.XtraEditors.Mask.MaskProperties Mask { get; } = new DevExpress.XtraEditors.Mask.MaskProperties();
+        /// <summary>Default: EditValueChanged is raised at each change of the value.</summary>
+        public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
     }
 
     public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
@@ -614,5 +648,16 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         internal event EventHandler CaptionChanged;
+    }
+}
+
+namespace DevExpress.XtraEditors.Mask
+{
+    public enum MaskType { None, Numeric, RegEx }
+
+    /// <summary>Input mask of a text editor; MaskType.None lets any text in.</summary>
+    public class MaskProperties
+    {
+        public MaskType MaskType { get; set; }
     }
 }

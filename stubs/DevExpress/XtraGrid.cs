@@ -84,9 +84,11 @@ namespace DevExpress.XtraGrid
             set
             {
                 dataSource = value;
+                // Mono's DataGridView maps its columns to the data only when its own DataSource is set.
+                table.DataSource = null;
                 ShowColumns();
                 binding.DataSource = value ?? new List<object>();
-                binding.ResetBindings(true);
+                table.DataSource = binding;
             }
         }
 

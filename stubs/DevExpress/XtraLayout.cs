@@ -3,6 +3,7 @@
 // each visible group's caption above its items, empty-space items as gaps.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -24,6 +25,8 @@ namespace DevExpress.XtraLayout
 {
     public enum TextAlignModeItem { UseParentOptions, AutoSize, CustomSize }
 
+    public enum SizeConstraintsType { Default, SupportHorzAlignment, Custom }
+
     /// <summary>An element of the layout tree.</summary>
     public abstract class BaseLayoutItem : Component, ISupportInitialize
     {
@@ -34,6 +37,10 @@ namespace DevExpress.XtraLayout
         public Size TextSize { get; set; }
         public Point Location { get; set; }
         public Size Size { get; set; }
+        /// <summary>With Custom constraints, the item (caption and control) is at most MaxSize.Width wide.</summary>
+        public Size MaxSize { get; set; }
+        public Size MinSize { get; set; }
+        public SizeConstraintsType SizeConstraintsType { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -86,12 +93,63 @@ namespace DevExpress.XtraLayout
             base.OnLayout(levent);
             captions.Clear();
             if (Root == null) return;
+            if (Root.Items.Count > 0 && Root.Items.All(i => i.Size != Size.Empty))
+            {
+                PlaceByDesign(Root, new Rectangle(Edge, Edge, ClientSize.Width - 2 * Edge, ClientSize.Height - 2 * Edge));
+                Invalidate();
+                return;
+            }
             int captionWidth = 0;
             using (Graphics g = CreateGraphics())
                 MeasureCaptions(g, Root, ref captionWidth);
             int y = Edge;
             Place(Root, Edge, ClientSize.Width - 2 * Edge, captionWidth + 8, ref y, true);
             Invalidate();
+        }
+
+        /// <summary>
+        /// Places the items of a group where its designer put them (Location and Size, in the group's area): rows by
+        /// Location.Y, left to right. The width a row gains or lacks goes to its items without Custom size constraints,
+        /// the height to the rows with such an item.
+        /// </summary>
+        private void PlaceByDesign(LayoutControlGroup group, Rectangle area)
+        {
+            Func<BaseLayoutItem, bool, bool> free = (i, across) => i.SizeConstraintsType != SizeConstraintsType.Custom || (across ? i.MaxSize.Width : i.MaxSize.Height) == 0;
+            var rows = group.Items.GroupBy(i => i.Location.Y).OrderBy(r => r.Key).ToList();
+            var tallRows = rows.Where(r => r.Any(i => free(i, false))).ToList();
+            int extraHeight = area.Height - rows.Sum(r => r.Max(i => i.Size.Height)), y = area.Y;
+            foreach (var row in rows)
+            {
+                int h = row.Max(i => i.Size.Height) + (tallRows.Contains(row) ? extraHeight / tallRows.Count : 0);
+                var items = row.OrderBy(i => i.Location.X).ToList();
+                var wide = items.Where(i => free(i, true)).ToList();
+                int extraWidth = area.Width - items.Sum(i => i.Size.Width), x = area.X;
+                foreach (BaseLayoutItem item in items)
+                {
+                    var bounds = new Rectangle(x, y, Math.Max(0, item.Size.Width + (wide.Contains(item) ? extraWidth / wide.Count : 0)), Math.Max(0, h));
+                    x += bounds.Width;
+                    if (item is LayoutControlGroup inner)
+                    {
+                        if (inner.GroupBordersVisible && inner.TextVisible && !string.IsNullOrEmpty(inner.Text))
+                        {
+                            captions.Add(Tuple.Create(inner.Text, new Rectangle(bounds.X, bounds.Y, bounds.Width, Font.Height + 2), true));
+                            bounds = Rectangle.FromLTRB(bounds.X + GroupIndent, bounds.Y + Font.Height + RowGap, bounds.Right, bounds.Bottom);
+                        }
+                        PlaceByDesign(inner, bounds);
+                    }
+                    else if (item is LayoutControlItem controlItem && controlItem.Control != null)
+                    {
+                        Control control = controlItem.Control;
+                        int caption = item.TextVisible && !string.IsNullOrEmpty(item.Text) ? item.TextSize.Width + 6 : 0;
+                        if (caption > 0)
+                            captions.Add(Tuple.Create(item.Text, new Rectangle(bounds.X, bounds.Y + 5, caption, control.Height), false));
+                        // Editors and buttons keep their height; any other control fills its item.
+                        int height = control is DevExpress.XtraEditors.BaseEdit || control is Button ? Math.Min(control.Height, bounds.Height) : bounds.Height - 4;
+                        control.SetBounds(bounds.X + caption, bounds.Y + 2, Math.Max(20, bounds.Width - caption - 4), height);
+                    }
+                }
+                y += h;
+            }
         }
 
         private void MeasureCaptions(Graphics g, LayoutControlGroup group, ref int width)
@@ -129,6 +187,8 @@ namespace DevExpress.XtraLayout
                         left += captionWidth;
                     }
                     int controlWidth = control is Button ? Math.Min(control.Width, width) : Math.Max(20, x + width - left);
+                    if (item.SizeConstraintsType == SizeConstraintsType.Custom && item.MaxSize.Width > 0)
+                        controlWidth = Math.Min(controlWidth, Math.Max(20, x + item.MaxSize.Width - left));
                     control.SetBounds(left, y, controlWidth, control.Height);
                     y += control.Height + RowGap;
                 }

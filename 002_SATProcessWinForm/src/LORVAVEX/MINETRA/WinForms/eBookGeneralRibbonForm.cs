@@ -24,6 +24,10 @@ namespace LORVAVEX.MINETRA.WinForms
         /// <summary>Re-entrancy guard of the screens' actions: false while a background job runs.</summary>
         protected bool bEnableEvents = true;
 
+        /// <summary>Date the screen was created and its author, as each screen's designer records them.</summary>
+        public System.DateTime FechaCreacionFormulario { get; set; }
+        public string ProgramadorAutor { get; set; }
+
         public eBookGeneralRibbonForm()
         {
             RibbonControl = new RibbonControl();

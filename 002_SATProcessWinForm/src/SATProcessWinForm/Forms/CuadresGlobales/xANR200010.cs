@@ -8,9 +8,9 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
     using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks;
     using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
     using LORVAVEX.MINETRA.WinForms;
-    using LORVAVEX.EVRERA.BackgroundTask;
-    using LORVAVEX.EVRERA.Controls;
-    using LORVAVEX.EVRERA.GLOBAL;
+    using LORVAVEX.PROCNASA.BackgroundTask;
+    using LORVAVEX.PROCNASA.Controls;
+    using static LORVAVEX.PROCNASA.GLOBAL;
     using SATProcessCore.BusinessLayer;
     using SATProcessCore.BusinessLayer.Permissions;
     using System;
