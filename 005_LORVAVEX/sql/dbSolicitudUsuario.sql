@@ -13,7 +13,7 @@ CREATE TABLE dbSolicitudUsuario (
     EstatusInterno INT NOT NULL DEFAULT 0,
     Mensaje NVARCHAR(MAX) NULL,
     ParentUserRequest NVARCHAR(50) NULL,
-    GlobalPercentage NVARCHAR(20) NULL,
+    GlobalPercentage NVARCHAR(20) NULL DEFAULT 'NA',
     PorcentajeDescarga FLOAT NOT NULL DEFAULT 0,
     TotalComprobantes INT NOT NULL DEFAULT 0,
     IsACheck BIT NOT NULL DEFAULT 0,

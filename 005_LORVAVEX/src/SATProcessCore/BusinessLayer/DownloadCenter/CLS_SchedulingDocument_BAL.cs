@@ -3,6 +3,7 @@ using SATProcessCore.EntityObjects.Enums.DownloadCenter;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Linq;
 
 namespace SATProcessCore.BusinessLayer.DownloadCenter
 {
@@ -50,6 +51,37 @@ namespace SATProcessCore.BusinessLayer.DownloadCenter
         {
             return Read("SchedulingKey = @SchedulingKey AND ExecutionDate > @Date",
                 new SqlParameter("@SchedulingKey", SchedulingKey), new SqlParameter("@Date", Date));
+        }
+
+        /// <summary>
+        /// El documento con ese Id (sin sus empresas); null si no existe.
+        /// </summary>
+        public CLS_SchedulingDocument_Info GetById(int Id)
+        {
+            return Read("Id = @Id", new SqlParameter("@Id", Id)).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// El documento que reprograma al del Id (su RescheduledDocumentId), el más reciente; null si no hay.
+        /// </summary>
+        public CLS_SchedulingDocument_Info GetByRescheduledDocumentId(int Id)
+        {
+            return Read("RescheduledDocumentId = @Id", new SqlParameter("@Id", Id)).LastOrDefault();
+        }
+
+        /// <summary>
+        /// Marca el documento como enviado (o no) al servicio web.
+        /// </summary>
+        public void UpdateSentToWSField(int Id, bool SentToWS)
+        {
+            using (SqlConnection connection = new SqlConnection(CLS_DownloadCenterData.Resolve(ConnectionString)))
+            using (SqlCommand command = new SqlCommand("UPDATE dbSchedulingDocument SET SentToWS = @SentToWS WHERE Id = @Id", connection))
+            {
+                command.Parameters.AddWithValue("@Id", Id);
+                command.Parameters.AddWithValue("@SentToWS", SentToWS);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         /// <summary>

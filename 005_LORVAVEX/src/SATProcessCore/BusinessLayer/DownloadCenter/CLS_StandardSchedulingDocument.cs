@@ -11,7 +11,7 @@ namespace SATProcessCore.BusinessLayer.DownloadCenter
     /// Manejo de los documentos programados con sus empresas: lectura, guardado, avisos y la preinscripción de la
     /// siguiente ejecución de los recurrentes.
     /// </summary>
-    public class CLS_StandardSchedulingDocument
+    public partial class CLS_StandardSchedulingDocument
     {
         public CLS_SchedulingDocument_BAL SchedulingDocument { get; private set; }
         public CLS_SchedulingCompanies_BAL SchedulingCompanies { get; private set; }

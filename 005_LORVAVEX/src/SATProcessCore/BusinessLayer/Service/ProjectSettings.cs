@@ -23,6 +23,7 @@ namespace SATProcessCore.BusinessLayer.Service
         public CLS_ControlSolicitud_BAL ControlSolicitud_BAL { get; set; }
         public CLS_Reschedule_BAL RescheduleBAL { get; set; }
         public CLS_ScheduledDocumentLog_BAL ScheduledDocumentLogBAL { get; set; }
+        public CLS_StandardSchedulingDocument StandardSchedulingDocumentBAL { get; set; }
 
         public ProjectSettings(Project Project)
         {
@@ -34,6 +35,8 @@ namespace SATProcessCore.BusinessLayer.Service
             ControlSolicitud_BAL = new CLS_ControlSolicitud_BAL(EbookConnectionString);
             RescheduleBAL = new CLS_Reschedule_BAL(CentralSolicitudUsuario_BAL);
             ScheduledDocumentLogBAL = new CLS_ScheduledDocumentLog_BAL(CONFIG.SystemConnectionString);
+            StandardSchedulingDocumentBAL = new CLS_StandardSchedulingDocument(new CLS_SchedulingDocument_BAL(CONFIG.SystemConnectionString),
+                new CLS_SchedulingCompanies_BAL(CONFIG.SystemConnectionString), CONFIG.SystemConnectionString);
         }
     }
 }

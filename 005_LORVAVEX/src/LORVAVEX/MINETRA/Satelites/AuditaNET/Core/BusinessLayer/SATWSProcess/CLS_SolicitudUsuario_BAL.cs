@@ -49,6 +49,22 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         }
 
         /// <summary>
+        /// Solicitudes del proyecto; las completadas solo si IncludeCompleted.
+        /// </summary>
+        public List<CLS_SolicitudUsuario_Info> GetAllUserRequest(int IdProject, bool IncludeCompleted)
+        {
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetByProject(IdProject, IncludeCompleted);
+        }
+
+        /// <summary>
+        /// Solicitudes que el documento programado creó para el proyecto.
+        /// </summary>
+        public List<CLS_SolicitudUsuario_Info> GetUserRequestsBySheduledDocument(int ScheduledDocumentID, int IdProject)
+        {
+            return new CLS_SolicitudUsuario_DAL(ConnectionString).GetByScheduledDocument(ScheduledDocumentID, IdProject);
+        }
+
+        /// <summary>
         /// Solicitudes hijas (ParentUserRequest) de la solicitud.
         /// </summary>
         public List<CLS_SolicitudUsuario_Info> GetChildUserRequests(string IdInterno)
