@@ -36,7 +36,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Reschedule
             Parent.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
             Parent.TotalComprobantes = children.Sum(x => x.TotalComprobantes);
             Parent.PorcentajeDescarga = 100;
-            Parent.GlobalPercentage = "100";
+            Parent.GlobalPercentage = "100%";
             Parent.Mensaje = string.Empty;
             SolicitudUsuarioBAL.Save(Parent);
             return true;

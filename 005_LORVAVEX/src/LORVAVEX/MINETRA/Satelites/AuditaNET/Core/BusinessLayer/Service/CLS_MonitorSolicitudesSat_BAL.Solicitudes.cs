@@ -297,7 +297,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             List<CLS_SolicitudInfo> all = project.Solicitud_BAL.GetAllSATRequestsByIDRequest(request.IdSolicitudUsuario);
             int finished = all.Count(x => x.EstatusAuditaNET == SolicitudStatus.Finalizado);
             userRequest.PorcentajeDescarga = finished * 100.0 / all.Count;
-            userRequest.GlobalPercentage = userRequest.PorcentajeDescarga.ToString("0");
+            userRequest.GlobalPercentage = userRequest.PorcentajeDescarga.ToString("0") + "%";
             userRequest.Mensaje = request.Mensaje;
             if (finished == all.Count && userRequest.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Procesando)
                 userRequest.EstatusSolicitud = CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente;
@@ -346,7 +346,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
             userRequest.TotalComprobantes = all.Where(x => string.Equals(x.TipoSolicitud, "CFDI", StringComparison.OrdinalIgnoreCase)).Sum(x => x.NumeroCFDIs);
             userRequest.PorcentajeDescarga = 100;
-            userRequest.GlobalPercentage = "100";
+            userRequest.GlobalPercentage = "100%";
             return true;
         }
 
