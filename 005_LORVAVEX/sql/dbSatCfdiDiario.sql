@@ -4,5 +4,7 @@ CREATE TABLE dbSatCfdiDiario (
     Fecha DATETIME NOT NULL,
     Tipo INT NOT NULL,
     Cantidad INT NOT NULL DEFAULT 0,
+    MasQuinientos BIT NOT NULL DEFAULT 0,
+    VerificadoCon INT NOT NULL DEFAULT 0,
     PRIMARY KEY (Fecha, Tipo)
 );

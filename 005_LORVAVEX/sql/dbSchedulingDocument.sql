@@ -38,7 +38,8 @@ CREATE TABLE dbDownloadCenterTemplateFields (
     IdDocumentoProgramado INT NOT NULL PRIMARY KEY,
     FechaInicial DATETIME NULL,
     FechaFinal DATETIME NULL,
-    TipoComprobante NVARCHAR(10) NULL
+    TipoComprobante NVARCHAR(10) NULL,
+    MetodoDescarga INT NOT NULL DEFAULT 0
 );
 CREATE TABLE dbDocumentType (
     DocumentKey NVARCHAR(50) NOT NULL PRIMARY KEY,

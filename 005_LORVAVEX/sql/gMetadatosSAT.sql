@@ -11,7 +11,11 @@ CREATE TABLE gMetadatosSAT (
     Monto DECIMAL(18, 2) NULL,
     EfectoComprobante NVARCHAR(5) NULL,
     Estatus INT NULL,
-    FechaCancelacion DATETIME NULL
+    FechaCancelacion DATETIME NULL,
+    RfcPac NVARCHAR(13) NULL,
+    FechaCertificacionSat DATETIME NULL,
+    ULTIMOUSR NVARCHAR(10) NULL,
+    FHA_CAMBIO DATETIME NULL
 );
 INSERT INTO dbCONF_BLOQ (CVE_BLOQ, DES_BLOQ, ESTATUS) VALUES (102, 'gMetadatosSAT', 'A');
 INSERT INTO dbMAESTRA (CVE_ENC, CVE_BLOQ, TAB_ENC) VALUES (102, 102, 'gMetadatosSAT');

@@ -11,6 +11,7 @@ using SATProcessCore.Global;
 using System;
 using System.IO;
 using System.Net;
+using Funciones = SATProcessCore.Global.Funciones;
 
 /// <summary>
 /// Entrada de LORVAVEX.dll como módulo de CLS_AssemblyManager (el que carga CLS_PerformAction por el InternalName de

@@ -18,7 +18,8 @@ Authorization: WRAP access_token="TOKEN"):
   /documento      {"Documento": clave}                   -> {"CodEstatus", "Archivo", "Contenido": base64}
 Una solicitud contesta "en proceso" a sus primeras N verificaciones (--en-proceso, 1 por omision); luego
 arma sus paquetes con los XML del periodo (atributo Fecha del Comprobante) o, para Metadata, un .txt con
-una linea por comprobante. No revisa firmas: solo que el token exista y que el RFC sea el del certificado.
+una linea por comprobante (cancelado si su UUID esta en <portal>/<RFC>/cancelados.txt: "UUID FECHA" por renglon).
+No revisa firmas: solo que el token exista y que el RFC sea el del certificado.
 """
 import argparse, base64, glob, io, json, os, re, threading, uuid, zipfile
 from datetime import datetime
@@ -55,16 +56,27 @@ def comprobantes(rfc, tipo, desde, hasta):
     return encontrados
 
 
+def cancelados():
+    """UUID -> fecha de cancelacion, de los <portal>/<RFC>/cancelados.txt (renglones "UUID FECHA")."""
+    fechas = {}
+    for archivo in glob.glob(os.path.join(OPTS.portal, "*", "cancelados.txt")):
+        for renglon in open(archivo, encoding="utf-8").read().split("\n"):
+            if renglon.split():
+                fechas[renglon.split()[0].upper()] = renglon.split()[1]
+    return fechas
+
+
 def metadato(texto):
     """Linea de metadatos del SAT: Uuid~RfcEmisor~NombreEmisor~RfcReceptor~NombreReceptor~RfcPac~FechaEmision~
-    FechaCertificacionSat~Monto~EfectoComprobante~Estatus~FechaCancelacion."""
+    FechaCertificacionSat~Monto~EfectoComprobante~Estatus~FechaCancelacion (Estatus 0 cancelado, 1 vigente)."""
     def attr(nodo, nombre):
         m = re.search(r"<[\w:]*" + nodo + r"\b[^>]*\s" + nombre + r'="([^"]*)"', texto)
         return m.group(1) if m else ""
+    cancelacion = cancelados().get(attr("TimbreFiscalDigital", "UUID").upper(), "")
     return "~".join([attr("TimbreFiscalDigital", "UUID"), attr("Emisor", "Rfc"), attr("Emisor", "Nombre"),
                      attr("Receptor", "Rfc"), attr("Receptor", "Nombre"), "SAT970701NN3", attr("Comprobante", "Fecha"),
                      attr("TimbreFiscalDigital", "FechaTimbrado"), attr("Comprobante", "Total"),
-                     attr("Comprobante", "TipoDeComprobante"), "1", ""])
+                     attr("Comprobante", "TipoDeComprobante"), "0" if cancelacion else "1", cancelacion])
 
 
 def armar_paquetes(sol):

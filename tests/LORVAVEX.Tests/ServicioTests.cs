@@ -32,6 +32,12 @@ namespace LORVAVEX.Tests
         private Process ServerZero;
         private readonly BlockingCollection<string> Salida = new BlockingCollection<string>();
 
+        public ServicioTests()
+        {
+            // El monitor también corre la verificación de cancelados; Stop espera su pausa.
+            SATProcessCore.Properties.Settings.Default["CanceledVerificationSleepTime"] = 200;
+        }
+
         public void Dispose()
         {
             foreach (string archivo in new[] { "Lorvavex.sys", "Projects.sys", "Permisos.cfg", new CLS_Configuration_BAL().FilePath })

@@ -18,5 +18,15 @@ namespace SATProcessCore.Global
         /// Proyectos del usuario del servicio que el monitor vigila, por su Id.
         /// </summary>
         public static IDictionary<int, ProjectSettings> ProjectsMonitored { get; set; } = new Dictionary<int, ProjectSettings>();
+
+        /// <summary>
+        /// Origen de los permisos de proyectos del servicio (el de su configuración).
+        /// </summary>
+        public static BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.eSourceData SourcePermissions { get; set; }
+
+        /// <summary>
+        /// Iniciales del usuario con que corre el servicio (las de su configuración).
+        /// </summary>
+        public static string ServiceUserInitials { get; set; }
     }
 }

@@ -18,6 +18,38 @@ namespace SATProcessCore.Global
         }
 
         /// <summary>
+        /// El inicio del día de la fecha (00:00:00).
+        /// </summary>
+        public static DateTime GetFlatStartDate(DateTime Date)
+        {
+            return Date.Date;
+        }
+
+        /// <summary>
+        /// El último segundo del día de la fecha (23:59:59).
+        /// </summary>
+        public static DateTime GetFlatEndDate(DateTime Date)
+        {
+            return Date.Date.AddDays(1).AddSeconds(-1);
+        }
+
+        /// <summary>
+        /// True si el texto guardado del procedimiento en la base no es el del script (sin contar espacios al inicio y
+        /// al final).
+        /// </summary>
+        public static bool StoredProcedureRequiresUpdate(string Name, string Text, string ConnectionString)
+        {
+            using (System.Data.SqlClient.SqlConnection connection = new System.Data.SqlClient.SqlConnection(ConnectionString))
+            using (System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand("SELECT OBJECT_DEFINITION(OBJECT_ID(@Name))", connection))
+            {
+                command.Parameters.AddWithValue("@Name", Name);
+                connection.Open();
+                object stored = command.ExecuteScalar();
+                return stored == null || stored == DBNull.Value || stored.ToString().Trim() != Text.Trim();
+            }
+        }
+
+        /// <summary>
         /// Fecha y hora actuales del equipo.
         /// </summary>
         public static DateTime GetDateTimeNow()

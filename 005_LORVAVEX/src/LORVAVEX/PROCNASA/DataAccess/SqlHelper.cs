@@ -26,6 +26,20 @@ namespace LORVAVEX.PROCNASA.DataAccess
         }
 
         /// <summary>
+        /// True si el procedimiento almacenado existe en la base del sistema (GLOBAL.CONFIG).
+        /// </summary>
+        public static bool StoreProcedureExists(string Name)
+        {
+            using (SqlConnection connection = new SqlConnection(GLOBAL.CONFIG.SystemConnectionString))
+            using (SqlCommand command = new SqlCommand("SELECT COUNT(*) FROM sys.procedures WHERE name = @Name", connection))
+            {
+                command.Parameters.AddWithValue("@Name", Name);
+                connection.Open();
+                return Convert.ToInt32(command.ExecuteScalar()) > 0;
+            }
+        }
+
+        /// <summary>
         /// Ejecuta la consulta y devuelve su primer conjunto de resultados.
         /// </summary>
         public static DataTable ExecuteDatatable(string Query, string ConnectionString, int TimeOut = 30)

@@ -22,13 +22,14 @@ namespace SATProcessCore.BusinessLayer.DownloadCenter
         public CLS_DownloadCenterTemplateFields_Info GetEntityObjectByIdDocumentoProgramado(int IdDocumentoProgramado)
         {
             return CLS_DownloadCenterData.ReadOne(ConnectionString,
-                "SELECT IdDocumentoProgramado, FechaInicial, FechaFinal, TipoComprobante FROM dbDownloadCenterTemplateFields WHERE IdDocumentoProgramado = @Id",
+                "SELECT IdDocumentoProgramado, FechaInicial, FechaFinal, TipoComprobante, MetodoDescarga FROM dbDownloadCenterTemplateFields WHERE IdDocumentoProgramado = @Id",
                 IdDocumentoProgramado, reader => new CLS_DownloadCenterTemplateFields_Info
                 {
                     IdDocumentoProgramado = Convert.ToInt32(reader["IdDocumentoProgramado"]),
                     FechaInicial = reader["FechaInicial"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(reader["FechaInicial"]),
                     FechaFinal = reader["FechaFinal"] is DBNull ? DateTime.MinValue : Convert.ToDateTime(reader["FechaFinal"]),
-                    TipoComprobante = reader["TipoComprobante"] as string
+                    TipoComprobante = reader["TipoComprobante"] as string,
+                    MetodoDescarga = reader["MetodoDescarga"] is DBNull ? 0 : (EntityObjects.Enums.DownloadCenter.eDownloadBy)Convert.ToInt32(reader["MetodoDescarga"])
                 });
         }
     }

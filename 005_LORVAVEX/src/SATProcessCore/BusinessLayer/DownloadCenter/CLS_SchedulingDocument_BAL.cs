@@ -35,6 +35,63 @@ namespace SATProcessCore.BusinessLayer.DownloadCenter
         }
 
         /// <summary>
+        /// Cambia el estatus y, si se pide, el de descarga y el de verificación (la tabla no guarda estatus de
+        /// preinscripción).
+        /// </summary>
+        public void UpdateStatus(int Id, eStatus Status, bool updateStatusDownload, bool updateStatusVerification, bool updateStatusPregistration)
+        {
+            UpdateStatus(Id, Status);
+            if (updateStatusDownload)
+                Execute("UPDATE dbSchedulingDocument SET DownloadStatus = @Value WHERE Id = @Id", Id, (int)Status);
+            if (updateStatusVerification)
+                Execute("UPDATE dbSchedulingDocument SET VerificationStatus = @Value WHERE Id = @Id", Id, (int)Status);
+        }
+
+        /// <summary>
+        /// Guarda si ya se avisó el resultado del documento.
+        /// </summary>
+        public void UpdateSentField(CLS_SchedulingDocument_Info Document, bool Sent)
+        {
+            Execute("UPDATE dbSchedulingDocument SET Sent = @Value WHERE Id = @Id", Document.Id, Sent);
+            Document.Sent = Sent;
+        }
+
+        /// <summary>
+        /// Deja el documento y sus empresas con error de descarga y el mensaje como resultado (el llamador lo guarda).
+        /// </summary>
+        public void HandleDownloadCenterTemplateFieldsError(CLS_SchedulingDocument_Info Document, string Message)
+        {
+            Document.Status = Document.DownloadStatus = Document.VerificationStatus = eStatus.DOWNLOAD_ERROR;
+            Document.Information = Document.Result = Message;
+            foreach (CLS_SchedulingCompanies_Info company in Document.Companies ?? new List<CLS_SchedulingCompanies_Info>())
+            {
+                company.Status = company.DownloadStatus = company.VerificationStatus = eStatus.DOWNLOAD_ERROR;
+                company.Information = company.Result = Message;
+            }
+        }
+
+        /// <summary>
+        /// El documento con ese Id (sin sus empresas); null si no existe.
+        /// </summary>
+        public CLS_SchedulingDocument_Info GetById(int Id)
+        {
+            List<CLS_SchedulingDocument_Info> list = Read("Id = @Id", new SqlParameter("@Id", Id));
+            return list.Count > 0 ? list[0] : null;
+        }
+
+        private void Execute(string Sql, int Id, object Value)
+        {
+            using (SqlConnection connection = new SqlConnection(CLS_DownloadCenterData.Resolve(ConnectionString)))
+            using (SqlCommand command = new SqlCommand(Sql, connection))
+            {
+                command.Parameters.AddWithValue("@Id", Id);
+                command.Parameters.AddWithValue("@Value", Value);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
         /// Documentos con ejecución en el periodo, del más antiguo al más nuevo (sin sus empresas).
         /// </summary>
         public List<CLS_SchedulingDocument_Info> GetByExecutionDate(DateTime StartDate, DateTime EndDate)

@@ -1,4 +1,6 @@
 using LORVAVEX.MINETRA.CoreFoundation.Common.BusinessLayer;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.ConstantsObjects.DownloadCenter;
+using SATDownloaderCore.Global.Struct;
 using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.Enums.DownloadCenter;
 using System;
@@ -30,6 +32,51 @@ namespace SATProcessCore.BusinessLayer.DownloadCenter
             List<CLS_SchedulingDocument_Info> documents = SchedulingDocument.GetByExecutionDate(StartDate, EndDate);
             documents.ForEach(x => x.Companies = SchedulingCompanies.GetBySchedulingDocument(x.Id));
             return documents;
+        }
+
+        /// <summary>
+        /// Documentos de verificación de cancelados (clave CD_CANCELADOS) con ejecución en el periodo, con sus empresas.
+        /// </summary>
+        public List<CLS_SchedulingDocument_Info> GetSchedulingDocumentsVerificationCancellations(DateTime StartDate, DateTime EndDate)
+        {
+            return GetSchedulingDocuments(StartDate, EndDate).FindAll(x => x.DocumentKey == CLS_DocumentKeys.CD_CANCELADOS);
+        }
+
+        /// <summary>
+        /// El documento con sus empresas; null si no existe.
+        /// </summary>
+        public CLS_SchedulingDocument_Info GetScheduledDocument(int Id)
+        {
+            CLS_SchedulingDocument_Info document = SchedulingDocument.GetById(Id);
+            if (document != null)
+                document.Companies = SchedulingCompanies.GetBySchedulingDocument(document.Id);
+            return document;
+        }
+
+        /// <summary>
+        /// Clave de la programación del documento: la que ya tiene (la comparten las ejecuciones de un recurrente) o,
+        /// si no tiene, su clave de documento con su Id.
+        /// </summary>
+        public string GenerateSchedulingKey(CLS_SchedulingDocument_Info Document)
+        {
+            return string.IsNullOrWhiteSpace(Document.SchedulingKey) ? string.Format("{0}_{1}", Document.DocumentKey, Document.Id) : Document.SchedulingKey;
+        }
+
+        /// <summary>
+        /// Parte el periodo en meses de calendario: el primero desde StartDate y el último hasta EndDate; cada mes
+        /// intermedio del día 1 a las 23:59:59 de su último día.
+        /// </summary>
+        public List<DateRange> GenerateDateRangeByMonth(DateTime StartDate, DateTime EndDate)
+        {
+            List<DateRange> ranges = new List<DateRange>();
+            DateTime start = StartDate;
+            while (start <= EndDate)
+            {
+                DateTime endOfMonth = new DateTime(start.Year, start.Month, 1).AddMonths(1).AddSeconds(-1);
+                ranges.Add(new DateRange(start, endOfMonth < EndDate ? endOfMonth : EndDate));
+                start = endOfMonth.AddSeconds(1);
+            }
+            return ranges;
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using ConnectorSATCore.EntityObjects;
-using Ionic.Zip;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
@@ -10,19 +9,14 @@ using LORVAVEX.PROCNASA.DataAccess;
 using static LORVAVEX.PROCNASA.GLOBAL;
 using SATDownloaderCore.Global.Struct;
 using SATProcessCore.BusinessLayer.DownloadCenter;
-using SATProcessCore.BusinessLayer.DownloadCenter.DocumentsTypes;
-using SATProcessCore.BusinessLayer.Factory;
 using SATProcessCore.BusinessLayer.Permissions;
-using SATProcessCore.BusinessLayer.SatFiles;
 using SATProcessCore.BusinessLayer.WebScraping;
 using SATProcessCore.BusinessLayer.WebServices;
-using SATProcessCore.DataAccess.DownloadCenter;
-using SATProcessCore.DataAccess.DownloadCenter.DocumentsTypes;
+using SATProcessCore.DataLayer.SATProcess;
 using SATProcessCore.EntityObjects;
 using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.Enums;
 using SATProcessCore.EntityObjects.Enums.DownloadCenter;
-using SATProcessCore.EntityObjects.Miscellaneous;
 using SATProcessCore.EntityObjects.Permissions;
 using SATProcessCore.EntityObjects.SATWSProcess;
 using SATProcessCore.Global;
@@ -37,15 +31,11 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using static ConnectorSATCore.EntityObjects.Enumeradores;
-using static ConnectorSATCore.EntityObjects.SATWSProcess.CLS_SolicitudSAT_Info;
-using static LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess.CLS_RespuestaSolicitud_Info;
 using static LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess.CLS_SolicitudUsuario_Info;
 using static LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess.CLS_SolicitudUsuario_Info.Tipo_Comprobante;
 using static SATProcessCore.EntityObjects.Enums.SolicitudSAT;
 using static SATProcessCore.EntityObjects.SATWSProcess.CLS_SatCfdiDiarioInfo;
 using static ServerZeroCore.Global.Enumeradores;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.CFDI.CFDI4;
-using MinetraFramework;
 using Funciones = SATProcessCore.Global.Funciones;
 
 namespace SATProcessCore.BusinessLayer.SATProcess
@@ -166,7 +156,7 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                     // The filter rebuilds, from the metadata result, only the rows whose UUID was
                     // updated, for example "UUID = 'a' OR UUID = 'b'".
                     DataTable dataTable = UUIDCancelados.Select(string.Join(" OR ", listUuidCanceledMetadata.Select(x => "UUID = '" + x + "'"))).CopyToDataTable();
-                    CLS_BitacoraCanceladosSAT_BAL bitacoraCanceladosSAT_BAL = new CLS_BitacoraCanceladosSAT_BAL("");
+                    CLS_BitacoraCanceladosSAT_DAL bitacoraCanceladosSAT_BAL = new CLS_BitacoraCanceladosSAT_DAL("");
                     bitacoraCanceladosSAT_BAL.InsertFromMetadata(dataTable, ConnectionString, scheduledDocumentId);
                 }
             }
@@ -256,7 +246,7 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                     // This is guarded by Any because CopyToDataTable throws on an empty selection.
                     // The logged rows come from the web service data, not from the database.
                     DataTable dataTable = MetadataCanceledWS.Select(string.Join(" OR ", listUuidCanceledMetadata.Select(x => "UUID = '" + x + "'"))).CopyToDataTable();
-                    CLS_BitacoraCanceladosSAT_BAL bitacoraCanceladosSAT_BAL = new CLS_BitacoraCanceladosSAT_BAL("");
+                    CLS_BitacoraCanceladosSAT_DAL bitacoraCanceladosSAT_BAL = new CLS_BitacoraCanceladosSAT_DAL("");
                     bitacoraCanceladosSAT_BAL.InsertFromMetadata(dataTable, ConnectionString, scheduledDocumentId);
                 }
             }

@@ -2,6 +2,7 @@ using LORVAVEX.PROCNASA;
 using SATProcessCore.BusinessLayer.DownloadCenter;
 using SATProcessCore.BusinessLayer.Permissions;
 using SATProcessCore.BusinessLayer.SATProcess;
+using SATProcessCore.DataLayer.SATProcess;
 using SATProcessCore.EntityObjects.CLS_Notificacion;
 using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.SATProcess;
@@ -68,7 +69,7 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
             // 3. Repite la operación sobre ese usuario para cada empresa
             foreach (EntityObjects.Permissions.Project project in projectPermissionInfo.Projects)
             {
-                var service = new CLS_BitacoraCanceladosSAT_BAL(project.EbookConnectionString);
+                var service = new CLS_BitacoraCanceladosSAT_DAL(project.EbookConnectionString);
                 List<CLS_BitacoraCanceladosSAT_Info> newCanceledCFDIs = service.GetNewCancelations(scheduledDocumentId);
 
                 if (newCanceledCFDIs == null || !newCanceledCFDIs.Any())
@@ -93,7 +94,7 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                 List<CLS_UUIDCancelado_Info> serviceResults = new List<CLS_UUIDCancelado_Info>();
                 foreach (CLS_BitacoraCanceladosSAT_Info item in newCanceledCFDIs)
                 {
-                    CLS_UUIDCancelado_Info result = new CLS_UUIDCancelado_Info()
+                    CLS_UUIDCancelado_Info uuidCancelado = new CLS_UUIDCancelado_Info()
                     {
                         UUID = item.UUID,
                         RFCEmisor = item.RFCEmisor,
@@ -102,7 +103,7 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                         FechaCancelacion = item.FechaCancelacion,
                         Total = item.Total
                     };
-                    serviceResults.Add(result);
+                    serviceResults.Add(uuidCancelado);
                 }
 
                 // Procesar resultados
@@ -174,7 +175,7 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                 // had nothing new.
                 foreach( EntityObjects.Permissions.Project project in projectPermissionInfo.Projects)
                 {
-                    CLS_BitacoraCanceladosSAT_BAL service = new CLS_BitacoraCanceladosSAT_BAL(project.EbookConnectionString);
+                    CLS_BitacoraCanceladosSAT_DAL service = new CLS_BitacoraCanceladosSAT_DAL(project.EbookConnectionString);
                     service.MarkAsSent(scheduledDocumentId);
                 }
             }

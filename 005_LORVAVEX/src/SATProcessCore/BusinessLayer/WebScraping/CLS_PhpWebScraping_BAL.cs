@@ -6,7 +6,7 @@ namespace SATProcessCore.BusinessLayer.WebScraping
     using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess;
     using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess;
     using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
-    using LORVAVEX.EVRERA.GLOBAL;
+    using LORVAVEX.PROCNASA;
     using SATDownloaderCore.Classes;
     using SATDownloaderCore.Entities;
     using SATDownloaderCore.Entities.Enums;
@@ -15,6 +15,7 @@ namespace SATProcessCore.BusinessLayer.WebScraping
     using SATProcessCore.BusinessLayer.Permissions;
     using SATProcessCore.BusinessLayer.SATProcess;
     using SATProcessCore.BusinessLayer.SATWSProcess;
+    using SATProcessCore.DataLayer.SATProcess;
     using SATProcessCore.EntityObjects;
     using SATProcessCore.EntityObjects.Enums;
     using SATProcessCore.EntityObjects.Historics;
@@ -30,6 +31,7 @@ namespace SATProcessCore.BusinessLayer.WebScraping
     using System.Threading;
     using System.Xml;
     using static SATProcessCore.EntityObjects.Enums.SolicitudSAT;
+    using Funciones = SATProcessCore.Global.Funciones;
 
     public class CLS_PhpWebScraping_BAL
     {
@@ -451,7 +453,7 @@ namespace SATProcessCore.BusinessLayer.WebScraping
                                 // the download.
                                 try
                                 {
-                                    CLS_BitacoraCanceladosSAT_BAL bitacoraCancelados = new CLS_BitacoraCanceladosSAT_BAL(ConnectionString);
+                                    CLS_BitacoraCanceladosSAT_DAL bitacoraCancelados = new CLS_BitacoraCanceladosSAT_DAL(ConnectionString);
 
                                     bitacoraCancelados.InsertFromMetadata(canceledInvoices, ConnectionString, scheduledDocumentId);
                                 }
@@ -1615,7 +1617,7 @@ namespace SATProcessCore.BusinessLayer.WebScraping
                 {
                     FechaInicial = startDate,
                     FechaFinal = endDate,
-                    TipoComprobante = invoiceType == InvoiceType.Emited ? CLS_SolicitudUsuario_Info.Tipo_Comprobante.Emitido : CLS_SolicitudUsuario_Info.Tipo_Comprobante.Recibido,
+                    TipoComprobante = (InvoiceType)(invoiceType == InvoiceType.Emited ? CLS_SolicitudUsuario_Info.Tipo_Comprobante.Emitido : CLS_SolicitudUsuario_Info.Tipo_Comprobante.Recibido),
                     ByWebScraping = true,
                     DownloadMethod = GlobalEnums.DownloadMethod.WebScraping,
                     DownloadType = GlobalEnums.DownloadType.DateRange

@@ -3,7 +3,7 @@ using LORVAVEX.PROCNASA.DataAccess;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
 using SATProcessCore.EntityObjects.SATProcess;
-using SATProcessCore.EntityObjects.Enums.SolicitudSAT;
+using static SATProcessCore.EntityObjects.Enums.SolicitudSAT;
 using SATProcessCore.Global;
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace SATProcessCore.DataLayer.SATProcess
 		{
 			//configure connection_string
 			ConnectionString = string.IsNullOrWhiteSpace(connectionString) ?
-				PROCNASA.GLOBAL.CONFIG.SystemConnectionString :
+				LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString :
 				connectionString;
 
 			//creating MASTER data access layer object
@@ -442,7 +442,7 @@ namespace SATProcessCore.DataLayer.SATProcess
                             {
                                 comm.CommandType = CommandType.StoredProcedure;
                                 comm.CommandTimeout = 30;
-                                comm.Parameters.AddWithValue("@user", PROCNASA.GLOBAL.gUsuario.Iniciales);
+                                comm.Parameters.AddWithValue("@user", LORVAVEX.PROCNASA.GLOBAL.gUsuario.Iniciales);
                                 comm.Parameters.AddWithValue("@RFCEmisor", imetadata_info.RfcEmisor);
                                 comm.Parameters.AddWithValue("@RazonSocialEmisor", imetadata_info.NombreEmisor);
                                 comm.Parameters.AddWithValue("@RFCReceptor", imetadata_info.RfcReceptor);
@@ -497,7 +497,7 @@ namespace SATProcessCore.DataLayer.SATProcess
                         {
                             comm.CommandType = CommandType.StoredProcedure;
                             comm.CommandTimeout = 60;
-                            comm.Parameters.AddWithValue("@user", PROCNASA.GLOBAL.gUsuario.Iniciales);
+                            comm.Parameters.AddWithValue("@user", LORVAVEX.PROCNASA.GLOBAL.gUsuario.Iniciales);
                             comm.Parameters.AddWithValue("@RFCEmisor", rowData["RFCEmisor"].ToString());
                             comm.Parameters.AddWithValue("@RazonSocialEmisor", rowData["NombreEmisor"].ToString());
                             comm.Parameters.AddWithValue("@RFCReceptor", rowData["RfcReceptor"].ToString());

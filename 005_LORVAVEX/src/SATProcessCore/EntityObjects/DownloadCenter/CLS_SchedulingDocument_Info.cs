@@ -75,6 +75,8 @@ namespace SATProcessCore.EntityObjects.DownloadCenter
         public DateTime FechaInicial { get; set; }
         public DateTime FechaFinal { get; set; }
         public string TipoComprobante { get; set; }
+        /// <summary>Método de descarga (verificación de cancelados): servicio web, web scraping o ambos.</summary>
+        public Enums.DownloadCenter.eDownloadBy MetodoDescarga { get; set; }
     }
 
     /// <summary>

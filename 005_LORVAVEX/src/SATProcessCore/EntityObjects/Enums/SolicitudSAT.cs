@@ -42,7 +42,9 @@ namespace SATProcessCore.EntityObjects.Enums
             Emited = 0,
             Received = 1,
             Emitidos = Emited,
-            Recibidos = Received
+            Recibidos = Received,
+            EMITIDA = Emited,
+            RECIBIDA = Received
         }
     }
 }

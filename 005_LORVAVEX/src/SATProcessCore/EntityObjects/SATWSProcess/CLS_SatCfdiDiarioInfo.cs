@@ -20,5 +20,15 @@ namespace SATProcessCore.EntityObjects.SATWSProcess
         public DateTime Fecha { get; set; }
         public Tipo TipoComprobante { get; set; }
         public int Cantidad { get; set; }
+        /// <summary>Algún momento del día tuvo más de 500 comprobantes (el portal parte la consulta).</summary>
+        public bool MasQuinientos { get; set; }
+        public MetodoVerificacion VerificadoCon { get; set; }
+
+        /// <summary>Cómo se verificó la cantidad del día.</summary>
+        public enum MetodoVerificacion
+        {
+            WebService = 0,
+            WebScraping = 1
+        }
     }
 }

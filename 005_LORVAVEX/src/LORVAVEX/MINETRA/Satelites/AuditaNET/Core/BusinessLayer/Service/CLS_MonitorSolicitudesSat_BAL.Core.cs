@@ -34,6 +34,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private CancellationTokenSource MonitoringTokenSource;
         private Task _Dispatcher;
         private readonly List<Task> _RunningJobs = new List<Task>();
+        private bool _bCheckingCancelados;
+        private readonly int TiempoEspera = SATProcessCore.Properties.Settings.Default.CanceledVerificationStartWait;
         #endregion
 
         #region Constructor
@@ -57,6 +59,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             MonitoringTokenSource = new CancellationTokenSource();
 
             CLS_ServiceSettings.ServiceStartDate = Funciones.GetDateTimeNow();
+            CLS_ServiceSettings.SourcePermissions = (CLS_ProjectPermissionFactory_BAL.eSourceData)ConfigurationInfo.SourceData;
+            CLS_ServiceSettings.ServiceUserInitials = ConfigurationInfo.MinetraUserInitials;
             CLS_ServiceSettings.ProjectsMonitored = GetProjectsMonitored();
             Funciones.Log(string.Format("Monitor iniciado con {0} proyecto(s): {1}", CLS_ServiceSettings.ProjectsMonitored.Count,
                 string.Join(", ", CLS_ServiceSettings.ProjectsMonitored.Keys)), "Monitor");
@@ -124,6 +128,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         /// </summary>
         private void DispatchRound()
         {
+            RunJob(ref _bCheckingCancelados, ExecuteVerificationCancellationsTask);
+        }
+
+        /// <summary>
+        /// Aviso por correo del resultado de la verificación de cancelados del documento (cuando los avisos web están
+        /// apagados); true si salió.
+        /// </summary>
+        private bool TaskNotificationCancellation(SATProcessCore.EntityObjects.DownloadCenter.CLS_SchedulingDocument_Info SchedulingDocument)
+        {
+            return new SATProcessCore.BusinessLayer.CLS_Notification_BAL().SendNotificationCancellation(SchedulingDocument);
         }
 
         /// <summary>

@@ -2,28 +2,17 @@ using Newtonsoft.Json;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
 using LORVAVEX.MINETRA.SAT.Descarga.DLL;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.LogAudita;
-using SATDescargaWS.CLS_GenerarSolicitudWS;
-using SATDescargaWS.CLS_ObtenerDestinoDestinatario;
-using SATDescargaWS.CLS_VerificarSolicitudWS;
 using SATProcessCore.BusinessLayer;
-using SATProcessCore.BusinessLayer.AFIP;
-using SATProcessCore.BusinessLayer.Configuration.Enums.DocumentsTypes;
 using SATProcessCore.BusinessLayer.Configuration.Service;
-using SATProcessCore.BusinessLayer.Connector;
 using SATProcessCore.BusinessLayer.DownloadCenter;
-using SATProcessCore.BusinessLayer.DownloadCenter.DocumentsTypes;
 using SATProcessCore.BusinessLayer.DownloadCenter.Interfaces;
-using SATProcessCore.BusinessLayer.Enums.Process;
 using SATProcessCore.BusinessLayer.Permissions;
 using SATProcessCore.BusinessLayer.SATProcess;
-using SATProcessCore.BusinessLayer.SATProcess.ProcessLogs;
 using SATProcessCore.BusinessLayer.WebProcesses;
 using SATProcessCore.DataLayer;
 using SATProcessCore.DataLayer.Permissions;
 using SATProcessCore.DataLayer.SATProcess;
 using SATProcessCore.EntityObjects;
-using SATProcessCore.EntityObjects.AFIP;
 using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.Enums;
 using SATProcessCore.EntityObjects.Enums.DownloadCenter;
@@ -35,7 +24,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using SATProcessCore.BusinessLayer.Exceptions;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 {

@@ -11,6 +11,7 @@ using System.ServiceProcess;
 using static LogWriter.CLS_LogWriter_BAL;
 using ServerZeroCore.EntityObjects;
 using System.ServiceModel;
+using Funciones = SATProcessCore.Global.Funciones;
 #pragma warning disable S1104
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 {

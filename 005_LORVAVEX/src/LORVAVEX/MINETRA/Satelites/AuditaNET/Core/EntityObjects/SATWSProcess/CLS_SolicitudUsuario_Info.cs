@@ -61,5 +61,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess
         public bool IsScheduled { get; set; }
         public bool IsAHistoric { get; set; }
         public int ScheduledDocumentID { get; set; }
+        /// <summary>Descargada por web scraping del portal (no por el servicio web).</summary>
+        public bool ByWebScraping { get; set; }
+        public SATProcessCore.EntityObjects.Enums.GlobalEnums.DownloadMethod DownloadMethod { get; set; }
+        public SATProcessCore.EntityObjects.Enums.GlobalEnums.DownloadType DownloadType { get; set; }
     }
 }

@@ -1,0 +1,221 @@
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service;
+using LORVAVEX.PROCNASA;
+using LORVAVEX.PROCNASA.BusinessLayer;
+using LORVAVEX.PROCNASA.Classes;
+using LORVAVEX.PROCNASA.DataAccess;
+using SATProcessCore.BusinessLayer.Configuration.Service;
+using SATProcessCore.BusinessLayer.DownloadCenter;
+using SATProcessCore.BusinessLayer.SATProcess;
+using SATProcessCore.DataLayer.SATProcess;
+using SATProcessCore.EntityObjects.Configuration.Service;
+using SATProcessCore.EntityObjects.DownloadCenter;
+using SATProcessCore.EntityObjects.Enums.DownloadCenter;
+using SATProcessCore.EntityObjects.Permissions;
+using SATProcessCore.Properties;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+namespace LORVAVEX.Tests
+{
+    /// <summary>
+    /// La verificación de cancelados de los documentos programados: una sola base (sistema y eBook del proyecto 2 de
+    /// Projects.sys) en el sustituto de SQL Server, el servicio de descarga masiva (stubs/satws), el descargador del
+    /// portal (stubs/php-downloader) y el API de avisos (stubs/webapi), con un portal en una carpeta temporal donde el
+    /// CFDI ...D02 está cancelado.
+    /// </summary>
+    public class VerificacionCanceladosTests : IDisposable
+    {
+        private const string Servidor = "127.0.0.1,14330";
+        private const string Rfc = "EKU9003173C9";
+        private const string Cancelado = "1B2E1A52-4D2C-4F4E-9C0B-0A1E2B3C4D02";
+        private static readonly string Programa = AppDomain.CurrentDomain.BaseDirectory;
+        private static readonly string Avisos = Path.Combine(Programa, "Temp", "WebNotifications.txt");
+        private readonly CLS_Config99 Config = GLOBAL.CONFIG;
+        private readonly List<Process> Sustitutos = new List<Process>();
+        private readonly string Cs;
+        private readonly string Temporal = Path.Combine(Path.GetTempPath(), "cancelados-" + Guid.NewGuid().ToString("N"));
+
+        public VerificacionCanceladosTests()
+        {
+            string sufijo = Guid.NewGuid().ToString("N");
+            Cs = SqlHelper.BuildSQLConnectionString(Servidor, "sa", "sa", "eBookSur" + sufijo);
+            foreach (string sql in new[] { "dbMAESTRA", "gMaestraSAT", "gMetadatosSAT", "gCompania", "BitacoraCanceladosSAT", "dbLogVerificationCancelled", "dbSchedulingDocument" })
+                SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(Programa, "sql", sql + ".sql")), Cs);
+            GLOBAL.CONFIG = new CLS_Config99("Lorvavex", Programa) { SystemConnectionString = Cs };
+            GLOBAL.gUsuario = new CLS_USUARIO { Iniciales = "JPR" };
+            new CLS_BitacoraCanceladosSAT_DAL(Cs).CreateStoredProcedure_SP_INSERTINTO_BITACORACANCELADOS(Cs);
+            PermisosTests.EscribirProjectsSys(Programa, false, sufijo);
+            File.WriteAllText(Path.Combine(Programa, "Permisos.cfg"), "<Permisos><Usuario Iniciales=\"JPR\"><Proyecto Id=\"2\"/></Usuario></Permisos>");
+
+            string fiel = Path.Combine(Raiz, "stubs", "php-downloader", "ejemplo", "fiel");
+            Ejecutar("INSERT INTO SATFiel (NUM_DOC, ArchivoCer, ArchivoKey, ContrasenaFiel) VALUES (1, @Cer, @Key, 'x')",
+                File.ReadAllBytes(Path.Combine(fiel, "certificado.cer")), File.ReadAllBytes(Path.Combine(fiel, "llave.key")));
+            SqlHelper.ExecuteNonQuery("INSERT INTO gCompania (Rfc, RazonSocial) VALUES ('" + Rfc + "', 'EMISOR')", Cs);
+            foreach (string xml in Directory.GetFiles(Path.Combine(Raiz, "stubs", "php-downloader", "portal", Rfc, "emitidos")))
+                SqlHelper.ExecuteNonQuery(string.Format("INSERT INTO gMaestraSAT (UUIDSAT, RFCEmisorSAT, RFCReceptorSAT, FechaFacturacionSAT) VALUES ('{0}', '{1}', 'XAXX010101000', '2024-01-10')",
+                    Path.GetFileNameWithoutExtension(xml), Rfc), Cs);
+
+            // El portal: los XML de stubs/php-downloader/portal y la lista de cancelados.
+            foreach (string archivo in Directory.GetFiles(Path.Combine(Raiz, "stubs", "php-downloader", "portal"), "*.xml", SearchOption.AllDirectories))
+            {
+                string destino = Path.Combine(Temporal, "portal", archivo.Substring(archivo.IndexOf(Rfc)));
+                Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                File.Copy(archivo, destino);
+            }
+            File.WriteAllText(Path.Combine(Temporal, "portal", Rfc, "cancelados.txt"), Cancelado + " 2024-02-01T10:00:00\n");
+            Environment.SetEnvironmentVariable("SAT_PORTAL_DIR", Path.Combine(Temporal, "portal"));
+            Settings.Default["SATDescargaMasivaURL"] = "http://127.0.0.1:" + PuertoLibre();
+            Settings.Default["CanceledVerificationSleepTime"] = 200;
+            Settings.Default["CanceledVerificationStartWait"] = 0;
+            Settings.Default["PhpPath"] = "python3";
+            Settings.Default["PhpScript"] = Path.Combine(Raiz, "stubs", "php-downloader", "descarga_cfdi.py");
+        }
+
+        public void Dispose()
+        {
+            foreach (Process p in Sustitutos.Where(x => !x.HasExited))
+                p.Kill();
+            foreach (string archivo in new[] { Path.Combine(Programa, "Projects.sys"), Path.Combine(Programa, "Permisos.cfg"), Avisos, new CLS_Configuration_BAL().FilePath })
+                File.Delete(archivo);
+            Environment.SetEnvironmentVariable("SAT_PORTAL_DIR", null);
+            GLOBAL.CONFIG = Config;
+            GLOBAL.gUsuario = null;
+        }
+
+        private static string Raiz
+        {
+            get
+            {
+                string raiz = Programa;
+                while (!File.Exists(Path.Combine(raiz, "Enterprise.sln")))
+                    raiz = Path.GetDirectoryName(raiz.TrimEnd('/', '\\'));
+                return raiz;
+            }
+        }
+
+        private static int PuertoLibre()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int puerto = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return puerto;
+        }
+
+        /// <summary>
+        /// Arranca el sustituto (python3 stubs/...) y espera a que abra su puerto.
+        /// </summary>
+        private void Sustituto(string script, int puerto, string argumentos)
+        {
+            Sustitutos.Add(Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" --port {1} {2}", Path.Combine(Raiz, "stubs", script), puerto, argumentos))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            }));
+            Assert.True(EsperarQue(() => { try { new TcpClient("127.0.0.1", puerto).Close(); return true; } catch (SocketException) { return false; } }));
+        }
+
+        private void ServicioDescargaMasiva()
+        {
+            Sustituto(Path.Combine("satws", "satws_server.py"), new Uri((string)Settings.Default["SATDescargaMasivaURL"]).Port,
+                "--en-proceso 0 --portal \"" + Path.Combine(Temporal, "portal") + "\"");
+        }
+
+        private static bool EsperarQue(Func<bool> condicion)
+        {
+            for (int i = 0; i < 600 && !condicion(); i++)
+                Thread.Sleep(100);
+            return condicion();
+        }
+
+        private void Ejecutar(string sql, params object[] valores)
+        {
+            using (var conexion = new System.Data.SqlClient.SqlConnection(Cs))
+            using (var comando = new System.Data.SqlClient.SqlCommand(sql, conexion))
+            {
+                comando.Parameters.AddWithValue("@Cer", valores.Length > 0 ? valores[0] : DBNull.Value);
+                comando.Parameters.AddWithValue("@Key", valores.Length > 1 ? valores[1] : DBNull.Value);
+                conexion.Open();
+                comando.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Documento de verificación de cancelados de enero de 2024 (emitidos) para la empresa del proyecto 2.
+        /// </summary>
+        private CLS_SchedulingDocument_Info Documento(eDownloadBy metodo, DateTime ejecucion)
+        {
+            var documento = new CLS_SchedulingDocument_Info
+            {
+                DocumentKey = "CD_CANCELADOS",
+                SchedulingKey = "CANC-" + Guid.NewGuid().ToString("N"),
+                ExecutionDate = ejecucion,
+                Companies = new List<CLS_SchedulingCompanies_Info> { new CLS_SchedulingCompanies_Info { CompanyId = 2, Rfc = Rfc } }
+            };
+            new CLS_StandardSchedulingDocument(new CLS_SchedulingDocument_BAL(), new CLS_SchedulingCompanies_BAL(), "").SaveSchedulingDocument(documento);
+            SqlHelper.ExecuteNonQuery(string.Format("INSERT INTO dbDownloadCenterTemplateFields (IdDocumentoProgramado, FechaInicial, FechaFinal, TipoComprobante, MetodoDescarga) VALUES ({0}, '2024-01-01', '2024-01-31 23:59:59', '0', {1})",
+                documento.Id, (int)metodo), Cs);
+            return documento;
+        }
+
+        private int Valor(string sql)
+        {
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(sql, Cs));
+        }
+
+        private CLS_MonitorSolicitudesSat_BAL Monitor()
+        {
+            new CLS_Configuration_BAL().SaveToFile(new CLS_Configuration_Info { InstallationPath = Programa, MinetraUserInitials = "JPR", SourceData = 0 }, null);
+            var monitor = new CLS_MonitorSolicitudesSat_BAL { pathinstaltionService = Programa };
+            monitor.Start();
+            return monitor;
+        }
+
+        [Fact]
+        public void DocumentoProgramado_ServicioWeb_MarcaCanceladosRegistraBitacoraYAvisaAlApiWeb()
+        {
+            ServicioDescargaMasiva();
+            int puertoApi = PuertoLibre();
+            string pedidos = Path.Combine(Temporal, "pedidos");
+            Sustituto(Path.Combine("webapi", "webapi_server.py"), puertoApi, "--store \"" + pedidos + "\"");
+            Directory.CreateDirectory(Path.GetDirectoryName(Avisos));
+            File.WriteAllText(Avisos, string.Format("[APIURL=http://127.0.0.1:{0}/api/notificaciones][Active=true][NotificationProjectID=7][NotificationID=CANCELADOS]", puertoApi));
+            CLS_SchedulingDocument_Info documento = Documento(eDownloadBy.WebService, DateTime.Now.AddSeconds(-2));
+
+            CLS_MonitorSolicitudesSat_BAL monitor = Monitor();
+            try
+            {
+                Assert.True(EsperarQue(() => Valor("SELECT Sent FROM dbSchedulingDocument WHERE Id = " + documento.Id) == 1));
+            }
+            finally
+            {
+                monitor.Stop();
+            }
+
+            Assert.Equal((int)eStatus.FINISHED, Valor("SELECT Status FROM dbSchedulingDocument WHERE Id = " + documento.Id));
+            Assert.Equal(100, Valor("SELECT ProgressPorcentage FROM dbSchedulingDocument WHERE Id = " + documento.Id));
+            Assert.Equal(Cancelado, SqlHelper.ExecuteScalar("SELECT UUIDSAT FROM gMaestraSAT WHERE CanceladoSAT = 1", Cs));
+            Assert.Equal(new DateTime(2024, 2, 1, 10, 0, 0), Convert.ToDateTime(SqlHelper.ExecuteScalar("SELECT FechaCancelacionSAT FROM gMaestraSAT WHERE CanceladoSAT = 1", Cs)));
+            // La bitácora de cancelados guarda el CFDI con el documento y ya avisado.
+            DataTable bitacora = SqlHelper.ExecuteDatatable("SELECT UUID, SchedulingDocumentId, Sent FROM BitacoraCanceladosSAT", Cs);
+            Assert.Equal(new object[] { Cancelado, documento.Id, true }, new object[] { bitacora.Rows[0]["UUID"], Convert.ToInt32(bitacora.Rows[0]["SchedulingDocumentId"]), Convert.ToBoolean(bitacora.Rows[0]["Sent"]) });
+            Assert.Equal(1, bitacora.Rows.Count);
+            Assert.Contains("Finalizando verificaciones de cancelados", SqlHelper.ExecuteDatatable("SELECT Step FROM dbLogVerificationCancelled WHERE SchedulingDocumentId = " + documento.Id, Cs)
+                .Rows.Cast<DataRow>().Select(x => (string)x["Step"]));
+            Assert.Equal(1, Valor("SELECT COUNT(*) FROM dbBitacora WHERE Clave = 'VerificacionCanceladosAuto'"));
+            // El aviso llegó al API con el resumen: un cancelado.
+            string aviso = File.ReadAllText(Assert.Single(Directory.GetFiles(pedidos)));
+            Assert.Contains("\"Code\": \"CANCELADOS\"", aviso);
+            Assert.Contains("\"ProjectId\": 7", aviso);
+            Assert.Contains("\"Code\": \"cantidad\",\n    \"Value\": \"1\"", aviso);
+        }
+    }
+}
