@@ -39,6 +39,7 @@ namespace LORVAVEX.Tests
         private static readonly string Programa = AppDomain.CurrentDomain.BaseDirectory;
         private static readonly string Avisos = Path.Combine(Programa, "Temp", "WebNotifications.txt");
         private readonly CLS_Config99 Config = GLOBAL.CONFIG;
+        private readonly object Url = Settings.Default["SATDescargaMasivaURL"];
         private readonly List<Process> Sustitutos = new List<Process>();
         private readonly string Cs;
         private readonly string Temporal = Path.Combine(Path.GetTempPath(), "cancelados-" + Guid.NewGuid().ToString("N"));
@@ -86,6 +87,7 @@ namespace LORVAVEX.Tests
             foreach (string archivo in new[] { Path.Combine(Programa, "Projects.sys"), Path.Combine(Programa, "Permisos.cfg"), Avisos, new CLS_Configuration_BAL().FilePath })
                 File.Delete(archivo);
             Environment.SetEnvironmentVariable("SAT_PORTAL_DIR", null);
+            Settings.Default["SATDescargaMasivaURL"] = Url;
             GLOBAL.CONFIG = Config;
             GLOBAL.gUsuario = null;
         }

@@ -62,6 +62,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             CLS_ServiceSettings.SourcePermissions = (CLS_ProjectPermissionFactory_BAL.eSourceData)ConfigurationInfo.SourceData;
             CLS_ServiceSettings.ServiceUserInitials = ConfigurationInfo.MinetraUserInitials;
             CLS_ServiceSettings.ProjectsMonitored = GetProjectsMonitored();
+            CLS_PerformAction.UserExecute = LORVAVEX.PROCNASA.GLOBAL.gUsuario;
             Funciones.Log(string.Format("Monitor iniciado con {0} proyecto(s): {1}", CLS_ServiceSettings.ProjectsMonitored.Count,
                 string.Join(", ", CLS_ServiceSettings.ProjectsMonitored.Keys)), "Monitor");
 
@@ -128,6 +129,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         /// </summary>
         private void DispatchRound()
         {
+            RunJob(ref _bProcessUserRequests, ProcessUserRequest);
+            RunJob(ref _bCheckIntegrity, CheckIntegrityOfUserRequests);
+            RunJob(ref _bDownloadDocuments, DownloadDocumentsTask);
             RunJob(ref _bCheckingCancelados, ExecuteVerificationCancellationsTask);
         }
 
