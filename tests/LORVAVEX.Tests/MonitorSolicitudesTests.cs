@@ -69,6 +69,7 @@ namespace LORVAVEX.Tests
             GeneralProperties.SocketServer = Sockets;
             Settings.Default["RequestMonitorSleepTime"] = 200;
             Settings.Default["IntegritySleepTime"] = 200;
+            Settings.Default["CanceledVerificationSleepTime"] = 200;
         }
 
         public void Dispose()

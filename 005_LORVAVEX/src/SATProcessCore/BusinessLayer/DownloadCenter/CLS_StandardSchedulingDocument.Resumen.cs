@@ -13,19 +13,11 @@ using System.Threading.Tasks;
 namespace SATProcessCore.BusinessLayer.DownloadCenter
 {
     /// <summary>
-    /// Lo que usa el resumen de los documentos programados del monitor: lectura de un documento y del que lo
-    /// reprograma, avisos de la reprogramación y de la verificación, y la exportación al servicio web.
+    /// Lo que usa el resumen de los documentos programados del monitor: lectura del documento que reprograma a otro,
+    /// avisos de la reprogramación y de la verificación, y la exportación al servicio web.
     /// </summary>
     public partial class CLS_StandardSchedulingDocument
     {
-        /// <summary>
-        /// El documento con sus empresas; null si no existe.
-        /// </summary>
-        public CLS_SchedulingDocument_Info GetScheduledDocument(int Id)
-        {
-            return WithCompanies(SchedulingDocument.GetById(Id));
-        }
-
         /// <summary>
         /// El documento que reprograma al del Id (su RescheduledDocumentId es ese Id), con sus empresas; null si no
         /// lo reprograma ninguno.
@@ -104,8 +96,7 @@ namespace SATProcessCore.BusinessLayer.DownloadCenter
         {
             if (!new CLS_Notifications_BAL().Send(Subject, Body))
                 return false;
-            Document.Sent = true;
-            SchedulingDocument.Save(Document);
+            SchedulingDocument.UpdateSentField(Document, true);
             return true;
         }
 
