@@ -3,7 +3,9 @@
 
 Escucha HTTP en 127.0.0.1 y guarda cada pedido que recibe (POST con cuerpo JSON) como un archivo
 <carpeta>/<NNNN>.json con {"Ruta", "Cuerpo"}; contesta {"Status": 1, "Message": ...} (PerformStatus.Success)
-si el cuerpo es JSON con "ProjectId" y "Code" (un aviso), o 400 con {"Status": 2, "Message": ...} si no.
+si el cuerpo es JSON con "ProjectId" y "Code" (un aviso) o, en la ruta de exportación /api/ScheduledDocuments, con
+"Document" y su "Id" (un documento programado con errores y los campos de su plantilla), o 400 con
+{"Status": 2, "Message": ...} si no.
 
     python3 stubs/webapi/webapi_server.py --port 8097 --store DIR
 """
@@ -11,6 +13,7 @@ import argparse, json, os, threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 LOCK = threading.Lock()
+EXPORTACION = "/api/scheduleddocuments"
 OPTS = None
 
 
@@ -19,7 +22,10 @@ class Handler(BaseHTTPRequestHandler):
         cuerpo = self.rfile.read(int(self.headers.get("Content-Length") or 0)).decode("utf-8")
         try:
             pedido = json.loads(cuerpo)
-            valido = isinstance(pedido, dict) and "ProjectId" in pedido and "Code" in pedido
+            if self.path.rstrip("/").lower() == EXPORTACION:
+                valido = isinstance(pedido, dict) and isinstance(pedido.get("Document"), dict) and "Id" in pedido["Document"]
+            else:
+                valido = isinstance(pedido, dict) and "ProjectId" in pedido and "Code" in pedido
         except ValueError:
             valido = False
         if valido:
@@ -31,7 +37,7 @@ class Handler(BaseHTTPRequestHandler):
             print("POST %s guardado %04d" % (self.path, numero), flush=True)
             respuesta, codigo = {"Status": 1, "Message": "Notificación %d recibida" % numero}, 200
         else:
-            respuesta, codigo = {"Status": 2, "Message": "Se esperaba un aviso JSON con ProjectId y Code"}, 400
+            respuesta, codigo = {"Status": 2, "Message": "Se esperaba un aviso JSON con ProjectId y Code (o un Document con Id)"}, 400
         datos = json.dumps(respuesta).encode("utf-8")
         self.send_response(codigo)
         self.send_header("Content-Type", "application/json; charset=utf-8")

@@ -2,6 +2,7 @@ using SATProcessCore.BusinessLayer.Configuration.Service;
 using SATProcessCore.BusinessLayer.Permissions;
 using SATProcessCore.BusinessLayer.Service;
 using SATProcessCore.DataLayer.Permissions;
+using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.Configuration.Service;
 using SATProcessCore.EntityObjects.Permissions;
 using SATProcessCore.Global;
@@ -36,6 +37,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private readonly List<Task> _RunningJobs = new List<Task>();
         private bool _bCheckingCancelados;
         private readonly int TiempoEspera = SATProcessCore.Properties.Settings.Default.CanceledVerificationStartWait;
+        private bool _bCheckRequestsByScheduledDocument;
         #endregion
 
         #region Constructor
@@ -133,6 +135,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             RunJob(ref _bCheckIntegrity, CheckIntegrityOfUserRequests);
             RunJob(ref _bDownloadDocuments, DownloadDocumentsTask);
             RunJob(ref _bCheckingCancelados, ExecuteVerificationCancellationsTask);
+            RunJob(ref _bCheckRequestsByScheduledDocument, VerifyScheduledUserRequests);
         }
 
         /// <summary>
@@ -156,6 +159,40 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             {
                 _RunningJobs.Add(Task.Factory.StartNew(Job, MonitoringTokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default));
             }
+        }
+
+        /// <summary>
+        /// Compara el documento programado como se leyó con como quedó: marca Changed en cada empresa que cambió y
+        /// devuelve si cambió el documento o alguna de sus empresas (solo entonces se guarda).
+        /// </summary>
+        private bool CanSaveTheScheduledDocumentForChanges(CLS_SchedulingDocument_Info OldDocument, CLS_SchedulingDocument_Info CurrentDocument, int ProjectId)
+        {
+            bool changed = OldDocument.Status != CurrentDocument.Status
+                || OldDocument.DownloadStatus != CurrentDocument.DownloadStatus
+                || OldDocument.VerificationStatus != CurrentDocument.VerificationStatus
+                || OldDocument.ProgressPorcentage != CurrentDocument.ProgressPorcentage
+                || OldDocument.Information != CurrentDocument.Information
+                || OldDocument.Result != CurrentDocument.Result;
+
+            foreach (CLS_SchedulingCompanies_Info company in CurrentDocument.Companies)
+            {
+                CLS_SchedulingCompanies_Info old = OldDocument.Companies.Find(x => x.Id == company.Id);
+                company.Changed = old == null
+                    || old.Status != company.Status
+                    || old.DownloadStatus != company.DownloadStatus
+                    || old.VerificationStatus != company.VerificationStatus
+                    || old.ProgressPorcentage != company.ProgressPorcentage
+                    || old.StartDate != company.StartDate
+                    || old.EndDate != company.EndDate
+                    || old.Information != company.Information
+                    || old.Result != company.Result;
+                changed |= company.Changed;
+            }
+
+            if (changed)
+                Funciones.Log(string.Format("Documento programado {0} actualizado desde el proyecto {1}: {2}, {3:0.##} %", CurrentDocument.Id, ProjectId,
+                    CurrentDocument.Status, CurrentDocument.ProgressPorcentage), nameof(VerifyScheduledUserRequests));
+            return changed;
         }
         #endregion
     }
