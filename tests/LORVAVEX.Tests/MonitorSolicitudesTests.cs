@@ -55,7 +55,7 @@ namespace LORVAVEX.Tests
                 Sql(Sistema, File.ReadAllText(Path.Combine(Programa, "sql", script + ".sql")));
             Sql(Sistema, "INSERT INTO dbTABPASS (INICPW, NOMBREPW, PASET) VALUES ('JPR', 'Usuario', 'clave')");
             foreach (int id in new[] { 1, 2 })
-                foreach (string script in new[] { "ebook", "gMaestraSAT", "dbSolicitudSAT", "dbSatCfdiDiario", "dbCuadresDiarios", "dbControlSolicitud" })
+                foreach (string script in new[] { "dbMAESTRA", "SATFiel", "gMaestraSAT", "dbSolicitudSAT", "dbSatCfdiDiario", "dbCuadresDiarios", "dbControlSolicitud" })
                     Sql(Ebook + id, File.ReadAllText(Path.Combine(Programa, "sql", script + ".sql")));
             string fiel = Path.Combine(Programa, "..", "..", "..", "..", "..", "stubs", "php-downloader", "ejemplo", "fiel", "certificado.cer");
             using (var conexion = new System.Data.SqlClient.SqlConnection(Cadena(Ebook + 1)))
