@@ -63,11 +63,25 @@ namespace DevExpress.XtraEditors
             EditValueChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Writes the property's value into the bound member of each binding of that property, also while the editor
+        /// is on a page not yet shown (whose bindings are not active yet).
+        /// </summary>
         protected void WriteBindings(string property)
         {
             foreach (Binding binding in DataBindings)
-                if (binding.PropertyName == property && binding.IsBinding)
-                    binding.WriteValue();
+            {
+                if (binding.PropertyName != property || binding.DataSource == null) continue;
+                PropertyDescriptor member = TypeDescriptor.GetProperties(binding.DataSource)[binding.BindingMemberInfo.BindingField];
+                if (member == null || member.IsReadOnly) continue;
+                object value = GetType().GetProperty(property).GetValue(this);
+                Type type = Nullable.GetUnderlyingType(member.PropertyType) ?? member.PropertyType;
+                if (value == null || value is DBNull)
+                    value = type.IsValueType ? Activator.CreateInstance(type) : null;
+                else if (!type.IsInstanceOfType(value))
+                    value = type == typeof(string) ? Convert.ToString(value) : Convert.ChangeType(value, type);
+                member.SetValue(binding.DataSource, value);
+            }
         }
 
         /// <summary>Places the inner control (and the buttons, if any) over the editor.</summary>

@@ -10,7 +10,7 @@ namespace LORVAVEX.PROCNASA.Controls
     /// </summary>
     public class CTRL_LoadingSplash : UserControl
     {
-        public enum eLoadingType { Progress }
+        public enum eLoadingType { Progress, Bar }
 
         private readonly Control Owner;
         private readonly HorzAlignment Alignment;

@@ -1,6 +1,5 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
-using LORVAVEX.MINETRA.CoreFoundation.Estuder.Bal;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.Base;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service;
@@ -15,7 +14,6 @@ using SATProcessCore.BusinessLayer.Permissions;
 using SATProcessCore.BusinessLayer.Service;
 using SATProcessCore.DataLayer.Permissions;
 using SATProcessCore.EntityObjects.Configuration.Service;
-using SATProcessCore.EntityObjects.Confirm;
 using SATProcessCore.EntityObjects.Permissions;
 using SATProcessCore.Global;
 using SATProcessCore.Properties;

@@ -7,5 +7,7 @@ namespace LORVAVEX.PROCNASA.BackgroundTask
         public string MssgGral { get; set; }
         public string MssgDet { get; set; }
         public string MssgError { get; set; }
+        public string StrValue { get; set; }
+        public object Obj { get; set; }
     }
 }
