@@ -20,13 +20,13 @@ namespace SATProcessWinForm.Tests
 {
     /// <summary>
     /// El asistente del servicio por sus propios manejadores, con el sustituto de SQL Server, el servidor de
-    /// descargas (stubs/downloadserver, 127.0.0.1:8095) y sc (stubs/sc, con su estado en la carpeta de la prueba).
+    /// descargas (stubs/downloadserver, 127.0.0.1:8097) y sc (stubs/sc, con su estado en la carpeta de la prueba).
     /// Trabaja en la carpeta del programa (la de las pruebas): ahí quedan la configuración, Permisos.cfg y Projects.sys.
     /// </summary>
     public class xSPC500010Tests : IDisposable
     {
         private static readonly string Programa = AppDomain.CurrentDomain.BaseDirectory;
-        private static readonly string[] Archivos = { "ServiceConfiguration.xml", "ClientConfiguration.xml", "Permisos.cfg", "Projects.sys", "Lorvavex.sys", "SATProcessService.exe" };
+        private static readonly string[] Archivos = { "ServiceConfiguration.xml", "ClientConfiguration.xml", "Permisos.cfg", "Projects.sys", "Lorvavex.sys" };
         private readonly Entorno entorno = new Entorno();
         private readonly string instalacion;
         private readonly Process descargas;
@@ -40,18 +40,16 @@ namespace SATProcessWinForm.Tests
             Environment.SetEnvironmentVariable("SC_STATE", Path.Combine(entorno.Carpeta, "sc", "services.json"));
             if (!Environment.GetEnvironmentVariable("PATH").Contains(Path.Combine(raiz, "stubs", "sc")))
                 Environment.SetEnvironmentVariable("PATH", Path.Combine(raiz, "stubs", "sc") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-            descargas = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(raiz, "stubs", "downloadserver", "download_server.py") + "\" --port 8095") { UseShellExecute = false, RedirectStandardOutput = true });
-            for (int i = 0; i < 100 && !Abierto(8095); i++) Thread.Sleep(100);
+            descargas = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(raiz, "stubs", "downloadserver", "download_server.py") + "\" --port 8097") { UseShellExecute = false, RedirectStandardOutput = true });
+            for (int i = 0; i < 100 && !Abierto(8097); i++) Thread.Sleep(100);
 
-            // La carpeta del programa: Lorvavex.sys, Projects.sys con el proyecto 1 (su base eBook es nueva) y el
-            // programa del servicio (un guion que espera a que lo detengan).
+            // La carpeta del programa (con SATProcessService.exe): Lorvavex.sys y Projects.sys con el proyecto 1, cuya
+            // base eBook es nueva.
             foreach (string archivo in Archivos) File.Delete(Path.Combine(Programa, archivo));
             File.Copy(Path.Combine(entorno.Carpeta, "Lorvavex.sys"), Path.Combine(Programa, "Lorvavex.sys"));
             var campos = new[] { ("ProjectId", "1"), ("ProjectKey", "P1"), ("ProjectName", "Norte"), ("EbookServer", Entorno.Servidor), ("EbookUser", "sa"),
                 ("EbookPassword", "sa"), ("EbookDatabase", Ebook), ("PasswordServer", Entorno.Servidor), ("PasswordUser", "sa"), ("PasswordPassword", "sa"), ("PasswordDatabase", entorno.Pass) };
             File.WriteAllText(Path.Combine(Programa, "Projects.sys"), new XElement("projects", new XElement("project", campos.Select(c => new XElement(c.Item1, AESHelper.Encrypt(c.Item2))))).ToString());
-            File.WriteAllText(Path.Combine(Programa, "SATProcessService.exe"), "#!/bin/sh\nexec sleep 600\n");
-            Process.Start("chmod", "+x \"" + Path.Combine(Programa, "SATProcessService.exe") + "\"").WaitForExit();
             gUsuario = CLS_USUARIO.GetUsuaurioByInicialesDbPass("JPR");
         }
 
