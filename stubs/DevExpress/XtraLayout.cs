@@ -128,8 +128,11 @@ namespace DevExpress.XtraLayout
                         captions.Add(Tuple.Create(item.Text, new Rectangle(x, y + 3, captionWidth, control.Height), false));
                         left += captionWidth;
                     }
-                    int controlWidth = control is Button ? Math.Min(control.Width, width) : Math.Max(20, x + width - left);
-                    control.SetBounds(left, y, controlWidth, control.Height);
+                    // Buttons keep their own size; the other controls fill the row.
+                    if (control is Button)
+                        control.Location = new Point(left, y);
+                    else
+                        control.SetBounds(left, y, Math.Max(20, x + width - left), control.Height);
                     y += control.Height + RowGap;
                 }
                 else if (item is EmptySpaceItem)

@@ -152,6 +152,13 @@ namespace DevExpress.XtraWizard
             get { return selectedPage; }
             set
             {
+                // Under Mono a page whose handle is not created yet says InvokeRequired = false on any thread
+                // (.NET asks its parent), so a worker thread may get here: the page is changed on the wizard's thread.
+                if (IsHandleCreated && InvokeRequired)
+                {
+                    Invoke(new Action(() => SelectedPage = value));
+                    return;
+                }
                 if (value == selectedPage || value == null) return;
                 if (selectedPage != null && Created)
                 {
