@@ -26,6 +26,11 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
         public string DbSystem { get; private set; }
 
         /// <summary>
+        /// Servidor de la base de datos (llave Server); en la configuración corporativa, el de Minetra Corp.
+        /// </summary>
+        public string DbMinetraServer { get; private set; }
+
+        /// <summary>
         /// Clave del proyecto (llave ProjectCode).
         /// </summary>
         public string ProjectCode { get; private set; }
@@ -105,6 +110,7 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
                 }
 
                 this.DbSystem = GetValue("DbSystem");
+                this.DbMinetraServer = GetValue("Server");
                 this.ProjectCode = GetValue("ProjectCode");
                 this.SystemConnectionString = BuildConnectionString(GetValue("Server"), GetValue("Username"), GetValue("Password"), this.DbSystem);
                 this.PassConnectionString = BuildConnectionString(GetValue("ServerPassword"), GetValue("UsernamePassword"), GetValue("PasswordPassword"), GetValue("DbPassword"));

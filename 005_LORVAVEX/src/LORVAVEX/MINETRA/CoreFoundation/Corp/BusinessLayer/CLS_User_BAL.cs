@@ -1,4 +1,5 @@
 using LORVAVEX.PROCNASA.Classes;
+using System.Data;
 using System.Data.SqlClient;
 using static LORVAVEX.PROCNASA.GLOBAL;
 
@@ -31,6 +32,22 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Corp.BusinessLayer
                     string iniciales = reader["INICPW"] as string;
                     return new CLS_USUARIO { Iniciales = iniciales, Login = iniciales, Password = reader["PASET"] as string };
                 }
+            }
+        }
+
+        /// <summary>
+        /// Usuarios de la base corporativa (tabla dbTABPASS): iniciales (INICPW) y nombre (NOMBREPW), por iniciales.
+        /// </summary>
+        public static DataTable GetAllUsers()
+        {
+            if (string.IsNullOrWhiteSpace(CONFIG_CORP.SystemConnectionString))
+                CONFIG_CORP.Read();
+
+            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT INICPW, NOMBREPW FROM dbTABPASS ORDER BY INICPW", CONFIG_CORP.SystemConnectionString))
+            {
+                DataTable table = new DataTable("dbTABPASS");
+                adapter.Fill(table);
+                return table;
             }
         }
     }
