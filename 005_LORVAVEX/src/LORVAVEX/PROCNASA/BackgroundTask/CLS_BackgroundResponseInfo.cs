@@ -12,5 +12,7 @@ namespace LORVAVEX.PROCNASA.BackgroundTask
         /// <summary>Table that the step hands to the screen (rows to show).</summary>
         public DataTable TableValue { get; set; }
         public bool BoolValue { get; set; }
+        public string StrValue { get; set; }
+        public object Obj { get; set; }
     }
 }
