@@ -46,6 +46,14 @@ namespace DevExpress.XtraEditors
         public object MenuManager { get; set; }
         public object StyleController { get; set; }
 
+        private DevExpress.Utils.SuperToolTip superTip;
+        /// <summary>Tooltip shown while the pointer rests on the editor.</summary>
+        public DevExpress.Utils.SuperToolTip SuperTip
+        {
+            get { return superTip; }
+            set { superTip = value; DevExpress.Utils.SuperToolTip.Attach(this, value); }
+        }
+
         /// <summary>Shows EditValue in the inner control.</summary>
         protected abstract void ShowValue();
 
@@ -106,6 +114,12 @@ namespace DevExpress.XtraEditors
             properties.Owner = this;
             Host(Box);
             Box.TextChanged += (s, e) => TakeValue(Box.Text);
+            Box.KeyPress += (s, e) =>
+            {
+                if (char.IsControl(e.KeyChar)) return;
+                string text = Box.Text.Remove(Box.SelectionStart, Box.SelectionLength).Insert(Box.SelectionStart, e.KeyChar.ToString());
+                e.Handled = !properties.Mask.Accepts(text);
+            };
             Box.DoubleClick += (s, e) => OnDoubleClick(e);
         }
 
@@ -554,6 +568,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
+        public DevExpress.XtraEditors.Mask.MaskProperties Mask { get; } = new DevExpress.XtraEditors.Mask.MaskProperties();
     }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -612,6 +627,7 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         public string NullText { get; set; }
+        public bool PopupSizeable { get; set; }
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
 
         /// <summary>Rows the open list shows before it scrolls.</summary>
@@ -642,7 +658,6 @@ namespace DevExpress.XtraEditors.Repository
 
         /// <summary>How the value is shown while it is edited; a number shows as plain digits.</summary>
         public DevExpress.Utils.FormatInfo EditFormat { get; } = new DevExpress.Utils.FormatInfo();
-        public DevExpress.XtraEditors.Mask.MaskProperties Mask { get; } = new DevExpress.XtraEditors.Mask.MaskProperties();
         /// <summary>Default: EditValueChanged is raised at each change of the value.</summary>
         public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
     }
@@ -662,6 +677,9 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         internal event EventHandler CaptionChanged;
+
+        /// <summary>Where the check box sits; Default, at the left of the caption.</summary>
+        public DevExpress.Utils.HorzAlignment GlyphAlignment { get; set; }
     }
 }
 
@@ -673,5 +691,11 @@ namespace DevExpress.XtraEditors.Mask
     public class MaskProperties
     {
         public MaskType MaskType { get; set; }
+        public string EditMask { get; set; }
+
+        /// <summary>With a RegEx mask, only an empty text or one that EditMask matches whole is accepted.</summary>
+        public bool Accepts(string text) =>
+            MaskType != MaskType.RegEx || string.IsNullOrEmpty(text) || string.IsNullOrEmpty(EditMask)
+            || System.Text.RegularExpressions.Regex.IsMatch(text, "^(?:" + EditMask + ")$");
     }
 }

@@ -255,3 +255,71 @@ namespace DevExpress.XtraEditors.Repository
         public CheckedListBoxItemCollection Items { get; } = new CheckedListBoxItemCollection();
     }
 }
+
+namespace DevExpress.Utils.Menu
+{
+    /// <summary>What an editor's MenuManager is: the control (a ribbon) that gives it its menus.</summary>
+    public interface IDXMenuManager
+    {
+    }
+}
+
+namespace DevExpress.Utils
+{
+    using System.Windows.Forms;
+
+    public abstract class BaseToolTipItem
+    {
+        public string Text { get; set; }
+    }
+
+    public class ToolTipTitleItem : BaseToolTipItem
+    {
+    }
+
+    public class ToolTipItem : BaseToolTipItem
+    {
+    }
+
+    public class ToolTipSeparatorItem : BaseToolTipItem
+    {
+    }
+
+    /// <summary>Tooltip of several items (title, text, separator, ...), shown as their texts one a line.</summary>
+    public class SuperToolTip
+    {
+        private static readonly ToolTip shared = new ToolTip();
+
+        public System.Collections.Generic.List<BaseToolTipItem> Items { get; } = new System.Collections.Generic.List<BaseToolTipItem>();
+
+        public override string ToString() =>
+            string.Join(Environment.NewLine, Items.Select(i => i is ToolTipSeparatorItem ? "" : i.Text).Where(t => t != null));
+
+        /// <summary>Shows the tooltip (its text as it is when the pointer arrives) over the control and its inner controls.</summary>
+        internal static void Attach(Control control, SuperToolTip tip)
+        {
+            foreach (Control target in new[] { control }.Concat(control.Controls.Cast<Control>()))
+            {
+                target.MouseEnter -= ShowTip;
+                if (tip != null) target.MouseEnter += ShowTip;
+            }
+        }
+
+        private static void ShowTip(object sender, EventArgs e)
+        {
+            Control control = (Control)sender;
+            Control edit = control is DevExpress.XtraEditors.BaseEdit ? control : control.Parent;
+            SuperToolTip tip = (edit as DevExpress.XtraEditors.BaseEdit)?.SuperTip;
+            shared.SetToolTip(control, tip?.ToString());
+        }
+    }
+}
+
+namespace DevExpress.XtraLayout
+{
+    /// <summary>Where the layout's customization window opened at design time; no effect at run time.</summary>
+    public class OptionsCustomizationForm
+    {
+        public System.Drawing.Rectangle DesignTimeCustomizationFormPositionAndSize { get; set; }
+    }
+}

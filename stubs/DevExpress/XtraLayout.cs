@@ -50,6 +50,8 @@ namespace DevExpress.XtraLayout
     {
         public Control Control { get; set; }
         public TextAlignModeItem TextAlignMode { get; set; }
+        public ContentAlignment ControlAlignment { get; set; }
+        public int TextToControlDistance { get; set; }
     }
 
     /// <summary>A gap between items.</summary>
@@ -84,6 +86,7 @@ namespace DevExpress.XtraLayout
         public LayoutControl() { SetStyle(ControlStyles.ResizeRedraw, true); }
 
         public LayoutControlGroup Root { get; set; }
+        public OptionsCustomizationForm OptionsCustomizationForm { get; } = new OptionsCustomizationForm();
 
         public void BeginInit() { SuspendLayout(); }
         public void EndInit() { ResumeLayout(true); }

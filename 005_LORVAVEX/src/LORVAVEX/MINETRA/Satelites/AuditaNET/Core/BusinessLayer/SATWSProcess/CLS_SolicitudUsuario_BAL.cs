@@ -1,5 +1,7 @@
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess;
+using System;
 using System.Data;
+using System.Data.SqlClient;
 using static LORVAVEX.PROCNASA.GLOBAL;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
@@ -36,6 +38,38 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         public void SaveSolicitudUsuario(DataTable solicitudes, string iniciales)
         {
             new CLS_SolicitudUsuario_DAL(ConnectionString).Save(solicitudes, iniciales);
+        }
+
+        /// <summary>
+        /// Da su solicitud de usuario a cada solicitud del SAT de esta base que no la tiene (IdSolicitudUsuario vacío o
+        /// sin renglón en dbSolicitudUsuario): una del usuario actual con el periodo y tipo de la del SAT, enlazada a ella.
+        /// </summary>
+        public void AsigSolicitudUsuariobySolcitudSAT()
+        {
+            DataTable sinUsuario = new DataTable();
+            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT s.Id, s.IdSolicitudUsuario, s.FechaInicial, s.FechaFinal, s.TipoComprobante FROM dbSolicitudSAT s "
+                + "WHERE s.IdSolicitudUsuario IS NULL OR s.IdSolicitudUsuario = '' OR NOT EXISTS (SELECT 1 FROM dbSolicitudUsuario u WHERE u.IdInterno = s.IdSolicitudUsuario)", ConnectionString))
+                adapter.Fill(sinUsuario);
+
+            using (SqlConnection connection = new SqlConnection(ConnectionString))
+            {
+                connection.Open();
+                foreach (DataRow row in sinUsuario.Rows)
+                {
+                    string idInterno = string.IsNullOrEmpty(row["IdSolicitudUsuario"] as string) ? Guid.NewGuid().ToString() : (string)row["IdSolicitudUsuario"];
+                    using (SqlCommand command = new SqlCommand("INSERT INTO dbSolicitudUsuario (IdInterno, Usuario, FechaInicial, FechaFinal, TipoComprobante) VALUES (@IdInterno, @Usuario, @FechaInicial, @FechaFinal, @TipoComprobante); "
+                        + "UPDATE dbSolicitudSAT SET IdSolicitudUsuario = @IdInterno WHERE Id = @Id", connection))
+                    {
+                        command.Parameters.AddWithValue("@IdInterno", idInterno);
+                        command.Parameters.AddWithValue("@Usuario", gUsuario.Iniciales);
+                        command.Parameters.AddWithValue("@FechaInicial", row["FechaInicial"]);
+                        command.Parameters.AddWithValue("@FechaFinal", row["FechaFinal"]);
+                        command.Parameters.AddWithValue("@TipoComprobante", row["TipoComprobante"]);
+                        command.Parameters.AddWithValue("@Id", row["Id"]);
+                        command.ExecuteNonQuery();
+                    }
+                }
+            }
         }
     }
 }
