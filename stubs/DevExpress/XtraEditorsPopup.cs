@@ -21,6 +21,9 @@ namespace DevExpress.XtraEditors
     /// <summary>List box; SelectedItems is a sequence of the selected items, in list order.</summary>
     public class ListBoxControl : ListBox, ISupportInitialize
     {
+        /// <summary>Rows as tall as DevExpress draws them (the text and a margin).</summary>
+        public ListBoxControl() { ItemHeight = Font.Height + 7; }
+
         public new IEnumerable<object> SelectedItems => base.SelectedItems.Cast<object>();
 
         public void UnSelectAll() { ClearSelected(); }
@@ -46,6 +49,10 @@ namespace DevExpress.XtraEditors
             FormBorderStyle = FormBorderStyle.None;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.Manual;
+            // The content grows, past its maximum size if need be, to show all its controls (scaled with the font).
+            content.MaximumSize = Size.Empty;
+            foreach (Control child in content.Controls)
+                content.Size = new Size(Math.Max(content.Width, child.Right + 2), Math.Max(content.Height, child.Bottom + 2));
             ClientSize = content.Size;
             content.Location = Point.Empty;
             content.Visible = true;

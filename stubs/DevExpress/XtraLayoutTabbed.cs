@@ -1,8 +1,8 @@
 // Stands in for the DevExpress WinForms controls (DevExpress.XtraLayout): the tabbed group. It shows its pages (each
 // a LayoutControlGroup) as the tabs of a tab control that the layout control places as the group's only item. When
 // it is initialised, the controls of each page's items move into that page's tab, where the designer put them (their
-// Location, less the page's top-left corner), and each inner group's caption shows above its controls; a tab scrolls
-// when its controls do not fit.
+// Location, less the page's top-left corner), each item's caption at the left of its control, each inner group's
+// caption above its controls; a tab scrolls when its controls do not fit.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,7 +14,7 @@ namespace DevExpress.XtraLayout
 {
     public class TabbedControlGroup : LayoutControlGroup, ISupportInitialize
     {
-        private const int Margin = 6, CaptionHeight = 20;
+        private const int Margin = 4, CaptionHeight = 20, TextToControl = 5;
         private readonly TabControl tabs = new TabControl();
         private readonly LayoutControlItem tabsItem;
         private LayoutControlGroup selectedTabPage;
@@ -58,7 +58,7 @@ namespace DevExpress.XtraLayout
             {
                 TabPage tab = new TabPage(page.Text) { AutoScroll = true };
                 List<Control> controls = new List<Control>();
-                CollectControls(page, controls);
+                CollectControls(page, controls, true);
                 Control layout = controls.Select(c => c.Parent).FirstOrDefault(p => p != null);
                 if (layout != null && tabs.Parent == null) layout.Controls.Add(tabs);
                 if (controls.Count > 0)
@@ -77,13 +77,23 @@ namespace DevExpress.XtraLayout
             SelectedTabPage = selectedTabPage;
         }
 
-        /// <summary>The controls of the group's items, inner groups included.</summary>
-        private static void CollectControls(LayoutControlGroup group, List<Control> controls)
+        /// <summary>The controls of the group's items, inner groups included, and if asked a label for each caption.</summary>
+        private static void CollectControls(LayoutControlGroup group, List<Control> controls, bool captions)
         {
             foreach (BaseLayoutItem item in group.Items)
             {
-                if (item is LayoutControlGroup inner) CollectControls(inner, controls);
-                else if (item is LayoutControlItem controlItem && controlItem.Control != null) controls.Add(controlItem.Control);
+                if (item is LayoutControlGroup inner) CollectControls(inner, controls, captions);
+                else if (item is LayoutControlItem controlItem && controlItem.Control != null)
+                {
+                    Control control = controlItem.Control;
+                    controls.Add(control);
+                    if (captions && item.TextVisible && !string.IsNullOrEmpty(item.Text) && item.TextSize.Width > 0)
+                        controls.Add(new Label
+                        {
+                            Text = item.Text, AutoSize = false, Size = new Size(item.TextSize.Width + TextToControl, control.Height),
+                            Location = new Point(control.Left - item.TextSize.Width - TextToControl, control.Top + 3)
+                        });
+                }
             }
         }
 
@@ -93,12 +103,12 @@ namespace DevExpress.XtraLayout
             foreach (LayoutControlGroup inner in group.Items.OfType<LayoutControlGroup>())
             {
                 List<Control> controls = new List<Control>();
-                CollectControls(inner, controls);
+                CollectControls(inner, controls, false);
                 if (controls.Count > 0 && inner.GroupBordersVisible && inner.TextVisible && !string.IsNullOrEmpty(inner.Text))
                 {
                     Label caption = new Label { Text = inner.Text, AutoSize = true };
                     caption.Font = new Font(caption.Font, FontStyle.Bold);
-                    caption.Location = new Point(Math.Max(0, controls.Min(c => c.Left) - Margin), Math.Max(0, controls.Min(c => c.Top) - CaptionHeight));
+                    caption.Location = new Point(Margin, Math.Max(0, controls.Min(c => c.Top) - CaptionHeight));
                     tab.Controls.Add(caption);
                 }
                 AddCaptions(inner, tab);
