@@ -1,7 +1,7 @@
 // Stands in for the DevExpress WinForms controls (DevExpress.XtraEditors): the user control, the list box, and the
 // editors that open a popup under themselves: the checked combo (a list of check boxes; EditValue is the checked
-// values joined by ", ") and the popup container edit (shows a PopupContainerControl; ClosePopup keeps the value,
-// CancelPopup puts back the value it had when the popup opened).
+// values joined by ", ") and the popup container edit (shows a PopupContainerControl; the screen sets the value while
+// it is open, and ClosePopup or CancelPopup close it: neither asks the popup for a result, which these screens never do).
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using System;
@@ -72,7 +72,6 @@ namespace DevExpress.XtraEditors
     public class PopupContainerEdit : ButtonEdit
     {
         private PopupWindow popup;
-        private object valueAtOpen;
 
         public PopupContainerEdit() : base(new RepositoryItemPopupContainerEdit())
         {
@@ -88,22 +87,19 @@ namespace DevExpress.XtraEditors
             if (Properties.PopupControl == null || IsPopupOpen) return;
             if (popup == null || popup.IsDisposed)
                 popup = new PopupWindow(Properties.PopupControl);
-            valueAtOpen = EditValue;
             popup.ShowUnder(this);
         }
 
-        /// <summary>Closes the popup keeping the value.</summary>
+        /// <summary>Closes the popup (accepting).</summary>
         public void ClosePopup()
         {
             if (IsPopupOpen) popup.Hide();
         }
 
-        /// <summary>Closes the popup and puts back the value the editor had when it opened.</summary>
+        /// <summary>Closes the popup (cancelling): the value stays as the screen set it.</summary>
         public void CancelPopup()
         {
-            if (!IsPopupOpen) return;
-            popup.Hide();
-            EditValue = valueAtOpen;
+            if (IsPopupOpen) popup.Hide();
         }
 
         protected override void Dispose(bool disposing)
