@@ -17,7 +17,7 @@ namespace SATProcessCore.Properties
         /// version).
         /// </summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8095/phpcfdi/")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8097/phpcfdi/")]
         public string PHPCFDIUrl
         {
             get { return ((string)(this["PHPCFDIUrl"])); }
@@ -27,7 +27,7 @@ namespace SATProcessCore.Properties
         /// Dirección del servidor de descargas con los catálogos por omisión (la lista y cada catálogo en CSV).
         /// </summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8095/catalogos/")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8097/catalogos/")]
         public string DefaultCatalogsUrl
         {
             get { return ((string)(this["DefaultCatalogsUrl"])); }
