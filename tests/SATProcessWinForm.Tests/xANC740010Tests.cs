@@ -24,12 +24,12 @@ namespace SATProcessWinForm.Tests
     /// <summary>
     /// El asistente de servicio anterior (xANC740010) y su panel CTRL_ConfigMonitor, en la carpeta del programa (la de
     /// las pruebas, también carpeta actual: el panel lee y escribe MonitorSAT.xml por nombre relativo), con el
-    /// sustituto de SQL Server, el servidor de descargas (127.0.0.1:8095) y sc (stubs/sc).
+    /// sustituto de SQL Server, el servidor de descargas (127.0.0.1:8097) y sc (stubs/sc).
     /// </summary>
     public class xANC740010Tests : IDisposable
     {
         private static readonly string Programa = AppDomain.CurrentDomain.BaseDirectory;
-        private static readonly string[] Archivos = { "MonitorSAT.xml", "ClientConfiguration.xml", "Permisos.cfg", "Projects.sys", "Lorvavex.sys", "MinetraCorp.sys", "SATProcessService.exe", "ServiceConfiguration.xml" };
+        private static readonly string[] Archivos = { "MonitorSAT.xml", "ClientConfiguration.xml", "Permisos.cfg", "Projects.sys", "Lorvavex.sys", "MinetraCorp.sys", "ServiceConfiguration.xml" };
         private readonly Entorno entorno = new Entorno();
         private readonly string instalacion, directorioAnterior = Environment.CurrentDirectory;
         private Process descargas;
@@ -100,10 +100,8 @@ namespace SATProcessWinForm.Tests
             Environment.SetEnvironmentVariable("SC_STATE", Path.Combine(entorno.Carpeta, "sc", "services.json"));
             if (!Environment.GetEnvironmentVariable("PATH").Contains(Path.Combine(raiz, "stubs", "sc")))
                 Environment.SetEnvironmentVariable("PATH", Path.Combine(raiz, "stubs", "sc") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-            descargas = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(raiz, "stubs", "downloadserver", "download_server.py") + "\" --port 8095") { UseShellExecute = false, RedirectStandardOutput = true });
-            for (int i = 0; i < 100 && !Abierto(8095); i++) Thread.Sleep(100);
-            File.WriteAllText(Path.Combine(Programa, "SATProcessService.exe"), "#!/bin/sh\nexec sleep 600\n");
-            Process.Start("chmod", "+x \"" + Path.Combine(Programa, "SATProcessService.exe") + "\"").WaitForExit();
+            descargas = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(raiz, "stubs", "downloadserver", "download_server.py") + "\" --port 8097") { UseShellExecute = false, RedirectStandardOutput = true });
+            for (int i = 0; i < 100 && !Abierto(8097); i++) Thread.Sleep(100);
             // Configuración previa del monitor, del usuario JPR y aún sin instalar.
             new MonitorSAT { Configuracion = { Usuario = "JPR" } }.SaveToFile(Path.Combine(Programa, "MonitorSAT.xml"));
 
@@ -133,7 +131,7 @@ namespace SATProcessWinForm.Tests
                     Assert.Equal(7, monitor.Configuracion.DescargasSimultaneas);
                     Assert.Equal(instalacion, monitor.Configuracion.RutaInstalacion);
                 }
-                foreach (string archivo in new[] { "LORVAVEX.dll", "MinetraCorp.sys", "Permisos.cfg", "Projects.sys", Path.Combine("PHPCFDI", "php", "php.exe") })
+                foreach (string archivo in new[] { "SATProcessService.exe", "LORVAVEX.dll", "MinetraCorp.sys", "Permisos.cfg", "Projects.sys", Path.Combine("PHPCFDI", "php", "php.exe") })
                     Assert.True(File.Exists(Path.Combine(instalacion, archivo)), archivo);
                 Assert.Equal(4, Entorno.Consultar(Ebook, "SELECT name FROM sys.tables WHERE name IN ('dbMAESTRA', 'gMaestraSAT', 'gBitacoraSAT', 'dbSolicitudSAT')").Rows.Count);
                 Assert.Contains("STOPPED", Sc("query"));
@@ -145,7 +143,11 @@ namespace SATProcessWinForm.Tests
                 Pantalla.EnHilo(() => Campo<CheckEdit>(f, "StartServiceCheckEdit").Checked = true);
                 pantalla.Pulsar("FinishButton");
                 Contestador.Esperar("Servicio iniciado correctamente");
-                Assert.Contains("RUNNING", Sc("query"));
+                // sc corrió el servicio instalado; este busca su propia configuración (ServiceConfiguration.xml, la que
+                // escribe el asistente nuevo) en su carpeta.
+                string bitacora = Path.Combine(entorno.Carpeta, "sc", "SATProcessService.log");
+                for (int i = 0; i < 200 && !(File.Exists(bitacora) && File.ReadAllText(bitacora).Contains(instalacion)); i++) Thread.Sleep(50);
+                Assert.Contains(Path.Combine(instalacion, "ServiceConfiguration.xml"), File.ReadAllText(bitacora));
             }
         }
 
