@@ -46,6 +46,14 @@ namespace DevExpress.XtraEditors
         public object MenuManager { get; set; }
         public object StyleController { get; set; }
 
+        private DevExpress.Utils.SuperToolTip superTip;
+        /// <summary>Tooltip shown while the pointer rests on the editor.</summary>
+        public DevExpress.Utils.SuperToolTip SuperTip
+        {
+            get { return superTip; }
+            set { superTip = value; DevExpress.Utils.SuperToolTip.Attach(this, value); }
+        }
+
         /// <summary>Shows EditValue in the inner control.</summary>
         protected abstract void ShowValue();
 
@@ -106,6 +114,12 @@ namespace DevExpress.XtraEditors
             properties.Owner = this;
             Host(Box);
             Box.TextChanged += (s, e) => TakeValue(Box.Text);
+            Box.KeyPress += (s, e) =>
+            {
+                if (char.IsControl(e.KeyChar)) return;
+                string text = Box.Text.Remove(Box.SelectionStart, Box.SelectionLength).Insert(Box.SelectionStart, e.KeyChar.ToString());
+                e.Handled = !properties.Mask.Accepts(text);
+            };
             Box.DoubleClick += (s, e) => OnDoubleClick(e);
         }
 
@@ -244,6 +258,12 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemLookUpEdit Properties => properties;
         protected override RepositoryItem GetProperties() => properties;
+
+        internal int DropDownRows
+        {
+            get { return Combo.MaxDropDownItems; }
+            set { Combo.MaxDropDownItems = value; }
+        }
 
         public int ItemIndex
         {
@@ -461,6 +481,8 @@ namespace DevExpress.XtraEditors.Controls
 
     public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
 
+    public enum EditValueChangedFiringMode { Default, Buffered }
+
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
 
     public class ButtonPressedEventArgs : EventArgs
@@ -546,6 +568,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
+        public DevExpress.XtraEditors.Mask.MaskProperties Mask { get; } = new DevExpress.XtraEditors.Mask.MaskProperties();
     }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -588,10 +611,31 @@ namespace DevExpress.XtraEditors.Repository
 
         internal event EventHandler DataSourceChanged;
 
-        public string DisplayMember { get; set; }
-        public string ValueMember { get; set; }
+        private string displayMember, valueMember;
+
+        /// <summary>Set before or after DataSource: the list is filled again with it.</summary>
+        public string DisplayMember
+        {
+            get { return displayMember; }
+            set { displayMember = value; if (dataSource != null) DataSourceChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public string ValueMember
+        {
+            get { return valueMember; }
+            set { valueMember = value; if (dataSource != null) DataSourceChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
         public string NullText { get; set; }
+        public bool PopupSizeable { get; set; }
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
+
+        /// <summary>Rows the open list shows before it scrolls.</summary>
+        public int DropDownRows
+        {
+            get { return (Owner as LookUpEdit)?.DropDownRows ?? 7; }
+            set { if (Owner is LookUpEdit edit) edit.DropDownRows = value; }
+        }
     }
 
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
@@ -611,6 +655,11 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         internal event EventHandler RangeChanged;
+
+        /// <summary>How the value is shown while it is edited; a number shows as plain digits.</summary>
+        public DevExpress.Utils.FormatInfo EditFormat { get; } = new DevExpress.Utils.FormatInfo();
+        /// <summary>Default: EditValueChanged is raised at each change of the value.</summary>
+        public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
     }
 
     public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
@@ -628,5 +677,25 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         internal event EventHandler CaptionChanged;
+
+        /// <summary>Where the check box sits; Default, at the left of the caption.</summary>
+        public DevExpress.Utils.HorzAlignment GlyphAlignment { get; set; }
+    }
+}
+
+namespace DevExpress.XtraEditors.Mask
+{
+    public enum MaskType { None, Numeric, RegEx }
+
+    /// <summary>Input mask of a text editor; MaskType.None lets any text in.</summary>
+    public class MaskProperties
+    {
+        public MaskType MaskType { get; set; }
+        public string EditMask { get; set; }
+
+        /// <summary>With a RegEx mask, only an empty text or one that EditMask matches whole is accepted.</summary>
+        public bool Accepts(string text) =>
+            MaskType != MaskType.RegEx || string.IsNullOrEmpty(text) || string.IsNullOrEmpty(EditMask)
+            || System.Text.RegularExpressions.Regex.IsMatch(text, "^(?:" + EditMask + ")$");
     }
 }
