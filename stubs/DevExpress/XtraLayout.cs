@@ -50,6 +50,8 @@ namespace DevExpress.XtraLayout
     {
         public Control Control { get; set; }
         public TextAlignModeItem TextAlignMode { get; set; }
+        public ContentAlignment ControlAlignment { get; set; }
+        public int TextToControlDistance { get; set; }
     }
 
     /// <summary>A gap between items.</summary>
@@ -84,6 +86,7 @@ namespace DevExpress.XtraLayout
         public LayoutControl() { SetStyle(ControlStyles.ResizeRedraw, true); }
 
         public LayoutControlGroup Root { get; set; }
+        public OptionsCustomizationForm OptionsCustomizationForm { get; } = new OptionsCustomizationForm();
 
         public void BeginInit() { SuspendLayout(); }
         public void EndInit() { ResumeLayout(true); }
@@ -186,10 +189,18 @@ namespace DevExpress.XtraLayout
                         captions.Add(Tuple.Create(item.Text, new Rectangle(x, y + 3, captionWidth, control.Height), false));
                         left += captionWidth;
                     }
-                    int controlWidth = control is Button ? Math.Min(control.Width, width) : Math.Max(20, x + width - left);
-                    if (item.SizeConstraintsType == SizeConstraintsType.Custom && item.MaxSize.Width > 0)
-                        controlWidth = Math.Min(controlWidth, Math.Max(20, x + item.MaxSize.Width - left));
-                    control.SetBounds(left, y, controlWidth, control.Height);
+                    // Buttons keep their own size; the other controls fill the row (up to a custom MaxSize).
+                    if (control is Button)
+                    {
+                        control.Location = new Point(left, y);
+                    }
+                    else
+                    {
+                        int controlWidth = Math.Max(20, x + width - left);
+                        if (item.SizeConstraintsType == SizeConstraintsType.Custom && item.MaxSize.Width > 0)
+                            controlWidth = Math.Min(controlWidth, Math.Max(20, x + item.MaxSize.Width - left));
+                        control.SetBounds(left, y, controlWidth, control.Height);
+                    }
                     y += control.Height + RowGap;
                 }
                 else if (item is EmptySpaceItem)
