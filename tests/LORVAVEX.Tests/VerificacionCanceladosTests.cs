@@ -74,7 +74,8 @@ namespace LORVAVEX.Tests
             File.WriteAllText(Path.Combine(Temporal, "portal", Rfc, "cancelados.txt"), Cancelado + " 2024-02-01T10:00:00\n");
             Environment.SetEnvironmentVariable("SAT_PORTAL_DIR", Path.Combine(Temporal, "portal"));
             Settings.Default["SATDescargaMasivaURL"] = "http://127.0.0.1:" + PuertoLibre();
-            Settings.Default["CanceledVerificationSleepTime"] = 200;
+            foreach (string pausa in new[] { "CanceledVerificationSleepTime", "RequestMonitorSleepTime", "IntegritySleepTime", "ScheduledDocumentStatusSleepTime" })
+                Settings.Default[pausa] = 200;
             Settings.Default["CanceledVerificationStartWait"] = 0;
             Settings.Default["PhpPath"] = "python3";
             Settings.Default["PhpScript"] = Path.Combine(Raiz, "stubs", "php-downloader", "descarga_cfdi.py");
@@ -218,6 +219,101 @@ namespace LORVAVEX.Tests
             Assert.Contains("\"Code\": \"CANCELADOS\"", aviso);
             Assert.Contains("\"ProjectId\": 7", aviso);
             Assert.Contains("\"Code\": \"cantidad\",\n    \"Value\": \"1\"", aviso);
+        }
+
+        /// <summary>
+        /// ProcessVerificationsCanceled según el método de la plantilla, con el servicio de descarga masiva apagado:
+        /// el recomendado cae al descargador del portal, sólo servicio web se queda en un aviso, sólo web scraping no
+        /// lo intenta.
+        /// </summary>
+        [Theory]
+        [InlineData(eDownloadBy.Recommended, true, "Reintentado verificación por PHP WebScrapping tipo comprobante:")]
+        [InlineData(eDownloadBy.WebService, false, "Verificando cancelados por Web Service tipo comprobante:")]
+        [InlineData(eDownloadBy.WebScraping, true, "Iniciando la verificación de cancelados por Web Scrapping tipo comprobante:")]
+        public void MetodoDeDescarga_ElServicioWebFallaYElRecomendadoUsaElPortal(eDownloadBy metodo, bool marcado, string paso)
+        {
+            CLS_SchedulingDocument_Info documento = Documento(metodo, DateTime.Now.AddDays(-1));
+            var estandar = new CLS_StandardSchedulingDocument(new CLS_SchedulingDocument_BAL(), new CLS_SchedulingCompanies_BAL(), "");
+            Project proyecto = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance().GetProjectById(2);
+
+            var resultado = new CLS_VerificarCancelados_BAL(proyecto.Id, proyecto.EbookConnectionString).ProcessVerificationsCanceled(proyecto, estandar,
+                documento, documento.Companies[0], new CLS_DownloadCenterTemplateFields_BAL().GetEntityObjectByIdDocumentoProgramado(documento.Id));
+
+            Assert.Equal((1, 1), resultado);
+            Assert.Equal(marcado ? 1 : 0, Valor("SELECT COUNT(*) FROM gMaestraSAT WHERE CanceladoSAT = 1 AND UUIDSAT = '" + Cancelado + "'"));
+            Assert.Equal(marcado ? 1 : 0, Valor("SELECT COUNT(*) FROM gMaestraSAT WHERE CanceladoSAT = 1"));
+            DataTable pasos = SqlHelper.ExecuteDatatable("SELECT Step, Success FROM dbLogVerificationCancelled WHERE SchedulingDocumentId = " + documento.Id + " ORDER BY Id", Cs);
+            Assert.Contains(pasos.Rows.Cast<DataRow>(), x => ((string)x["Step"]).StartsWith(paso));
+            Assert.Equal(metodo != eDownloadBy.WebScraping, pasos.Rows.Cast<DataRow>().Any(x => !Convert.ToBoolean(x["Success"])));
+        }
+
+        /// <summary>
+        /// Sin avisos web (sin WebNotifications.txt) el resultado sale por correo con los cancelados nuevos, que quedan
+        /// avisados.
+        /// </summary>
+        [Fact]
+        public void AvisosWebApagados_ElAvisoSalePorCorreo()
+        {
+            ServicioDescargaMasiva();
+            File.Delete(Avisos);
+            string buzon = Path.Combine(Environment.GetEnvironmentVariable("TEST_DATA_DIR") ?? Temporal, "mail");
+            int antes = Directory.Exists(buzon) ? Directory.GetFiles(buzon).Length : 0;
+            Settings.Default["NotificationReceivers"] = "contador@lorvavex.test";
+            CLS_SchedulingDocument_Info documento = Documento(eDownloadBy.WebService, DateTime.Now.AddSeconds(-2));
+            CLS_MonitorSolicitudesSat_BAL monitor = Monitor();
+            try
+            {
+                Assert.True(EsperarQue(() => Valor("SELECT Sent FROM dbSchedulingDocument WHERE Id = " + documento.Id) == 1));
+            }
+            finally
+            {
+                monitor.Stop();
+                Settings.Default["NotificationReceivers"] = "";
+            }
+            Assert.Equal(1, Valor("SELECT COUNT(*) FROM BitacoraCanceladosSAT WHERE Sent = 1 AND UUID = '" + Cancelado + "'"));
+            Assert.True(Directory.GetFiles(buzon).Length > antes);
+            // El cuerpo va en base64 (UTF-8).
+            Assert.Contains(Directory.GetFiles(buzon).Select(x => File.ReadAllText(x).Split(new[] { "\r\n\r\n" }, 2, StringSplitOptions.None)[1]),
+                x => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(x.Replace("\r\n", "").Trim())).Contains(Cancelado + " emisor " + Rfc));
+        }
+
+        /// <summary>
+        /// Un documento en proceso desde antes del arranque cuya empresa no registra pasos desde hace más de 45 minutos
+        /// vuelve a por iniciar (hoy) con su bitácora reiniciada; uno con pasos recientes se deja correr.
+        /// </summary>
+        [Fact]
+        public void DocumentoDetenido_VuelveAPorIniciar()
+        {
+            CLS_SchedulingDocument_Info detenido = Documento(eDownloadBy.WebService, DateTime.Now.AddDays(-1));
+            CLS_SchedulingDocument_Info vivo = Documento(eDownloadBy.WebService, DateTime.Now.AddDays(-1));
+            SqlHelper.ExecuteNonQuery("UPDATE dbSchedulingDocument SET Status = 1 WHERE Id IN (" + detenido.Id + ", " + vivo.Id + ")", Cs);
+            var bitacora = new LogVerificationCancelledBAL();
+            bitacora.PushLog(vivo.Id, Rfc, LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess.CLS_SolicitudUsuario_Info.Tipo_Comprobante.Emitidos,
+                "Iniciando verificaciones de cancelados", true, "", SATProcessCore.EntityObjects.Enums.eLogType.Information, SATProcessCore.EntityObjects.Enums.eLogLevel.User);
+            SqlHelper.ExecuteNonQuery("INSERT INTO dbLogVerificationCancelled (SchedulingDocumentId, Rfc, TipoComprobante, Step, Success, LogType, LogLevel, Fecha) VALUES ("
+                + detenido.Id + ", '" + Rfc + "', 0, 'Iniciando', 1, 0, 0, '" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") + "')", Cs);
+
+            // Con menos de una hora para terminar el día el documento se da por fallido en lugar de reintentarse.
+            bool reintenta = DateTime.Now.AddHours(1) <= DateTime.Today.AddDays(1).AddSeconds(-1);
+            string reintentando = "SELECT COUNT(*) FROM dbLogVerificationCancelled WHERE Step = 'Reintentando verificación de cancelados' AND SchedulingDocumentId = " + detenido.Id;
+            CLS_MonitorSolicitudesSat_BAL monitor = Monitor();
+            try
+            {
+                Assert.True(EsperarQue(() => reintenta ? Valor(reintentando) == 1 : Valor("SELECT Status FROM dbSchedulingDocument WHERE Id = " + detenido.Id) == (int)eStatus.DOWNLOAD_ERROR));
+            }
+            finally
+            {
+                monitor.Stop();
+            }
+            if (reintenta)
+            {
+                // Vuelve a por iniciar con fecha de hoy y la siguiente ronda lo lanza otra vez.
+                Assert.Equal(DateTime.Today, Convert.ToDateTime(SqlHelper.ExecuteScalar("SELECT ExecutionDate FROM dbSchedulingDocument WHERE Id = " + detenido.Id, Cs)).Date);
+                Assert.Equal(new[] { "Se detectaron intermitencias en el SAT", "Reintentando verificación de cancelados" },
+                    SqlHelper.ExecuteDatatable("SELECT Step FROM dbLogVerificationCancelled WHERE SchedulingDocumentId = " + detenido.Id + " ORDER BY Id", Cs)
+                        .Rows.Cast<DataRow>().Select(x => (string)x["Step"]).Take(2));
+            }
+            Assert.Equal((int)eStatus.INPROGRESS, Valor("SELECT Status FROM dbSchedulingDocument WHERE Id = " + vivo.Id));
         }
     }
 }
