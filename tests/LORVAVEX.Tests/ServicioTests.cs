@@ -34,8 +34,9 @@ namespace LORVAVEX.Tests
 
         public ServicioTests()
         {
-            // El monitor también corre la verificación de cancelados; Stop espera su pausa.
-            SATProcessCore.Properties.Settings.Default["CanceledVerificationSleepTime"] = 200;
+            // Stop espera a los trabajos del monitor, que terminan con su pausa.
+            foreach (string pausa in new[] { "CanceledVerificationSleepTime", "IntegritySleepTime", "ScheduledDocumentStatusSleepTime" })
+                SATProcessCore.Properties.Settings.Default[pausa] = 200;
         }
 
         public void Dispose()
