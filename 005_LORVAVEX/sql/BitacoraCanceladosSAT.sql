@@ -43,11 +43,3 @@ CREATE TABLE dbStorageFileConfigurations (
     BookName NVARCHAR(128) NOT NULL PRIMARY KEY,
     ConnectionString NVARCHAR(1000) NULL
 );
--- La e.firma de la empresa (certificado, llave y contraseña) con que entran el servicio de descarga masiva y el
--- descargador del portal.
-CREATE TABLE SATFiel (
-    NUM_DOC INT NOT NULL PRIMARY KEY,
-    ArchivoCer VARBINARY(MAX) NOT NULL,
-    ArchivoKey VARBINARY(MAX) NOT NULL,
-    ContrasenaFiel NVARCHAR(100) NULL
-);

@@ -6,7 +6,7 @@
 #   GET /phpcfdi/version      versión de los scripts: huella SHA-1 (12 caracteres) de sus nombres y contenido
 #   GET /catalogos/           lista de los catálogos por omisión (un nombre por renglón): los .csv de --catalogos
 #   GET /catalogos/<nombre>   el catálogo, CSV con encabezado
-# Uso: python3 download_server.py --port 8095 [--php DIR] [--scripts DIR] [--catalogos DIR]
+# Uso: python3 download_server.py --port 8097 [--php DIR] [--scripts DIR] [--catalogos DIR]
 import argparse
 import hashlib
 import io
@@ -16,7 +16,7 @@ from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 HERE = os.path.dirname(os.path.abspath(__file__))
 parser = argparse.ArgumentParser()
-parser.add_argument("--port", type=int, default=8095)
+parser.add_argument("--port", type=int, default=8097)
 parser.add_argument("--php", default=os.path.join(HERE, "php", "bin", "Debug", "net48"))
 parser.add_argument("--scripts", default=os.path.join(HERE, "..", "php-downloader"))
 parser.add_argument("--catalogos", default=os.path.join(HERE, "catalogos"))

@@ -48,7 +48,7 @@ namespace LORVAVEX.Tests
         {
             string sufijo = Guid.NewGuid().ToString("N");
             Cs = SqlHelper.BuildSQLConnectionString(Servidor, "sa", "sa", "eBookSur" + sufijo);
-            foreach (string sql in new[] { "dbMAESTRA", "gMaestraSAT", "gMetadatosSAT", "gCompania", "BitacoraCanceladosSAT", "dbLogVerificationCancelled", "dbSchedulingDocument" })
+            foreach (string sql in new[] { "dbMAESTRA", "gMaestraSAT", "gMetadatosSAT", "gCompania", "SATFiel", "BitacoraCanceladosSAT", "dbLogVerificationCancelled", "dbSchedulingDocument" })
                 SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(Programa, "sql", sql + ".sql")), Cs);
             GLOBAL.CONFIG = new CLS_Config99("Lorvavex", Programa) { SystemConnectionString = Cs };
             GLOBAL.gUsuario = new CLS_USUARIO { Iniciales = "JPR" };
@@ -272,9 +272,10 @@ namespace LORVAVEX.Tests
             }
             Assert.Equal(1, Valor("SELECT COUNT(*) FROM BitacoraCanceladosSAT WHERE Sent = 1 AND UUID = '" + Cancelado + "'"));
             Assert.True(Directory.GetFiles(buzon).Length > antes);
-            // El cuerpo va en base64 (UTF-8).
-            Assert.Contains(Directory.GetFiles(buzon).Select(x => File.ReadAllText(x).Split(new[] { "\r\n\r\n" }, 2, StringSplitOptions.None)[1]),
-                x => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(x.Replace("\r\n", "").Trim())).Contains(Cancelado + " emisor " + Rfc));
+            // Este cuerpo va en base64 (UTF-8); el buzón tiene también los correos de otras pruebas.
+            Assert.Contains(Directory.GetFiles(buzon).Select(x => File.ReadAllText(x).Split(new[] { "\r\n\r\n" }, 2, StringSplitOptions.None))
+                .Where(x => x[0].Contains("Content-Transfer-Encoding: base64")),
+                x => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(x[1].Replace("\r\n", "").Trim())).Contains(Cancelado + " emisor " + Rfc));
         }
 
         /// <summary>

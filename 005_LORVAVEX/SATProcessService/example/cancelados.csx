@@ -55,6 +55,7 @@ static class Cancelados
         Crear("eBookNorte", "gMaestraSAT", "gMaestraSAT");
         Crear("eBookNorte", "gMetadatosSAT", "gMetadatosSAT");
         Crear("eBookNorte", "gCompania", "gCompania");
+        Crear("eBookNorte", "SATFiel", "SATFiel");
         Crear("eBookNorte", "dbSatCfdiDiario", "dbSatCfdiDiario");
         Crear("eBookNorte", "BitacoraCanceladosSAT", "BitacoraCanceladosSAT");
         // El procedimiento de la bitácora lo instala el DAL con los nombres de los libros de la base del proyecto.
