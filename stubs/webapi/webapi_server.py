@@ -7,7 +7,7 @@ si el cuerpo es JSON con "ProjectId" y "Code" (un aviso) o, en la ruta de export
 "Document" y su "Id" (un documento programado con errores y los campos de su plantilla), o 400 con
 {"Status": 2, "Message": ...} si no.
 
-    python3 stubs/webapi/webapi_server.py --port 8097 --store DIR
+    python3 stubs/webapi/webapi_server.py --port 8098 --store DIR
 """
 import argparse, json, os, threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
@@ -52,7 +52,7 @@ class Handler(BaseHTTPRequestHandler):
 def main():
     global OPTS
     p = argparse.ArgumentParser(description=__doc__.splitlines()[0])
-    p.add_argument("--port", type=int, default=8097)
+    p.add_argument("--port", type=int, default=8098)
     p.add_argument("--store", default="webapi-pedidos")
     OPTS = p.parse_args()
     server = ThreadingHTTPServer(("127.0.0.1", OPTS.port), Handler)

@@ -216,7 +216,7 @@ namespace LORVAVEX.Tests
             finally
             {
                 api.Kill();
-                Settings.Default["ScheduledDocumentWSURL"] = "http://127.0.0.1:8097/api/ScheduledDocuments";
+                Settings.Default["ScheduledDocumentWSURL"] = "http://127.0.0.1:8098/api/ScheduledDocuments";
             }
         }
 

@@ -6,7 +6,7 @@
 // está cancelado (cancelados.txt). Se corre con el intérprete csharp de Mono:
 //   csharp -r:AZCopyStorage.dll -r:LORVAVEX.dll -r:System.Data.dll ../../../example/cancelados.csx
 // Variables: SERVIDOR (127.0.0.1,14330), METODO (0 recomendado, 1 servicio web, 2 web scraping), APIURL
-// (http://127.0.0.1:8097/api/notificaciones), REPO (la raíz del repositorio, por omisión cinco carpetas arriba).
+// (http://127.0.0.1:8098/api/notificaciones), REPO (la raíz del repositorio, por omisión cinco carpetas arriba).
 using System.Data.SqlClient;
 using System.IO;
 using LORVAVEX.PROCNASA;
@@ -88,7 +88,7 @@ static class Cancelados
 
         Directory.CreateDirectory("Temp");
         File.WriteAllText(Path.Combine("Temp", "WebNotifications.txt"), string.Format("[APIURL={0}][Active=true][NotificationProjectID=1][NotificationID=CANCELADOS]",
-            Environment.GetEnvironmentVariable("APIURL") ?? "http://127.0.0.1:8097/api/notificaciones"));
+            Environment.GetEnvironmentVariable("APIURL") ?? "http://127.0.0.1:8098/api/notificaciones"));
         Console.WriteLine("Documento programado " + id + " de verificación de cancelados; portal en " + Path.GetFullPath("portal"));
     }
 }

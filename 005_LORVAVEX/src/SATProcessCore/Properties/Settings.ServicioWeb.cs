@@ -7,7 +7,7 @@ namespace SATProcessCore.Properties
         /// (CLS_StandardSchedulingDocument.SaveWSScheduledDocumentAsync).
         /// </summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8097/api/ScheduledDocuments")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8098/api/ScheduledDocuments")]
         public string ScheduledDocumentWSURL
         {
             get { return ((string)(this["ScheduledDocumentWSURL"])); }
