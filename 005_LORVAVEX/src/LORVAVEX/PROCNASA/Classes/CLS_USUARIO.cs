@@ -22,7 +22,15 @@ namespace LORVAVEX.PROCNASA.Classes
         /// </summary>
         public static CLS_USUARIO GetUsuaurioByInicialesDbPass(string Iniciales)
         {
-            using (SqlConnection connection = new SqlConnection(CONFIG.PassConnectionString))
+            return GetUsuarioByIniciales(Iniciales, CONFIG.PassConnectionString);
+        }
+
+        /// <summary>
+        /// Usuario con esas iniciales en la tabla dbTABPASS de la base dada; null si no existe.
+        /// </summary>
+        internal static CLS_USUARIO GetUsuarioByIniciales(string Iniciales, string ConnectionString)
+        {
+            using (SqlConnection connection = new SqlConnection(ConnectionString))
             using (SqlCommand command = new SqlCommand("SELECT INICPW, PASET FROM dbTABPASS WHERE INICPW = @INICPW", connection))
             {
                 command.Parameters.AddWithValue("@INICPW", Iniciales);
@@ -43,7 +51,15 @@ namespace LORVAVEX.PROCNASA.Classes
         /// </summary>
         public static DataTable GetAllUsuarioDbPass()
         {
-            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT INICPW, NOMBREPW FROM dbTABPASS ORDER BY INICPW", CONFIG.PassConnectionString))
+            return GetAllUsuarios(CONFIG.PassConnectionString);
+        }
+
+        /// <summary>
+        /// Todos los usuarios de la tabla dbTABPASS de la base dada (INICPW y NOMBREPW), ordenados por sus iniciales.
+        /// </summary>
+        internal static DataTable GetAllUsuarios(string ConnectionString)
+        {
+            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT INICPW, NOMBREPW FROM dbTABPASS ORDER BY INICPW", ConnectionString))
             {
                 DataTable table = new DataTable("dbTABPASS");
                 adapter.Fill(table);

@@ -1,6 +1,5 @@
 using LORVAVEX.PROCNASA.Classes;
 using System.Data;
-using System.Data.SqlClient;
 using static LORVAVEX.PROCNASA.GLOBAL;
 
 namespace LORVAVEX.MINETRA.CoreFoundation.Corp.BusinessLayer
@@ -19,20 +18,7 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Corp.BusinessLayer
             if (string.IsNullOrWhiteSpace(CONFIG_CORP.SystemConnectionString))
                 CONFIG_CORP.Read();
 
-            using (SqlConnection connection = new SqlConnection(CONFIG_CORP.SystemConnectionString))
-            using (SqlCommand command = new SqlCommand("SELECT INICPW, PASET FROM dbTABPASS WHERE INICPW = @INICPW", connection))
-            {
-                command.Parameters.AddWithValue("@INICPW", Iniciales);
-                connection.Open();
-                using (SqlDataReader reader = command.ExecuteReader())
-                {
-                    if (!reader.Read())
-                        return null;
-
-                    string iniciales = reader["INICPW"] as string;
-                    return new CLS_USUARIO { Iniciales = iniciales, Login = iniciales, Password = reader["PASET"] as string };
-                }
-            }
+            return CLS_USUARIO.GetUsuarioByIniciales(Iniciales, CONFIG_CORP.SystemConnectionString);
         }
 
         /// <summary>
@@ -43,12 +29,7 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Corp.BusinessLayer
             if (string.IsNullOrWhiteSpace(CONFIG_CORP.SystemConnectionString))
                 CONFIG_CORP.Read();
 
-            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT INICPW, NOMBREPW FROM dbTABPASS ORDER BY INICPW", CONFIG_CORP.SystemConnectionString))
-            {
-                DataTable table = new DataTable("dbTABPASS");
-                adapter.Fill(table);
-                return table;
-            }
+            return CLS_USUARIO.GetAllUsuarios(CONFIG_CORP.SystemConnectionString);
         }
     }
 }
