@@ -70,6 +70,7 @@ namespace LORVAVEX.Tests
             Settings.Default["RequestMonitorSleepTime"] = 200;
             Settings.Default["IntegritySleepTime"] = 200;
             Settings.Default["CanceledVerificationSleepTime"] = 200;
+            Settings.Default["ScheduledDocumentStatusSleepTime"] = 200;
         }
 
         public void Dispose()
@@ -128,6 +129,25 @@ namespace LORVAVEX.Tests
             Assert.All(maestra.Rows.Cast<DataRow>(), x => Assert.Equal(new object[] { "EKU9003173C9", "Clientes" }, new[] { x["RFCEmisorSAT"], x["OrigenSAT"] }));
             Assert.Equal(2, Convert.ToInt32(Fila(Ebook + 1, "SELECT SUM(Cantidad) AS n FROM dbSatCfdiDiario WHERE Tipo = 0")["n"]));
             Assert.Null(Fila(Ebook + 1, "SELECT * FROM dbControlSolicitud"));
+        }
+
+        [Fact]
+        public void SolicitudProgramadaQueCuadra_TerminaCompletadaYSuDocumentoAl100()
+        {
+            // Documento CD_CFDI de la empresa del proyecto 1; su solicitud es del 10 de enero (un CFDI emitido en el portal)
+            // y el cuadre de metadatos de ese día dice 1, como lo guarda la importación de una solicitud de metadatos.
+            Sql(Sistema, @"INSERT INTO dbSchedulingDocument (DocumentKey, SchedulingKey, ExecutionDate) VALUES ('CD_CFDI', 'PROG', '2024-02-01');
+                INSERT INTO dbSchedulingCompanies (SchedulingDocumentId, CompanyId, Rfc) VALUES (1, 1, 'EKU9003173C9');
+                INSERT INTO dbSolicitudUsuario (IdInterno, Usuario, IdProject, FechaInicial, FechaFinal, TipoComprobante, EstatusSolicitud, IsScheduled, ScheduledDocumentID)
+                VALUES ('PROG-1', 'JPR', 1, '2024-01-10', '2024-01-10', 0, 0, 1, 1)");
+            Sql(Ebook + 1, "INSERT INTO dbCuadresDiarios (Fecha, TipoComprobantesFaltantes, Estatus, EmitidasMeta, EmitidasCFDI) VALUES ('2024-01-10 00:00:00.000', 0, 1, 1, 1)");
+
+            DataRow documento = Monitorear(Sistema, "SELECT * FROM dbSchedulingDocument WHERE Status = 2");
+
+            Assert.NotNull(documento);
+            Assert.Equal(100, Convert.ToInt32(documento["ProgressPorcentage"]));
+            DataRow usuario = Fila(Sistema, "SELECT * FROM dbSolicitudUsuario WHERE IdInterno = 'PROG-1'");
+            Assert.Equal(new[] { 2, 5, 1, 100 }, new[] { usuario["EstatusSolicitud"], usuario["EstatusInterno"], usuario["TotalComprobantes"], usuario["PorcentajeDescarga"] }.Select(Convert.ToInt32));
         }
 
         [Fact]

@@ -279,7 +279,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         /// <summary>
         /// La solicitud importada queda Finalizado y sale del control; su solicitud de usuario lleva el porcentaje de
-        /// sus solicitudes finalizadas y, con todas, queda Pendiente de completarse (CheckIntegrityOfUserRequests).
+        /// sus solicitudes finalizadas y, con todas, queda Pendiente de completarse (CheckIntegrityOfUserRequests). Una
+        /// programada cuyo cuadre diario ya cuadra (CompleteScheduledUserRequest con verifyComplete) queda Completado
+        /// aquí, como la integridad completa una no programada, y cierra a su solicitud de origen.
         /// </summary>
         private void FinishImportedRequest(CLS_SolicitudInfo request)
         {
@@ -299,9 +301,25 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             userRequest.PorcentajeDescarga = finished * 100.0 / all.Count;
             userRequest.GlobalPercentage = userRequest.PorcentajeDescarga.ToString("0") + "%";
             userRequest.Mensaje = request.Mensaje;
+            bool completed = false;
             if (finished == all.Count && userRequest.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Procesando)
-                userRequest.EstatusSolicitud = CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente;
+            {
+                completed = userRequest.IsScheduled && CompleteScheduledUserRequest(userRequest, project, true) && CompleteUserRequest(userRequest, project);
+                userRequest.EstatusSolicitud = completed ? CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado : CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente;
+                if (completed)
+                {
+                    userRequest.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
+                    userRequest.Mensaje = string.Empty;
+                }
+            }
             project.CentralSolicitudUsuario_BAL.Save(userRequest);
+            if (completed && userRequest.IsAHistoric)
+                FinishHistoricalUserRequests(project, userRequest);
+            if (completed && !string.IsNullOrWhiteSpace(userRequest.ParentUserRequest))
+            {
+                CLS_SolicitudUsuario_Info origin = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(userRequest.ParentUserRequest);
+                if (origin != null) project.RescheduleBAL.CompleteParentRequest(origin);
+            }
             Funciones.Log(string.Format("Importada {0}: {1}", request.IdSolicitud, request.Mensaje), "Solicitud_" + request.IdSolicitudUsuario);
         }
 
