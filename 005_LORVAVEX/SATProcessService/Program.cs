@@ -51,6 +51,8 @@ namespace SATProcessService
                 requestManager.Stop();
                 GeneralProperties.SocketServer.Stop();
                 Funciones.Log("Servicio detenido", "SATProcessService");
+                // Los trabajos que siguen en su pausa no detienen la salida.
+                Environment.Exit(0);
                 return 0;
             }
             catch (Exception ex)

@@ -19,7 +19,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
     /// Monitor de solicitudes SAT del servicio (núcleo; los trabajos están en las otras partes de la clase).
     /// Start llena los proyectos vigilados y arranca el despachador, que en cada ronda lanza cada trabajo periódico
     /// en su propia tarea si su bandera de ocupado está abajo; el trabajo la baja en su finally, después de su
-    /// propia espera. Stop cancela y espera a los trabajos que corren.
+    /// propia espera. Stop cancela y espera a los trabajos que corren (hasta 20 s).
     /// </summary>
     public partial class CLS_MonitorSolicitudesSat_BAL
     {
@@ -85,7 +85,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             }
             try
             {
-                Task.WaitAll(running);
+                // Los trabajos duermen su pausa (hasta minutos) después de cada pasada; se espera lo que tarda
+                // el administrador de servicios en dar por detenido el servicio, y los que siguen dormidos terminan
+                // con el proceso (son hilos de fondo).
+                Task.WaitAll(running, TimeSpan.FromSeconds(20));
             }
             catch (AggregateException)
             {
