@@ -937,7 +937,7 @@ namespace SATProcessWinForm.Forms.Asistente
             this.labelControl1.Name = "labelControl1";
             this.labelControl1.Size = new System.Drawing.Size(400, 60);
             this.labelControl1.StyleController = this.layoutControl5;
-            this.labelControl1.Text = "Con su permiso, el servicio envía estadísticas de uso (cuántas solicitudes atiende y cuánto tardan) para mejorar el producto. No se envían datos de sus comprobantes.";
+            this.labelControl1.Text = "Indique si el servicio puede enviar estadísticas de uso.";
             // 
             // TelemetryCheckEdit
             // 
