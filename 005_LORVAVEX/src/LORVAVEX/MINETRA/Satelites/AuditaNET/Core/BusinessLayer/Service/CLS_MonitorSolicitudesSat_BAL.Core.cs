@@ -130,7 +130,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         /// <summary>
         /// Una ronda del despachador: una línea RunJob(ref bandera, trabajo) por cada trabajo periódico de las otras
-        /// partes de la clase; cada una llega con el issue que trae su trabajo.
+        /// partes de la clase.
         /// </summary>
         private void DispatchRound()
         {
