@@ -242,6 +242,7 @@ namespace LORVAVEX.Tests
             Assert.Equal((1, 1), resultado);
             Assert.Equal(marcado ? 1 : 0, Valor("SELECT COUNT(*) FROM gMaestraSAT WHERE CanceladoSAT = 1 AND UUIDSAT = '" + Cancelado + "'"));
             Assert.Equal(marcado ? 1 : 0, Valor("SELECT COUNT(*) FROM gMaestraSAT WHERE CanceladoSAT = 1"));
+            Assert.Equal(marcado ? 1 : 0, Valor("SELECT COUNT(*) FROM BitacoraCanceladosSAT WHERE SchedulingDocumentId = " + documento.Id + " AND UUID = '" + Cancelado + "'"));
             DataTable pasos = SqlHelper.ExecuteDatatable("SELECT Step, Success FROM dbLogVerificationCancelled WHERE SchedulingDocumentId = " + documento.Id + " ORDER BY Id", Cs);
             Assert.Contains(pasos.Rows.Cast<DataRow>(), x => ((string)x["Step"]).StartsWith(paso));
             Assert.Equal(metodo != eDownloadBy.WebScraping, pasos.Rows.Cast<DataRow>().Any(x => !Convert.ToBoolean(x["Success"])));

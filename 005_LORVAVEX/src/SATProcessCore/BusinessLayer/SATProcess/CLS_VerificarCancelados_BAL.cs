@@ -704,7 +704,7 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                                 string.Format("Reintentado verificación por PHP WebScrapping tipo comprobante: {0}", tipo), true, $"Período {initialDate} al {finalDate}", eLogType.Information, eLogLevel.UserAndSupport);
                             // Any result of zero or more counts as a finished scraping run,
                             // including zero documents.
-                            if (PhpWebScraping.DownloadAndImportXml(initialDate, finalDate, (SolicitudSAT.InvoiceType)tipo, true) >= 0)
+                            if (PhpWebScraping.DownloadAndImportXml(initialDate, finalDate, (SolicitudSAT.InvoiceType)tipo, true, scheduledDocumentId: SchedulingDocument.Id) >= 0)
                             {
                                 LogBAL.PushLog(SchedulingDocument.Id, Company.Rfc,
                                 (CLS_SolicitudUsuario_Info.Tipo_Comprobante)tipo,
@@ -727,7 +727,7 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                         LogBAL.PushLog(SchedulingDocument.Id, Company.Rfc,
                             (CLS_SolicitudUsuario_Info.Tipo_Comprobante)tipo,
                             string.Format("Iniciando la verificación de cancelados por Web Scrapping tipo comprobante: {0}", tipo), true, $"Período {initialDate} al {finalDate}", eLogType.Information, eLogLevel.UserAndSupport);
-                        int ComprobantesDescargados = PhpWebScraping.DownloadAndImportXml(initialDate, finalDate, (SolicitudSAT.InvoiceType)tipo, true);
+                        int ComprobantesDescargados = PhpWebScraping.DownloadAndImportXml(initialDate, finalDate, (SolicitudSAT.InvoiceType)tipo, true, scheduledDocumentId: SchedulingDocument.Id);
                         if (ComprobantesDescargados >= 0)
                         {
                             LogBAL.PushLog(SchedulingDocument.Id, Company.Rfc,
