@@ -1,5 +1,6 @@
 using AZCopyStorage.ConfigBlob.Common;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.MonitorSAT;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.PROCNASA.BusinessLayer;
 using LORVAVEX.PROCNASA.Classes;
@@ -41,7 +42,7 @@ namespace LORVAVEX.Tests
 
         public void Dispose()
         {
-            foreach (string archivo in new[] { "Lorvavex.sys", "Projects.sys", "Permisos.cfg", new CLS_Configuration_BAL().FilePath })
+            foreach (string archivo in new[] { "Lorvavex.sys", "Projects.sys", "Permisos.cfg", new CLS_Configuration_BAL().FilePath, SATProcessCore.Properties.Settings.Default.MonitorConfigurationFileName })
                 File.Delete(Path.Combine(Programa, archivo));
             GLOBAL.CONFIG = Config;
             GLOBAL.CONFIG_CORP = ConfigCorp;
@@ -154,6 +155,32 @@ namespace LORVAVEX.Tests
                 manager.Stop();
             }
             Assert.Contains("alias=" + alias, Esperar("DESCONEXION "));
+        }
+
+        /// <summary>
+        /// Sin ServiceConfiguration.xml la configuración sale del MonitorSAT.xml del asistente anterior; con él, de éste.
+        /// </summary>
+        [Fact]
+        public void Configuracion_SinLaDelAsistenteNuevoSeLeeDelMonitorSAT()
+        {
+            var monitor = new MonitorSAT();
+            monitor.Configuracion.Usuario = "JPR";
+            monitor.Configuracion.TipoServicio = "PRUEBAS";
+            monitor.Configuracion.Puerto = 8766;
+            monitor.Configuracion.SourcePermissions = 1;
+            monitor.Configuracion.HorasDeVida = 96;
+            monitor.Configuracion.DescargasSimultaneas = 8;
+            monitor.Configuracion.ExtraccionesSimultaneas = 5;
+            monitor.Configuracion.ImportacionesSimultaneas = 4;
+            monitor.Configuracion.RutaInstalacion = "/opt/SATProcessService";
+            monitor.SaveToFile(Path.Combine(Programa, SATProcessCore.Properties.Settings.Default.MonitorConfigurationFileName));
+
+            CLS_Configuration_Info leida = new CLS_Configuration_BAL().LoadFromFile();
+            Assert.Equal(("JPR", 1, 8766, 1, 96), (leida.MinetraUserInitials, leida.ServiceType, leida.Port, leida.SourceData, leida.ExpirationHours));
+            Assert.Equal((8, 5, 4, "/opt/SATProcessService"), (leida.ParallelDownloads, leida.ParallelExtractions, leida.ParallelImportations, leida.InstallationPath));
+
+            new CLS_Configuration_BAL().SaveToFile(new CLS_Configuration_Info { Port = 8767 }, null);
+            Assert.Equal(8767, new CLS_Configuration_BAL().LoadFromFile().Port);
         }
 
         [Fact]

@@ -102,8 +102,9 @@ namespace SATProcessWinForm.Tests
                 Environment.SetEnvironmentVariable("PATH", Path.Combine(raiz, "stubs", "sc") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             descargas = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(raiz, "stubs", "downloadserver", "download_server.py") + "\" --port 8097") { UseShellExecute = false, RedirectStandardOutput = true });
             for (int i = 0; i < 100 && !Abierto(8097); i++) Thread.Sleep(100);
-            // Configuración previa del monitor, del usuario JPR y aún sin instalar.
+            // Configuración previa del monitor, del usuario JPR y aún sin instalar, junto a la del asistente nuevo.
             new MonitorSAT { Configuracion = { Usuario = "JPR" } }.SaveToFile(Path.Combine(Programa, "MonitorSAT.xml"));
+            new SATProcessCore.BusinessLayer.Configuration.Service.CLS_Configuration_BAL().SaveToFile(new SATProcessCore.EntityObjects.Configuration.Service.CLS_Configuration_Info(), null);
 
             using (var pantalla = new Pantalla(() => new xANC740010()))
             {
@@ -116,6 +117,8 @@ namespace SATProcessWinForm.Tests
                     Assert.Equal("Norte", ((List<Project>)Panel<DevExpress.XtraGrid.GridControl>(panel, "ProjectsGridControl").DataSource).Single().Name);
                     Panel<ButtonEdit>(panel, "RutaInstalacionTextEdit").Text = instalacion;
                     Panel<SpinEdit>(panel, "DescargasSimultaneasSpinEdit").EditValue = 7;
+                    Panel<SpinEdit>(panel, "PuertoSpinEdit").EditValue = 8766;
+                    Panel<ComboBoxEdit>(panel, "TipoServiciocomboBoxEdit").EditValue = "PRUEBAS";
                 });
                 pantalla.Pulsar("NextButton");
                 Contestador.Esperar("Configuración completa");
@@ -143,11 +146,11 @@ namespace SATProcessWinForm.Tests
                 Pantalla.EnHilo(() => Campo<CheckEdit>(f, "StartServiceCheckEdit").Checked = true);
                 pantalla.Pulsar("FinishButton");
                 Contestador.Esperar("Servicio iniciado correctamente");
-                // sc corrió el servicio instalado; este busca su propia configuración (ServiceConfiguration.xml, la que
-                // escribe el asistente nuevo) en su carpeta.
-                string bitacora = Path.Combine(entorno.Carpeta, "sc", "SATProcessService.log");
-                for (int i = 0; i < 200 && !(File.Exists(bitacora) && File.ReadAllText(bitacora).Contains(instalacion)); i++) Thread.Sleep(50);
-                Assert.Contains(Path.Combine(instalacion, "ServiceConfiguration.xml"), File.ReadAllText(bitacora));
+                // sc corrió el servicio instalado, que sin ServiceConfiguration.xml en su carpeta lee su MonitorSAT.xml.
+                string bitacora = Path.Combine(entorno.Carpeta, "sc", "SATProcessService.log"), enEjecucion = "Servicio en ejecución como PRUEBAS (puerto 8766)";
+                for (int i = 0; i < 400 && !(File.Exists(bitacora) && File.ReadAllText(bitacora).Contains(enEjecucion)); i++) Thread.Sleep(50);
+                Assert.Contains(enEjecucion, File.ReadAllText(bitacora));
+                Assert.Contains("RUNNING", Sc("query"));
             }
         }
 

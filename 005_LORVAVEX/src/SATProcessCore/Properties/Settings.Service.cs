@@ -13,6 +13,17 @@ namespace SATProcessCore.Properties
         }
 
         /// <summary>
+        /// Archivo MonitorSAT que guarda el asistente xANC740010; el servicio lo lee cuando falta el de
+        /// ServiceConfigurationFileName.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("MonitorSAT.xml")]
+        public string MonitorConfigurationFileName
+        {
+            get { return ((string)(this["MonitorConfigurationFileName"])); }
+        }
+
+        /// <summary>
         /// Dirección del servidor de descargas de donde se baja el paquete PHP CFDI (PHPCFDI.zip, scripts.zip,
         /// version).
         /// </summary>

@@ -218,7 +218,7 @@ namespace SATProcessWinForm.Forms.SATWSProcess
         /// </summary>
         private void InstallService()
         {
-            string configMonitor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SATProcessCore.Properties.Resources.ConfigMonitorSatFileName);
+            string configMonitor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SATProcessWinForm.Properties.Resources.ConfigMonitorSatFileName);
             if (File.Exists(configMonitor))
             {
                 _Monitor = MonitorSAT.LoadFromFile(configMonitor);
