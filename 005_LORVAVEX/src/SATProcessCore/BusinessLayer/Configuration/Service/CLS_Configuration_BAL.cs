@@ -1,8 +1,8 @@
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.MonitorSAT;
-using SATProcessCore.EntityObjects.Enums;
 using SATProcessCore.EntityObjects.Configuration.Service;
+using SATProcessCore.EntityObjects.Enums;
 using SATProcessCore.Properties;
 using System;
 using System.IO;
