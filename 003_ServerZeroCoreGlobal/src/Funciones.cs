@@ -104,7 +104,9 @@ namespace ServerZeroCore.Global {
                 if (!EventLog.SourceExists(Resources.EventSource)) {
                     EventLog.CreateEventSource(Resources.EventSource, Resources.EventRegisterName);
                 }
-                new EventLog(Resources.EventRegisterName) { Source = Resources.EventSource, Log = Resources.EventRegisterName }.WriteEntry(msg, EntryType, EventId);
+                using (EventLog eventLog = new EventLog(Resources.EventRegisterName) { Source = Resources.EventSource, Log = Resources.EventRegisterName }) {
+                    eventLog.WriteEntry(msg, EntryType, EventId);
+                }
                 return true;
             }
             catch (Exception ex) {
@@ -442,6 +444,10 @@ namespace ServerZeroCore.Global {
                         using (Process PC = new Process()) {
                             PC.StartInfo = PSI;
                             PC.Start();
+                            // El texto de error y de salida se lee mientras el programa corre y se
+                            // descarta, para que no se bloquee al llenar sus tuberías.
+                            PC.BeginErrorReadLine();
+                            PC.BeginOutputReadLine();
 
                             if (ExecAppInfo.TimeOut > 0) {
                                 // TimeOut is in minutes: 5 gives 5 * 60000 = 300000 ms. When time
@@ -454,10 +460,6 @@ namespace ServerZeroCore.Global {
                             else {
                                 PC.WaitForExit();
                             }
-                            // The captured error and output text is read and discarded. Nothing
-                            // from the child process is kept.
-                            PC.StandardError.ReadToEnd();
-                            PC.StandardOutput.ReadToEnd();
                         }
                     }
                 }
@@ -960,8 +962,8 @@ namespace ServerZeroCore.Global {
                         Versions.Add(FileVersionInfo.GetVersionInfo(item.FullName));
                     }
                 }
-                // Ordered by the FileVersion string, so the comparison is textual, not numeric.
-                Versions = Versions.OrderByDescending(x => x.FileVersion).ToList();
+                // Ordered by the numeric parts of the file version, so 1.10 comes before 1.9.
+                Versions = Versions.OrderByDescending(x => new Version(x.FileMajorPart, x.FileMinorPart, x.FileBuildPart, x.FilePrivatePart)).ToList();
                 return Versions;
             }
             catch (Exception ex) {

@@ -76,6 +76,12 @@ namespace LORVAVEX.Tests
             Funciones.ExecuteTaskApplication();
             Assert.False(File.Exists(Path.Combine(cola, "tarea-1.szt")));
             Assert.Equal("hecho", File.ReadAllText(marca).Trim());
+
+            // Un programa que escribe mas de lo que cabe en sus tuberias no se queda bloqueado.
+            string fin = Path.Combine(NewDir(), "fin.txt");
+            Funciones.CreateTempTaskToExecute("tarea-2", new CLS_ExcuteApp_Info { ApplicationPath = "/bin/sh", Params = "-c \"head -c 300000 /dev/zero >&2; head -c 300000 /dev/zero; echo fin > " + fin + "\"", TimeOut = 1 });
+            Assert.True(System.Threading.Tasks.Task.Run(() => Funciones.ExecuteTaskApplication()).Wait(30000));
+            Assert.Equal("fin", File.ReadAllText(fin).Trim());
         }
 
         [Fact]
