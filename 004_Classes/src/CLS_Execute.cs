@@ -108,7 +108,7 @@ public class CLS_Execute
             StartDate = DateTime.Parse(parameters[1]),
             EndDate = DateTime.Parse(parameters[2]),
             Emited = parameters[3] == "1",
-            Received = parameters[4] == "2"
+            Received = parameters[4] == "1" || parameters[4] == "2"
         };
         // A non-numeric value leaves this at 0, which keeps the explicit dates. For example, 3 on
         // the 10th gives the 7th at 00:00 through the 9th at 23:59:59.

@@ -35,9 +35,10 @@ namespace SATDownloaderCore.Tests
         }
 
         [Fact]
-        public void Ciec_SaleDeSATBrowserConfig()
+        public void Ciec_SaleDeLaConfiguracionMasReciente()
         {
-            Configuracion(1, "Importaciones", "ciec123");
+            Configuracion(1, "Importaciones", "anterior");
+            Configuracion(2, "Importaciones", "ciec123");
 
             Assert.Equal("ciec123", AuditaNETFunctions.GetCiec());
         }

@@ -47,8 +47,10 @@ namespace SATDownloaderCore.Tests
             Assert.Equal("12345678a", File.ReadAllText(Path.Combine(trabajo, "Temp", "contrasena.txt")));
         }
 
-        [Fact]
-        public void DiasAnteriores_ReemplazanLasFechas()
+        [Theory]
+        [InlineData("2")]
+        [InlineData("1")]
+        public void DiasAnteriores_ReemplazanLasFechas(string recibidos)
         {
             Entorno.LorvavexSys(trabajo, false, "EBOOK", "PASS");
             var portal = Path.Combine(trabajo, "portal", "EKU9003173C9", "recibidos");
@@ -59,7 +61,7 @@ namespace SATDownloaderCore.Tests
             try
             {
                 var salida = Path.Combine(trabajo, "xml");
-                var respuesta = (ServerZeroResponse)new CLS_Execute().ExecuteOption("1", $"A 2000-01-01 2000-01-02 0 2 3 {salida} {Entorno.FielEjemplo}", trabajo);
+                var respuesta = (ServerZeroResponse)new CLS_Execute().ExecuteOption("1", $"A 2000-01-01 2000-01-02 0 {recibidos} 3 {salida} {Entorno.FielEjemplo}", trabajo);
 
                 Assert.True(respuesta.OK, respuesta.Description);
                 Assert.Equal(new[] { "hace1.xml" }, Array.ConvertAll(Directory.GetFiles(salida), Path.GetFileName));

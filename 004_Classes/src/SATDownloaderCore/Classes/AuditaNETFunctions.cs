@@ -46,7 +46,7 @@ namespace SATDownloaderCore.Classes
 
         public static string GetCiec()
         {
-            var password = (string)SQLFunctions.ExecuteScalar($"SELECT TOP 1 ContrasenaSAT FROM SATBrowserConfig WHERE NUM_DOC>0");
+            var password = (string)SQLFunctions.ExecuteScalar($"SELECT TOP 1 ContrasenaSAT FROM SATBrowserConfig WHERE NUM_DOC>0 order by NUM_DOC desc");
             return password;
         }
 
@@ -89,8 +89,8 @@ namespace SATDownloaderCore.Classes
         {
             var configuration = GetAuditaNETConfiguration();
             var password = SysFunctions.GetLORVAVEXPassword();
-            return GetAuditaNETFolder() + 
-                @"\AuditaNET.exe LORVAVEX" + 
+            return "\"" + Path.Combine(GetAuditaNETFolder(), "AuditaNET.exe") + "\"" +
+                @" LORVAVEX" + 
                 @" " + password 
                 + @" ANRI" + 
                 @" " + "\"" + folder + "\"" + 
@@ -117,7 +117,7 @@ namespace SATDownloaderCore.Classes
             var password = SysFunctions.GetLORVAVEXPassword();
             // Only the start date is quoted. Both dates use dd-MM-yyyy, and the flags are emitted,
             // received, overwrite and a fixed 0.
-            return GetAuditaNETFolder() + @"\AuditaNET.exe LORVAVEX" + @" " + password + @" ANBQ" + " \"" + download.StartDate.ToString("dd-MM-yyyy") + "\"" + @" " + download.EndDate.ToString("dd-MM-yyyy") +
+            return "\"" + Path.Combine(GetAuditaNETFolder(), "AuditaNET.exe") + "\"" + @" LORVAVEX" + @" " + password + @" ANBQ" + " \"" + download.StartDate.ToString("dd-MM-yyyy") + "\"" + @" " + download.EndDate.ToString("dd-MM-yyyy") +
                 $@" {(download.Emited ? 1 : 0)}" + $@" {(download.Received ? 1 : 0)}" + $@" {(overwrite ? 1 : 0)} 0" + $@" [ProjectId={Global.ProjectId}]";
         }
 
@@ -150,7 +150,7 @@ namespace SATDownloaderCore.Classes
 
         private static void LaunchProcess(string parameters)
         {
-            var process = new System.Diagnostics.Process()
+            using (var process = new System.Diagnostics.Process()
             {
                 StartInfo =
                 {
@@ -159,10 +159,12 @@ namespace SATDownloaderCore.Classes
                     WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden,
                     WorkingDirectory = GetAuditaNETFolder()
                 }
-            };
-            process.Start();
-            // The call blocks until the external application exits.
-            process.WaitForExit();
+            })
+            {
+                process.Start();
+                // The call blocks until the external application exits.
+                process.WaitForExit();
+            }
         }
     }
 }
