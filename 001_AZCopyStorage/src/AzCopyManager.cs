@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace AZCopyStorage {
@@ -139,10 +140,11 @@ namespace AZCopyStorage {
         /// <param name="containerUrl">containerUrl</param>
         /// <param name="sasToken">Token SAS</param>
         public async Task<List<string>> ListBlobsAsync(string containerUrl, string sasToken) {
+            string outputFile = null;
             try {
                 // The output is written to a temp file just to split it into lines; each line of
                 // tool output becomes one entry.
-                string outputFile = Path.GetTempFileName();
+                outputFile = Path.GetTempFileName();
                 string arguments = $"list \"{EscapeArgument(containerUrl)}?{EscapeArgument(sasToken)}\"";
 
                 if (!await ExecuteAzCopyAsync(arguments)) {
@@ -156,12 +158,15 @@ namespace AZCopyStorage {
                     blobs.Add(line);
                 }
 
-                File.Delete(outputFile);
                 return blobs;
             } catch (Exception ex) {
                 Console.WriteLine($"Error al listar blobs: {ex.Message}");
                 // Any failure returns an empty list, the same as a container with no blobs.
                 return new List<string>();
+            } finally {
+                if (outputFile != null) {
+                    File.Delete(outputFile);
+                }
             }
         }
 
@@ -188,11 +193,11 @@ namespace AZCopyStorage {
                 // Iniciar el proceso
                 process.Start();
 
-                // Leer la salida y los errores antes de esperar a que se cierre el proceso
-                string output = await process.StandardOutput.ReadToEndAsync();
-                // Stderr is read only after stdout reaches its end, so a child that fills the
-                // stderr pipe first can stall both.
-                string errorOutput = await process.StandardError.ReadToEndAsync();
+                // Leer la salida y los errores a la vez, antes de esperar a que se cierre el proceso
+                Task<string> outputTask = process.StandardOutput.ReadToEndAsync();
+                Task<string> errorTask = process.StandardError.ReadToEndAsync();
+                string output = await outputTask;
+                string errorOutput = await errorTask;
                 _lastOutput = output;
 
                 // Asegurarnos de que estamos escuchando la salida correctamente
@@ -225,9 +230,9 @@ namespace AZCopyStorage {
         /// </summary>
         /// <param name="value">valor</param>
         private static string EscapeArgument(string value) {
-            // Only double quotes are escaped; a value ending in a backslash can still merge with
-            // the closing quote.
-            return value?.Replace("\"", "\\\"");
+            // Las diagonales inversas antes de una comilla o del final se duplican, para que no
+            // escapen la comilla que cierra el argumento.
+            return value == null ? null : Regex.Replace(Regex.Replace(value, @"(\\*)""", "$1$1\\\""), @"(\\+)$", "$1$1");
         }
 
         /// <summary>
@@ -252,10 +257,9 @@ namespace AZCopyStorage {
         /// <returns>Ruta del fichero log</returns>
         public string CreateFileLog(string Output, string ErrorOutput) {
             CreateDirectoryLog();
-            // Millisecond timestamps keep names apart for runs more than 1 ms apart; append mode
-            // merges runs in the same millisecond.
+            // The timestamp orders the logs and the Guid keeps apart runs in the same millisecond.
             string timestamp = DateTime.Now.ToString("yyyyMMdd_HHmmss_fff");
-            string logstamp = $"logs_{timestamp}.log";
+            string logstamp = $"logs_{timestamp}_{Guid.NewGuid():N}.log";
             string logFileName = Path.Combine(_baseDirectory, logstamp);
             using (StreamWriter writer = new StreamWriter(logFileName, append: true)) {
                 writer.WriteLine(Output);

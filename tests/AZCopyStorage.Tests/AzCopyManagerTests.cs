@@ -83,6 +83,10 @@ namespace AZCopyStorage.Tests
             string destino = Path.Combine(_dir, "bajado.xml");
             Assert.True(await _manager.DownloadFileAsync(Url + "/dir/doc.xml", destino, _sas));
             Assert.Equal("<cfdi/>", File.ReadAllText(destino));
+
+            // Una carpeta de destino escrita con la diagonal inversa final no se junta con los argumentos que siguen.
+            Assert.True(await _manager.DownloadFileAsync(Url + "/dir/doc.xml", _dir + "\\", _sas));
+            Assert.Equal("<cfdi/>", File.ReadAllText(Path.Combine(_dir, "doc.xml")));
         }
 
         [Fact]
