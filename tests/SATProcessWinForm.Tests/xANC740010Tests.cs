@@ -152,6 +152,34 @@ namespace SATProcessWinForm.Tests
                 Assert.Contains(enEjecucion, File.ReadAllText(bitacora));
                 Assert.Contains("RUNNING", Sc("query"));
             }
+
+            // Reconfiguración: ir y volver mientras corre no la repite, y Finalizar espera a que termine.
+            using (var pantalla = new Pantalla(() => new xANC740010()))
+            {
+                Form f = pantalla.Form;
+                foreach (string boton in new[] { "NextButton", "NextButton", "BackButton", "NextButton", "NextButton" })
+                    pantalla.Pulsar(boton);
+                Pantalla.EnHilo(() => Campo<CheckEdit>(f, "StartServiceCheckEdit").Checked = true);
+                pantalla.Pulsar("FinishButton");
+                Contestador.Esperar("La instalación del servicio sigue en proceso");
+                Contestador.Esperar("Configuración completa");
+                for (int i = 0; i < 100; i++, Thread.Sleep(50))
+                    Assert.DoesNotContain("Configuración completa", Contestador.Tomar().Mensajes);
+                pantalla.Pulsar("NextButton");
+                pantalla.Pulsar("FinishButton");
+                Contestador.Esperar("Servicio iniciado correctamente");
+
+                // Una revisión de proyecto que falla deja la conexión del sistema como estaba.
+                string sistema = CONFIG.SystemConnectionString, error = null;
+                File.WriteAllText(Path.Combine(instalacion, "Projects.sys"), File.ReadAllText(Path.Combine(Programa, "Projects.sys")).Replace(AESHelper.Encrypt(Entorno.Servidor), AESHelper.Encrypt("127.0.0.1,1")));
+                Pantalla.EnHilo(() =>
+                {
+                    try { f.GetType().GetMethod("RunCHKPerConfiguredProject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null); }
+                    catch (TargetInvocationException ex) { error = ex.InnerException.Message; }
+                });
+                Assert.Contains("Error en Projecto Norte con ID 1", error);
+                Assert.Equal(sistema, CONFIG.SystemConnectionString);
+            }
         }
 
         private static bool Abierto(int puerto)
@@ -176,6 +204,20 @@ namespace SATProcessWinForm.Tests
                     Panel<ComboBoxEdit>(panel, "SourcePermissionsComboBoxEdit").SelectedIndex = 1;
                     Assert.Equal(new[] { "ANA", "LUZ" }, Usuarios(panel));
                     Panel<LookUpEdit>(panel, "UsuarioLookUpEdit").EditValue = "LUZ";
+                });
+                // Cancelar la selección de carpeta deja la ruta de instalación como estaba.
+                string ruta = null;
+                Contestador.Cerrar = "DialogForm";
+                Pantalla.EnHilo(() =>
+                {
+                    ruta = Panel<ButtonEdit>(panel, "RutaInstalacionTextEdit").Text;
+                    Panel<ButtonEdit>(panel, "RutaInstalacionTextEdit").Properties.Buttons[0].PerformClick();
+                });
+                Contestador.Cerrar = null;
+                Assert.Equal(new[] { "DialogForm" }, Contestador.Tomar().Cerradas);
+                Pantalla.EnHilo(() =>
+                {
+                    Assert.Equal(ruta, Panel<ButtonEdit>(panel, "RutaInstalacionTextEdit").Text);
 
                     // Días del mes: la lista de la ventana emergente pone el texto, ordenado y sin los "0" de relleno.
                     var dias = Panel<ListBoxControl>(panel, "DaysOfMonthlistBoxControl");

@@ -114,6 +114,12 @@ namespace SATProcessWinForm.Tests
                 using (var archivo = File.OpenRead(xls)) libro = new HSSFWorkbook(archivo);
                 Assert.Equal(0.5, libro.GetSheetAt(0).GetRow(1).GetCell(2).NumericCellValue);
                 Assert.Equal("Sur", libro.GetSheetAt(0).GetRow(2).GetCell(0).StringCellValue);
+
+                // Sin empresas para el usuario la búsqueda no da renglones y la tabla dinámica queda vacía.
+                File.WriteAllText(Path.Combine(Programa, "Permisos.cfg"), "<Permisos/>");
+                pantalla.Pulsar("SearchSimpleButton");
+                Contestador.Esperar("No se encontraron resultados");
+                Pantalla.EnHilo(() => Assert.Equal(0, pivot.Cells.RowCount));
             }
         }
 
@@ -143,7 +149,7 @@ namespace SATProcessWinForm.Tests
                 verFaltantes(0, 0);
                 Assert.Contains("Metadatos completos del mes de Enero.\n Comprobantes completos del mes de Enero", Contestador.Esperar("Metadatos completos del mes de Enero.\n Comprobantes completos del mes de Enero"));
                 verFaltantes(2, 1);
-                Contestador.Esperar("Metadatos incompletos del mes de Marzo.\n Comprobantes incompletos del mes de Marzo");
+                Contestador.Esperar("Metadatos incompletos del mes de Marzo.\n Comprobantes completos del mes de Marzo");
             }
         }
     }

@@ -202,7 +202,19 @@ namespace SATProcessWinForm.Tests
                 Contestador.Esperar("Es necesario especificar la ruta de instalación");
                 EsperarPagina(pantalla, "WizardPageBasicConfiguration");
                 Pantalla.EnHilo(() => Campo<ButtonEdit>(f, "InstallationPathButtonEdit").Text = instalacion);
+                // Un puerto o un límite que no es entero tampoco deja avanzar.
+                string formato = Assert.Throws<FormatException>(() => int.Parse("1.5")).Message;
+                Pantalla.EnHilo(() => Campo<SpinEdit>(f, "PortSpinEdit").EditValue = 8080.5m);
                 Pulsar(pantalla, "NextButton");
+                Contestador.Esperar("WizardPageBasicConfiguration_PageValidating:" + formato);
+                EsperarPagina(pantalla, "WizardPageBasicConfiguration");
+                Pantalla.EnHilo(() => Campo<SpinEdit>(f, "PortSpinEdit").EditValue = 8080);
+                Pulsar(pantalla, "NextButton");
+                Pantalla.EnHilo(() => Campo<SpinEdit>(f, "DownloadsSpinEdit").EditValue = 2.5m);
+                Pulsar(pantalla, "NextButton");
+                Contestador.Esperar("WizardPageAvancedConfiguration_PageValidating:" + formato);
+                EsperarPagina(pantalla, "WizardPageAvancedConfiguration");
+                Pantalla.EnHilo(() => Campo<SpinEdit>(f, "DownloadsSpinEdit").EditValue = 2);
                 // Avanzada: cero importaciones simultáneas.
                 Pantalla.EnHilo(() => Campo<SpinEdit>(f, "ImportationsSpinEdit").EditValue = 0);
                 Pulsar(pantalla, "NextButton");

@@ -786,7 +786,7 @@ namespace ImportSATWinFors.Controls
             this.RetryTimetextEdit.EditValue = "15";
             this.RetryTimetextEdit.Location = new System.Drawing.Point(300, 118);
             this.RetryTimetextEdit.Name = "RetryTimetextEdit";
-            this.RetryTimetextEdit.Properties.Mask.EditMask = "([1-6]|[1-6][0-9]|60|all)";
+            this.RetryTimetextEdit.Properties.Mask.EditMask = "([1-9]|[1-5][0-9]|60)";
             this.RetryTimetextEdit.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
             this.RetryTimetextEdit.Size = new System.Drawing.Size(89, 20);
             this.RetryTimetextEdit.StyleController = this.layoutControl1;

@@ -159,9 +159,12 @@ namespace ImportSATWinFors.Controls
         {
             try
             {
-                // The dialog result is not checked. Cancelling leaves SelectedPath empty, which
-                // falls through to DEFAULT_PATH.
-                RutaInstalacionXtraFolderBrowserDialog.ShowDialog();
+                // Cancelling the dialog keeps the current path; an empty selection falls through
+                // to DEFAULT_PATH.
+                if (RutaInstalacionXtraFolderBrowserDialog.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
                 string selectedPath = RutaInstalacionXtraFolderBrowserDialog.SelectedPath;
 
                 if (string.IsNullOrWhiteSpace(selectedPath))
@@ -170,8 +173,7 @@ namespace ImportSATWinFors.Controls
                 }
 
                 // DEFAULT_FOLDER is always appended. For example, choosing "D:\Apps" gives
-                // "D:\Apps\SATProcessService". With no selection the result is the relative
-                // "Fabrikam\SATProcessService\SATProcessService".
+                // "D:\Apps\SATProcessService".
                 RutaInstalacionTextEdit.Text = Path.Combine(selectedPath, DEFAULT_FOLDER);
 
             }
@@ -471,6 +473,12 @@ namespace ImportSATWinFors.Controls
                 SATWSMonitor.Configuracion.SourcePermissions = Convert.ToInt32(SourcePermissionsComboBoxEdit.SelectedIndex);
                 SATProcessCore.Properties.Settings.Default.SourcePermissionsData = SATWSMonitor.Configuracion.SourcePermissions;
                 SATProcessCore.Properties.Settings.Default.Save();
+
+                if (PermissionInstance is CLS_ProjectPermissionCorp_BAL && string.IsNullOrEmpty(UsuarioLookUpEdit.EditValue?.ToString()))
+                {
+                    MessageBox.Show("Es necesario definir el usuario de minetra", "Información", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return false;
+                }
 
                 //Insertar configuración de usuario
                 if (PermissionInstance is CLS_ProjectPermissionCorp_BAL)
@@ -797,7 +805,10 @@ namespace ImportSATWinFors.Controls
                 List<Project> projects = (List<Project>)ProjectsGridControl.DataSource;
 
                 SATProcessWinForm.Forms.Permisos.xSPC800010 xForm = new SATProcessWinForm.Forms.Permisos.xSPC800010();
-                xForm.ShowDialog();
+                using (xForm)
+                {
+                    xForm.ShowDialog();
+                }
 
                 foreach (var currentSelected in xForm.SelectedProjects)
                 {

@@ -335,11 +335,11 @@ namespace SATProcessWinForm.Forms.Asistente
             int ID = 0;
             string projectName = string.Empty;
 
+            //Obtenemos la lista de libros configurados!
+            string ConnectionStringOriginal = CONFIG.SystemConnectionString;
+
             try
             {
-                //Obtenemos la lista de libros configurados!
-                string ConnectionStringOriginal = CONFIG.SystemConnectionString;
-
                 IPermissions pjInstance = CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance();
 
                 //Obtenemos configuración y rutas
@@ -359,6 +359,8 @@ namespace SATProcessWinForm.Forms.Asistente
                         ProjectID = config.Id
                     };
                     CONFIG.SystemConnectionString = config.EbookConnectionString;
+                    ID = config.Id;
+                    projectName = config.Name;
 
                     //Ensamblar estructuras necesarias!
                     using (var baseMethods = new xFrmProgress(audBal.ProgressTable))
@@ -373,16 +375,16 @@ namespace SATProcessWinForm.Forms.Asistente
                         baseMethods.Close();
                     }
                 }
-
-                // The original connection string is restored only on success; if any project
-                // throws, the last project's connection string remains set.
-                CONFIG.SystemConnectionString = ConnectionStringOriginal;
             }
             catch (Exception ex)
             {
-                // ID and projectName are never assigned in the loop, so this message always shows
-                // the defaults of empty text and 0.
+                // ID and projectName name the project whose check failed.
                 throw new Exception(String.Format("RunCHKPerConfiguredProject:\r\n\r\nError en Projecto {0} con ID {1}\r\n\r\n{2}", projectName, ID, ex.Message), ex);
+            }
+            finally
+            {
+                // The original connection string is restored whether the checks succeed or fail.
+                CONFIG.SystemConnectionString = ConnectionStringOriginal;
             }
         }
 

@@ -243,15 +243,14 @@ namespace SATProcessWinForm.Forms.Asistente
                 // initials yet, so the grid starts empty.
                 if (!string.IsNullOrWhiteSpace(ConfigurationInfo.MinetraUserInitials))
                 {
-                    projectPermission = PermissionInstance.GetByUserInitials(ConfigurationInfo.MinetraUserInitials, "");
+                    projectPermission = PermissionInstance.GetByUserInitials(ConfigurationInfo.MinetraUserInitials, "") ?? new ProjectPermission();
                     // The grid is bound to the Projects collection itself. The add and remove
                     // handlers cast DataSource to List<Project>, so that collection must be a
                     // List<Project>.
                     ProjectsGridControl.DataSource = projectPermission.Projects;
                 }
 
-                // This keeps projectPermission non-null when there are no stored initials or the
-                // lookup returns nothing.
+                // This keeps projectPermission non-null when there are no stored initials.
                 if (projectPermission == null)
                 {
                     projectPermission = new ProjectPermission();
@@ -369,19 +368,23 @@ namespace SATProcessWinForm.Forms.Asistente
         {
             try
             {
-                RutaInstalacionXtraFolderBrowserDialog.ShowDialog();
+                // Cancelling the dialog keeps the current path.
+                if (RutaInstalacionXtraFolderBrowserDialog.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
 
                 var Path = RutaInstalacionXtraFolderBrowserDialog.SelectedPath;
 
-                // SelectedPath is empty when the dialog is cancelled or nothing is chosen. In that
-                // case the relative DEFAULT_PATH is used instead.
+                // SelectedPath is empty when nothing is chosen. In that case the relative
+                // DEFAULT_PATH is used instead.
                 if (string.IsNullOrWhiteSpace(Path))
                 {
                     Path = DEFAULT_PATH;
                 }
 
                 // DEFAULT_FOLDER is always appended to the chosen folder. For example, "C:\Program
-                // Files" becomes "C:\Program Files\SATProcessService", and a cancelled dialog
+                // Files" becomes "C:\Program Files\SATProcessService", and an empty selection
                 // gives "LORVAVEX\SATProcessService\SATProcessService". Setting Text updates
                 // InstallationPath through the binding.
                 InstallationPathButtonEdit.Text = System.IO.Path.Combine(Path, DEFAULT_FOLDER);
@@ -431,7 +434,7 @@ namespace SATProcessWinForm.Forms.Asistente
                 }
 
                 // EditValue is parsed as an int. A null or non-integer value throws, and the catch
-                // only shows a message box without setting Valid to false.
+                // shows it and keeps the page.
                 if (int.Parse(PortSpinEdit.EditValue.ToString()) <= 0)
                 {
                     e.ErrorText = "Es necesario definir el puerto del servicio";
@@ -454,6 +457,7 @@ namespace SATProcessWinForm.Forms.Asistente
             }
             catch (Exception Gex)
             {
+                e.Valid = false;
                 MessageBox.Show("WizardPageBasicConfiguration_PageValidating:" + Gex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -495,6 +499,7 @@ namespace SATProcessWinForm.Forms.Asistente
             }
             catch (Exception Gex)
             {
+                e.Valid = false;
                 MessageBox.Show("WizardPageAvancedConfiguration_PageValidating:" + Gex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }

@@ -356,6 +356,8 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                 }
                 else
                 {
+                    // The grid is emptied too, so it no longer shows an earlier search.
+                    this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETDATASOURCE", TableValue = this.dtResult });
                     // This FINISHED carries the "no results" message, which the handler shows in a
                     // message box.
                     this.Callback.FireEvent(new CLS_BackgroundResponseInfo {
@@ -425,13 +427,13 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                         {
                             this.Callback.FireEvent(new CLS_BackgroundResponseInfo {
                                 StepCustom = "FINISHED",
-                                MssgGral = "Metadatos incompletos del mes de " + strArray[1] + ".\n Comprobantes incompletos del mes de " + strArray[1]
+                                MssgGral = "Metadatos incompletos del mes de " + strArray[1] + ".\n Comprobantes completos del mes de " + strArray[1]
                             });
                         }
                     }
                     else if (dataTableComprobantesFaltantesMultiempresa.Rows.Count > 0)
                     {
-                        this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETFORM", TableValue = dataTableComprobantesFaltantesMultiempresa, BoolValue = false, MssgGral = "Metadatos completos del mes de " + strArray[1] + ".\n Comprobantes incompletos del mes de " + strArray[1] });
+                        this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETFORM", TableValue = dataTableComprobantesFaltantesMultiempresa, BoolValue = true, MssgGral = "Metadatos completos del mes de " + strArray[1] + ".\n Comprobantes incompletos del mes de " + strArray[1] });
                     }
                     else
                     {
@@ -522,7 +524,10 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                             };
                             // ShowDialog blocks this handler until the detail form closes, so the
                             // closing FINISHED is processed afterwards.
-                            xanp.ShowDialog();
+                            using (xanp)
+                            {
+                                xanp.ShowDialog();
+                            }
                             return;
                         }
                         case "FINISHED":

@@ -37,6 +37,7 @@ namespace SATProcessWinForm.Forms.SATWSProcess
         private CTRL_LoadingSplash _Splash;
         private bool FirstInstall;
         private bool InstallCompleted;
+        private Thread _InstallThread;
         private CLS_EstuderConfigurationInfo _ProjectConfiguration;
         private CLS_ClientConfiguration _ClientConfiguration;
         public xANC740010()
@@ -145,17 +146,18 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                 {
                     if (WizardControl.SelectedPage == ConfigWizardPage)
                     {
-                        // Once an install has finished, returning to this page and going forward
-                        // again does not reinstall the service.
-                        if (!InstallCompleted)
+                        // Once an install has finished, or while one is still running, returning to
+                        // this page and going forward again does not start another one.
+                        if (!InstallCompleted && (_InstallThread == null || !_InstallThread.IsAlive))
                         {
                             // ProcessService runs on a background thread and reports back only
                             // through _CallBack events. Validation therefore returns before the
                             // install has finished.
-                            _CallBack.RunMethod(new Thread(() =>
+                            _InstallThread = new Thread(() =>
                             {
                                 ProcessService(FirstInstall);
-                            }));
+                            });
+                            _CallBack.RunMethod(_InstallThread);
                         }
                         // On a first install, moving forward is blocked here. The wizard moves on
                         // only when the FINISHED callback sets the selected page itself.
@@ -194,12 +196,19 @@ namespace SATProcessWinForm.Forms.SATWSProcess
 
         /// <summary>
         /// If the service fails to start, a message is shown, but the finish action itself is not
-        /// cancelled.
+        /// cancelled. While the install is still running, finishing is refused.
         /// </summary>
         private void WizardControl_FinishClick(object sender, CancelEventArgs e)
         {
             try
             {
+                if (_InstallThread != null && _InstallThread.IsAlive)
+                {
+                    e.Cancel = true;
+                    MessageBox.Show("La instalación del servicio sigue en proceso", "Información", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return;
+                }
+
                 if (StartServiceCheckEdit.Checked)
                 {
                     StartService();
@@ -443,23 +452,22 @@ namespace SATProcessWinForm.Forms.SATWSProcess
         }
 
         /// <summary>
-        /// The configuration is loaded by a relative file name, so it resolves against the current
-        /// directory. The existence check uses the base directory. If the two differ, this may
-        /// create or read a different file.
+        /// The configuration file is checked, created and loaded in the program's folder.
         /// </summary>
         private void LoadConfigMonitor()
         {
             try
             {
+                string configMonitor = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SATProcessWinForm.Properties.Resources.ConfigMonitorSatFileName);
                 // Si no existe el archivo lo crea.
-                if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SATProcessWinForm.Properties.Resources.ConfigMonitorSatFileName)))
+                if (!File.Exists(configMonitor))
                 {
                     _Monitor = new MonitorSAT();
-                    _Monitor.SaveToFile(SATProcessWinForm.Properties.Resources.ConfigMonitorSatFileName);
+                    _Monitor.SaveToFile(configMonitor);
                 }
 
                 // Lo cargara por que ya existe.
-                _Monitor = MonitorSAT.LoadFromFile(SATProcessWinForm.Properties.Resources.ConfigMonitorSatFileName);
+                _Monitor = MonitorSAT.LoadFromFile(configMonitor);
             }
             catch (Exception ex)
             {
@@ -545,17 +553,17 @@ namespace SATProcessWinForm.Forms.SATWSProcess
 
         /// <summary>
         /// The checks run with each assigned project's eBook connection string, set on the global
-        /// CONFIG.SystemConnectionString. The original value is restored only on success. If a
-        /// check throws, the global setting stays pointed at the failing project.
+        /// CONFIG.SystemConnectionString. The original value is restored whether a check
+        /// succeeds or throws.
         /// </summary>
         private void RunCHKPerConfiguredProject()
         {
             int i = 0;
             string T = string.Empty;
+            string systemConnectionString = CONFIG.SystemConnectionString;
 
             try
             {
-                string systemConnectionString = CONFIG.SystemConnectionString;
 
                 var permissionsFactory = CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance();
                 string permissionsFilePath = Path.Combine(_Monitor.Configuracion.RutaInstalacion, "Permisos.cfg");
@@ -578,6 +586,8 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                     // The check runs against the global connection, so it must be switched before
                     // ExecuteAssemblyBookStructure.
                     CONFIG.SystemConnectionString = item.EbookConnectionString;
+                    i = item.Id;
+                    T = item.Name;
 
                     // The progress form is shown without being modal, and the check runs
                     // synchronously on the calling thread.
@@ -589,13 +599,16 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                         frm.Close();
                     }
                 }
-                CONFIG.SystemConnectionString = systemConnectionString;
             }
             catch (Exception ex)
             {
-                // T and i are never updated in the loop, so the message always shows their initial
-                // values. The inner exception keeps the real cause.
+                // T and i name the project whose check failed. The inner exception keeps the real
+                // cause.
                 throw new Exception(string.Format("RunCHKPerConfiguredProject:\r\n\r\nError en Projecto {0} con ID {1}\r\n\r\n{2}", T, i, ex.Message), ex);
+            }
+            finally
+            {
+                CONFIG.SystemConnectionString = systemConnectionString;
             }
         }
 
