@@ -23,7 +23,7 @@ namespace SATProcessWinForm.Tests
 {
     /// <summary>
     /// El asistente de servicio anterior (xANC740010) y su panel CTRL_ConfigMonitor, en la carpeta del programa (la de
-    /// las pruebas, también carpeta actual: el panel lee y escribe MonitorSAT.xml por nombre relativo), con el
+    /// las pruebas; la carpeta actual es otra: MonitorSAT.xml se lee y escribe en la del programa), con el
     /// sustituto de SQL Server, el servidor de descargas (127.0.0.1:8097) y sc (stubs/sc).
     /// </summary>
     public class xANC740010Tests : IDisposable
@@ -37,7 +37,7 @@ namespace SATProcessWinForm.Tests
         public xANC740010Tests()
         {
             instalacion = Path.Combine(entorno.Carpeta, "inst", "SATProcessService");
-            Environment.CurrentDirectory = Programa;
+            Environment.CurrentDirectory = entorno.Carpeta;
             foreach (string archivo in Archivos) File.Delete(Path.Combine(Programa, archivo));
             foreach (string sys in new[] { "Lorvavex.sys", "MinetraCorp.sys" })
                 File.Copy(Path.Combine(entorno.Carpeta, sys), Path.Combine(Programa, sys));
@@ -196,7 +196,7 @@ namespace SATProcessWinForm.Tests
             {
                 EsperarUsuarioWindows(panel);
                 // La carga escribe el archivo por omisión; usuarios de la base de contraseñas.
-                Assert.Equal(72, MonitorSAT.LoadFromFile("MonitorSAT.xml").Configuracion.HorasDeVida);
+                Assert.Equal(72, MonitorSAT.LoadFromFile(Path.Combine(Programa, "MonitorSAT.xml")).Configuracion.HorasDeVida);
                 Pantalla.EnHilo(() =>
                 {
                     Assert.Equal(new[] { "JPR" }, Usuarios(panel));
@@ -237,14 +237,14 @@ namespace SATProcessWinForm.Tests
                     Assert.False(panel.Save(false));
                 });
                 Contestador.Esperar("Es tiempo de vida no puede ser menor a 72 hrs");
-                Assert.Null(MonitorSAT.LoadFromFile("MonitorSAT.xml").Configuracion.Usuario);
+                Assert.Null(MonitorSAT.LoadFromFile(Path.Combine(Programa, "MonitorSAT.xml")).Configuracion.Usuario);
 
                 Pantalla.EnHilo(() =>
                 {
                     Panel<SpinEdit>(panel, "TiempoVidaSolicitudSpinEdit").EditValue = 96;
                     Assert.True(panel.Save(false));
                 });
-                var guardado = MonitorSAT.LoadFromFile("MonitorSAT.xml").Configuracion;
+                var guardado = MonitorSAT.LoadFromFile(Path.Combine(Programa, "MonitorSAT.xml")).Configuracion;
                 Assert.Equal(96, guardado.HorasDeVida);
                 Assert.Equal("LUZ", guardado.Usuario);
                 Assert.Equal(1, guardado.SourcePermissions);

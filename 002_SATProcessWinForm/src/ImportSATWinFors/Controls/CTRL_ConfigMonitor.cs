@@ -245,7 +245,7 @@ namespace ImportSATWinFors.Controls
         {
             // On first run the defaults are written to disk and then read back below, so the first
             // run and later runs both take the same load path.
-            if (!File.Exists(Resources.ConfigMonitorSatFileName))
+            if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Resources.ConfigMonitorSatFileName)))
             {
                 //Crear archivo de configuración por primera vez
                 SATWSMonitor = new MonitorSAT()
@@ -268,12 +268,12 @@ namespace ImportSATWinFors.Controls
                     }
                 };
 
-                SATWSMonitor.SaveToFile(Resources.ConfigMonitorSatFileName);
+                SATWSMonitor.SaveToFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Resources.ConfigMonitorSatFileName));
             }
 
             // The file is always reloaded, so the object used afterwards holds whatever SaveToFile
             // and LoadFromFile round-trip.
-            SATWSMonitor = MonitorSAT.LoadFromFile(Resources.ConfigMonitorSatFileName);
+            SATWSMonitor = MonitorSAT.LoadFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Resources.ConfigMonitorSatFileName));
         }
 
         private void LoadConfig()
@@ -493,7 +493,7 @@ namespace ImportSATWinFors.Controls
                     PermissionInstance.Save(projectPermission);
                 }
 
-                SATWSMonitor.SaveToFile(Resources.ConfigMonitorSatFileName);
+                SATWSMonitor.SaveToFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Resources.ConfigMonitorSatFileName));
 
                 // showMessage lets callers save silently and rely only on the return value.
                 if (showMessage)
