@@ -230,6 +230,19 @@ namespace LORVAVEX.Tests
         }
 
         [Fact]
+        public void CentroDeDescargas_DocumentoSinEmpresasGuardaSuError()
+        {
+            Sql(Sistema, "INSERT INTO dbSchedulingDocument (DocumentKey, SchedulingKey, ExecutionDate, ExecutionType) VALUES ('OPINION_CUMPLIMIENTO', 'OPN2', '"
+                + DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss") + "', 0)");
+
+            DataRow documento = Monitorear(Sistema, "SELECT * FROM dbSchedulingDocument WHERE Result IS NOT NULL");
+
+            Assert.NotNull(documento);
+            Assert.Equal(new object[] { 3, 3, 0, "No se seleccionaron las compañías para la descarga de documentos." }, new[] { Convert.ToInt32(documento["Status"]),
+                Convert.ToInt32(documento["DownloadStatus"]), Convert.ToInt32(documento["ProgressPorcentage"]), documento["Result"] });
+        }
+
+        [Fact]
         public void ModuloANDG_RechazaParametrosQueNoLeeYUsuarioDesconocido()
         {
             CLS_AssemblyManager modulo = new CLS_AssemblyManager();

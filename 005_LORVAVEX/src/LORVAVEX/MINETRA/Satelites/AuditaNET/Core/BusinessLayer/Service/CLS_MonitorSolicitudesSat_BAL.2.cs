@@ -98,16 +98,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                                 // The Status, DownloadStatus and VerificationStatus fields all use
                                 // the same rule: FINISHED only when every result succeeded,
-                                // otherwise DOWNLOAD_ERROR. An empty result list counts as all
-                                // succeeded for this check, but the percentage on the next line
-                                // then throws.
+                                // otherwise DOWNLOAD_ERROR. An empty result list (nothing to
+                                // download) counts as all succeeded.
                                 SchedulingDocumentCompany.Status = DownloadDocumentsResult.All(x => x.Result) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
 
                                 // Integer percentage of successful results, e.g. 3 of 4 succeeded
-                                // gives 300 / 4 = 75. An empty result list divides by zero; that
-                                // exception is caught below and the company is marked
-                                // DOWNLOAD_ERROR.
-                                SchedulingDocumentCompany.ProgressPorcentage = (DownloadDocumentsResult.Count(x => x.Result) * 100 / DownloadDocumentsResult.Count);
+                                // gives 300 / 4 = 75. An empty result list gives 100.
+                                SchedulingDocumentCompany.ProgressPorcentage = DownloadDocumentsResult.Any() ? (DownloadDocumentsResult.Count(x => x.Result) * 100 / DownloadDocumentsResult.Count) : 100;
 
                                 SchedulingDocumentCompany.DownloadStatus = DownloadDocumentsResult.All(x => x.Result) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
                                 SchedulingDocumentCompany.VerificationStatus = DownloadDocumentsResult.All(x => x.Result) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
@@ -207,12 +204,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             }
             finally
             {
-                // Runs even when the validation above threw, so a null Companies list fails here
-                // and replaces the original exception. An empty list makes Average throw, because
-                // it has no elements to average.
-                SchedulingDocument.ProgressPorcentage = SchedulingDocument.Companies.Average(x => x.ProgressPorcentage);
-                SchedulingDocument.DownloadStatus = SchedulingDocument.Companies.All(x => x.DownloadStatus == eStatus.FINISHED) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
-                SchedulingDocument.VerificationStatus = SchedulingDocument.Companies.All(x => x.VerificationStatus == eStatus.FINISHED) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
+                // Runs even when the validation above threw. A null or empty Companies list gives
+                // 0 progress and DOWNLOAD_ERROR, so the original exception is kept.
+                bool HasCompanies = SchedulingDocument.Companies != null && SchedulingDocument.Companies.Any();
+                SchedulingDocument.ProgressPorcentage = HasCompanies ? SchedulingDocument.Companies.Average(x => x.ProgressPorcentage) : 0;
+                SchedulingDocument.DownloadStatus = HasCompanies && SchedulingDocument.Companies.All(x => x.DownloadStatus == eStatus.FINISHED) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
+                SchedulingDocument.VerificationStatus = HasCompanies && SchedulingDocument.Companies.All(x => x.VerificationStatus == eStatus.FINISHED) ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
 
                 // The save happens before the status checks below. The reschedule and recurrence
                 // steps run after it, whatever the outcome.
@@ -469,7 +466,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                 #endregion
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                Funciones.Log("CheckPendientRequestsBeforeProcess: " + ex.Message, "InternalLists");
+            }
         }
         #endregion
     }
