@@ -196,6 +196,25 @@ namespace LORVAVEX.Tests
             Assert.Equal(5, Convert.ToInt32(Fila("SELECT Manual + 0 AS Manual FROM dbSchedulingDocument")["Manual"]));
         }
 
+        /// <summary>
+        /// Una solicitud en proceso sin CFDI cuyo texto de avance no trae "n%" (vacío, que el sustituto lee como NULL, u otro
+        /// texto) cuenta 0 y el documento se guarda.
+        /// </summary>
+        [Theory]
+        [InlineData("")]
+        [InlineData("Descargando")]
+        public void AvanceSinPorcentaje_CuentaCero(string avance)
+        {
+            Documento();
+            Solicitud("P1", 1, 1, 3, 0);
+            Sql(Sistema, "UPDATE dbSolicitudUsuario SET GlobalPercentage = '" + avance + "'");
+
+            Pasada();
+
+            DataRow empresa = Fila("SELECT * FROM dbSchedulingCompanies");
+            Assert.Equal(new object[] { 1, 0, "1 de 1 descarga(s) en proceso." }, new object[] { Convert.ToInt32(empresa["Status"]), Convert.ToInt32(empresa["ProgressPorcentage"]), empresa["Information"] });
+        }
+
         [Fact]
         public void DocumentoConErrores_SeExportaAlServicioWebYAvisaLaVerificacionIncorrecta()
         {

@@ -375,9 +375,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                                 }
 
                                 // Collects one percentage for each request. The order is: the
-                                // stored download percentage when it is positive, then 0 for "NA",
-                                // then the first "n%" number found in the text of
-                                // GlobalPercentage.
+                                // stored download percentage when it is positive, then 0 for "NA"
+                                // or no text, then the first "n%" number found in the text of
+                                // GlobalPercentage, or 0 when the text has none.
                                 var totalCompaniesPercentage = new List<double>();
                                 foreach (var item in userRequests)
                                 {
@@ -385,14 +385,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                                     {
                                         totalCompaniesPercentage.Add(item.PorcentajeDescarga);
                                     }
-                                    else if (item.GlobalPercentage.Equals("NA", StringComparison.OrdinalIgnoreCase))
+                                    else if ((item.GlobalPercentage ?? "NA").Equals("NA", StringComparison.OrdinalIgnoreCase))
                                     {
                                         totalCompaniesPercentage.Add(0);
                                     }
                                     else
                                     {
 
-                                        var percentageProcess = Convert.ToDouble(Regex.Match(item.GlobalPercentage, @"\d+[\.]*[\d+]*\s*\%")?.Value?.Replace("%", "")?.Trim() ?? "0");
+                                        var percentageMatch = Regex.Match(item.GlobalPercentage, @"\d+[\.]*[\d+]*\s*\%");
+                                        var percentageProcess = percentageMatch.Success ? Convert.ToDouble(percentageMatch.Value.Replace("%", "").Trim()) : 0;
                                         totalCompaniesPercentage.Add(percentageProcess);
                                     }
                                 }
