@@ -249,6 +249,28 @@ namespace LORVAVEX.Tests
         }
 
         /// <summary>
+        /// Un periodo sin meses que verificar (su inicio es posterior a su fin) no planea verificaciones: la empresa y el
+        /// documento terminan al 100 %.
+        /// </summary>
+        [Fact]
+        public void SinVerificacionesPlaneadas_TerminaAl100()
+        {
+            CLS_SchedulingDocument_Info documento = Documento(eDownloadBy.WebService, DateTime.Now.AddSeconds(-2));
+            SqlHelper.ExecuteNonQuery("UPDATE dbDownloadCenterTemplateFields SET FechaInicial = '2024-02-01' WHERE IdDocumentoProgramado = " + documento.Id, Cs);
+            CLS_MonitorSolicitudesSat_BAL monitor = Monitor();
+            try
+            {
+                Assert.True(EsperarQue(() => Valor("SELECT COUNT(*) FROM dbSchedulingDocument WHERE ProgressPorcentage = 100 AND Id = " + documento.Id) == 1));
+            }
+            finally
+            {
+                monitor.Stop();
+            }
+            Assert.Equal((int)eStatus.FINISHED, Valor("SELECT Status FROM dbSchedulingDocument WHERE Id = " + documento.Id));
+            Assert.Equal(100, Valor("SELECT ProgressPorcentage FROM dbSchedulingCompanies WHERE SchedulingDocumentId = " + documento.Id));
+        }
+
+        /// <summary>
         /// Sin avisos web (sin WebNotifications.txt) el resultado sale por correo con los cancelados nuevos, que quedan
         /// avisados.
         /// </summary>

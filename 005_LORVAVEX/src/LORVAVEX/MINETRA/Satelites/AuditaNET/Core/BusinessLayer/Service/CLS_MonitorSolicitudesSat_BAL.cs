@@ -318,17 +318,20 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                                 "Iniciando verificaciones de cancelados", true, "", eLogType.Warning, eLogLevel.User);
 
                             var result = new CLS_VerificarCancelados_BAL(projectInfo.Id, projectInfo.EbookConnectionString).ProcessVerificationsCanceled(projectInfo, StandardSchedulingDocumentBal, SchedulingDocument, iCompany, DownloadCenterTemplateFieldsInfo);
-                            var totalCancellationVerifications = result.Item1;
-                            var verifiedCancellationVerifications = result.Item2;
+                            // ProcessVerificationsCanceled returns (successful verifications,
+                            // planned verifications).
+                            var verifiedCancellationVerifications = result.Item1;
+                            var totalCancellationVerifications = result.Item2;
 
                             // The company is FINISHED only when the two counts returned by
-                            // ProcessVerificationsCanceled are equal. Otherwise it is
-                            // DOWNLOAD_ERROR and its EndDate is kept.
+                            // ProcessVerificationsCanceled are equal, and then its progress is 100,
+                            // also when nothing was planned. Otherwise it is DOWNLOAD_ERROR and its
+                            // EndDate is kept.
                             var bOK = totalCancellationVerifications == verifiedCancellationVerifications;
                             iCompany.Status = iCompany.DownloadStatus = iCompany.VerificationStatus = bOK ? eStatus.FINISHED : eStatus.DOWNLOAD_ERROR;
                             iCompany.EndDate = bOK ? Funciones.GetDateTimeNow() : iCompany.EndDate;
-                            iCompany.Result = bOK ? "Completado correctamente" : $"Se completó correctamente {totalCancellationVerifications} de las {verifiedCancellationVerifications} verificaciones de cancelados.";
-                            iCompany.ProgressPorcentage = (float)totalCancellationVerifications / (float)verifiedCancellationVerifications * 100f;
+                            iCompany.Result = bOK ? "Completado correctamente" : $"Se completó correctamente {verifiedCancellationVerifications} de las {totalCancellationVerifications} verificaciones de cancelados.";
+                            iCompany.ProgressPorcentage = bOK ? 100f : (float)verifiedCancellationVerifications / (float)totalCancellationVerifications * 100f;
                             StandardSchedulingDocumentBal.SchedulingCompanies.UpdateStatus(iCompany.Id, iCompany.Status);
                             LogBAL.PushLog(SchedulingDocument.Id, iCompany.Rfc, 
                                 (CLS_SolicitudUsuario_Info.Tipo_Comprobante)Enum.Parse(typeof(CLS_SolicitudUsuario_Info.Tipo_Comprobante), DownloadCenterTemplateFieldsInfo.TipoComprobante), 
@@ -349,7 +352,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
 
                 // The continuation runs once every company task has ended. The tasks catch their
-                // own exceptions, so the aggregate is built from the statuses they left behind.
+                // own exceptions, so the aggregate is built from the statuses they left behind. A
+                // failure in the continuation or in its notification task is logged.
                 Task.WhenAll(tasks).ContinueWith(Task =>
                 {
                     // Companies skipped as already FINISHED count here too, so a fully retried
@@ -402,8 +406,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                             StandardSchedulingDocumentBal.SchedulingDocument.UpdateSentField(SchedulingDocument, true);
                         }
 
-                    }, MonitoringTokenSource.Token);
-                });
+                    }, MonitoringTokenSource.Token).ContinueWith(t => Funciones.Log("SendCanceledNotification: " + t.Exception.GetBaseException().Message,
+                        $"ScheduledDocument-{SchedulingDocument.Id}-{SchedulingDocument.SchedulingKey}"), TaskContinuationOptions.OnlyOnFaulted);
+                }).ContinueWith(t => Funciones.Log("DownloadVerificationCancellations-2: " + t.Exception.GetBaseException().Message,
+                    $"ScheduledDocument-{SchedulingDocument.Id}-{SchedulingDocument.SchedulingKey}"), TaskContinuationOptions.OnlyOnFaulted);
 
             }
             catch (Exception e)
