@@ -30,11 +30,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         public void ExecuteSmart(CLS_smartEngineBAL Smart, CLS_SolicitudInfo solicitudSat)
         {
             Funciones.Log("Processing", "Solicitud_" + solicitudSat.IdSolicitudUsuario);
-            // Procesando is cleared only when Processing returns; if it throws, the flag stays
-            // set.
-            Smart.Processing(solicitudSat);
-
-            solicitudSat.Procesando = false;
+            // Procesando is cleared when Processing ends, also when it throws.
+            try
+            {
+                Smart.Processing(solicitudSat);
+            }
+            finally
+            {
+                solicitudSat.Procesando = false;
+            }
         }
 
         public void ExecuteDownload(CLS_SolicitudInfo solicitudSat)
@@ -165,6 +169,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                     mre.WaitOne();
                 }
+                mre.Dispose();
             }
             catch (Exception ex)
             {
@@ -232,8 +237,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                 CLS_ServerZeroClient.Response resultadoAssembly = new CLS_ServerZeroClient.Response();
                 // The returned object is copied property by property, by name, into a local
-                // Response type. Only OK, Description and Data are copied; their values must be
-                // bool and string, or the casts throw. A null response throws at GetType, and that
+                // Response type. Only Id, OK, Description and Data are copied; OK must be a bool
+                // and the others strings, or the casts throw. A null response throws at GetType, and that
                 // exception is recorded as an Error.
                 Type t = ((Object)response).GetType();
                 PropertyInfo[] props = t.GetProperties();
@@ -242,6 +247,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     object propValue = p.GetValue((Object)response);
                     switch (p.Name)
                     {
+                        case "Id":
+                            {
+                                resultadoAssembly.Id = (String)propValue;
+                                break;
+                            }
                         case "OK":
                             {
                                 resultadoAssembly.OK = (Boolean)propValue;
