@@ -110,6 +110,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                         Monitorable = true
                     };
 
+                    // A client from an earlier Start is disconnected before it is replaced.
+                    SZClient?.Disconnect();
                     SZClient = new CLS_ServerZeroClient(clientInfo);
                     SZClient.OnResquest += SZClient_OnResquest;
                     // The last argument is passed as 1000 to Connect; what it governs is decided
