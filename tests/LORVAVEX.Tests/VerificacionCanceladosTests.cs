@@ -6,11 +6,16 @@ using LORVAVEX.PROCNASA.DataAccess;
 using SATProcessCore.BusinessLayer.Configuration.Service;
 using SATProcessCore.BusinessLayer.DownloadCenter;
 using SATProcessCore.BusinessLayer.SATProcess;
+using SATProcessCore.BusinessLayer.WebProcesses;
+using SATProcessCore.BusinessLayer.WebScraping;
 using SATProcessCore.DataLayer.SATProcess;
+using SATProcessCore.EntityObjects.CLS_Notificacion;
 using SATProcessCore.EntityObjects.Configuration.Service;
 using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.Enums.DownloadCenter;
+using SATProcessCore.EntityObjects.MissingInvoices;
 using SATProcessCore.EntityObjects.Permissions;
+using SATProcessCore.EntityObjects.SATProcess;
 using SATProcessCore.Properties;
 using System;
 using System.Collections.Generic;
@@ -316,6 +321,28 @@ namespace LORVAVEX.Tests
                         .Rows.Cast<DataRow>().Select(x => (string)x["Step"]).Take(2));
             }
             Assert.Equal((int)eStatus.INPROGRESS, Valor("SELECT Status FROM dbSchedulingDocument WHERE Id = " + vivo.Id));
+        }
+
+        /// <summary>
+        /// El libro de cancelados: una entrada que nadie ha visto (VistoPor null) se inserta y se actualiza, y el
+        /// procedimiento se instala en la base que se pide aunque no sea la del sistema.
+        /// </summary>
+        [Fact]
+        public void BitacoraCancelados_EntradaSinVerYProcedimientoEnOtraBase()
+        {
+            var libro = new CLS_BitacoraCanceladosSAT_DAL(Cs);
+            var entrada = new CLS_BitacoraCanceladosSAT_Info { RFCEmisor = Rfc, RFCReceptor = "XAXX010101000", TipoComprobante = "I", UUID = Cancelado, Total = 10,
+                FechaEmision = new DateTime(2024, 1, 10), FechaTimbrado = new DateTime(2024, 1, 10), FechaCancelacion = new DateTime(2024, 2, 1), SchedulingDocumentId = 5 };
+            entrada.ID = libro.Insert(entrada);
+            entrada.Sent = true;
+            Assert.Equal(1, libro.Update(entrada));
+            Assert.Equal(new object[] { Cancelado, null, true }, new object[] { libro.GetEntityObject(entrada.ID).UUID, libro.GetEntityObject(entrada.ID).VistoPor, libro.GetEntityObject(entrada.ID).Sent });
+
+            string otra = Cs.Replace("eBookSur", "eBookOtra");
+            foreach (string sql in new[] { "dbMAESTRA", "gMaestraSAT", "gMetadatosSAT", "BitacoraCanceladosSAT" })
+                SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(Programa, "sql", sql + ".sql")), otra);
+            new CLS_BitacoraCanceladosSAT_DAL(otra).CreateStoredProcedure_SP_INSERTINTO_BITACORACANCELADOS(otra);
+            Assert.Equal(1, Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM sys.procedures WHERE name = 'SP_INSERTINTO_BITACORACANCELADOS'", otra)));
         }
     }
 }

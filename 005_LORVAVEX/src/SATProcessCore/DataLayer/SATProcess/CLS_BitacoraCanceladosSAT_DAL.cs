@@ -215,15 +215,15 @@ namespace SATProcessCore.DataLayer.SATProcess
                 #region fieldvalues
 
                 // Every value is passed as text and tagged with its field type, so the book layer
-                // performs the conversion. VistoPor.ToString() throws when VistoPor is null, and
-                // that exception surfaces as "Insert: ...".
+                // performs the conversion. A null text is stored as NULL: an entry nobody has seen
+                // has no VistoPor and no FechaVisto.
                 List<CLS_FieldValues> fieldValues = new List<CLS_FieldValues>()
                 {
                     new CLS_FieldValues("RFCEmisor", bitacoraCanceladosSAT.RFCEmisor, ModEnums.FieldType.String),
                     new CLS_FieldValues("RazonSocialEmisor", bitacoraCanceladosSAT.RazonSocialEmisor, ModEnums.FieldType.String),
                     new CLS_FieldValues("RFCReceptor", bitacoraCanceladosSAT.RFCReceptor, ModEnums.FieldType.String),
                     new CLS_FieldValues("RazonSocialReceptor", bitacoraCanceladosSAT.RazonSocialReceptor, ModEnums.FieldType.String),
-                    new CLS_FieldValues("TipoComprobante", bitacoraCanceladosSAT.TipoComprobante.ToString(), ModEnums.FieldType.String),
+                    new CLS_FieldValues("TipoComprobante", bitacoraCanceladosSAT.TipoComprobante, ModEnums.FieldType.String),
                     new CLS_FieldValues("Serie", bitacoraCanceladosSAT.Serie, ModEnums.FieldType.String),
                     new CLS_FieldValues("Folio", bitacoraCanceladosSAT.Folio, ModEnums.FieldType.String),
                     new CLS_FieldValues("UUID", bitacoraCanceladosSAT.UUID, ModEnums.FieldType.String),
@@ -232,8 +232,8 @@ namespace SATProcessCore.DataLayer.SATProcess
                     new CLS_FieldValues("FechaTimbrado", bitacoraCanceladosSAT.FechaTimbrado.ToString(), ModEnums.FieldType.Date),
                     new CLS_FieldValues("FechaCancelacion", bitacoraCanceladosSAT.FechaCancelacion.ToString(), ModEnums.FieldType.Date),
                     new CLS_FieldValues("Visto", bitacoraCanceladosSAT.Visto.ToString(), ModEnums.FieldType.Boolean),
-                    new CLS_FieldValues("FechaVisto", bitacoraCanceladosSAT.FechaVisto.ToString(), ModEnums.FieldType.Date),
-                    new CLS_FieldValues("VistoPor", bitacoraCanceladosSAT.VistoPor.ToString(), ModEnums.FieldType.String),
+                    new CLS_FieldValues("FechaVisto", bitacoraCanceladosSAT.FechaVisto > DateTime.MinValue ? bitacoraCanceladosSAT.FechaVisto.ToString() : null, ModEnums.FieldType.Date),
+                    new CLS_FieldValues("VistoPor", bitacoraCanceladosSAT.VistoPor, ModEnums.FieldType.String),
                     new CLS_FieldValues("SchedulingDocumentId", bitacoraCanceladosSAT.SchedulingDocumentId.ToString(), ModEnums.FieldType.Numeric),
                     new CLS_FieldValues("Sent", bitacoraCanceladosSAT.Sent.ToString(), ModEnums.FieldType.Boolean)
                 };
@@ -275,7 +275,7 @@ namespace SATProcessCore.DataLayer.SATProcess
                     new CLS_FieldValues("RazonSocialEmisor", bitacoraCanceladosSAT.RazonSocialEmisor, ModEnums.FieldType.String),
                     new CLS_FieldValues("RFCReceptor", bitacoraCanceladosSAT.RFCReceptor, ModEnums.FieldType.String),
                     new CLS_FieldValues("RazonSocialReceptor", bitacoraCanceladosSAT.RazonSocialReceptor, ModEnums.FieldType.String),
-                    new CLS_FieldValues("TipoComprobante", bitacoraCanceladosSAT.TipoComprobante.ToString(), ModEnums.FieldType.String),
+                    new CLS_FieldValues("TipoComprobante", bitacoraCanceladosSAT.TipoComprobante, ModEnums.FieldType.String),
                     new CLS_FieldValues("Serie", bitacoraCanceladosSAT.Serie, ModEnums.FieldType.String),
                     new CLS_FieldValues("Folio", bitacoraCanceladosSAT.Folio, ModEnums.FieldType.String),
                     new CLS_FieldValues("UUID", bitacoraCanceladosSAT.UUID, ModEnums.FieldType.String),
@@ -284,8 +284,8 @@ namespace SATProcessCore.DataLayer.SATProcess
                     new CLS_FieldValues("FechaTimbrado", bitacoraCanceladosSAT.FechaTimbrado.ToString(), ModEnums.FieldType.Date),
                     new CLS_FieldValues("FechaCancelacion", bitacoraCanceladosSAT.FechaCancelacion.ToString(), ModEnums.FieldType.Date),
                     new CLS_FieldValues("Visto", bitacoraCanceladosSAT.Visto.ToString(), ModEnums.FieldType.Boolean),
-                    new CLS_FieldValues("FechaVisto", bitacoraCanceladosSAT.FechaVisto.ToString(), ModEnums.FieldType.Date),
-                    new CLS_FieldValues("VistoPor", bitacoraCanceladosSAT.VistoPor.ToString(), ModEnums.FieldType.String),
+                    new CLS_FieldValues("FechaVisto", bitacoraCanceladosSAT.FechaVisto > DateTime.MinValue ? bitacoraCanceladosSAT.FechaVisto.ToString() : null, ModEnums.FieldType.Date),
+                    new CLS_FieldValues("VistoPor", bitacoraCanceladosSAT.VistoPor, ModEnums.FieldType.String),
                     new CLS_FieldValues("SchedulingDocumentId", bitacoraCanceladosSAT.SchedulingDocumentId.ToString(), ModEnums.FieldType.Numeric),
                     new CLS_FieldValues("Sent", bitacoraCanceladosSAT.Sent.ToString(), ModEnums.FieldType.Boolean)
 
@@ -343,9 +343,8 @@ namespace SATProcessCore.DataLayer.SATProcess
             {
                 string procedure = Properties.Resources.SP_INSERTINTO_BITACORACANCELADOS;
 
-                // This CLS_MAESTRA gets no connection string, unlike MasterDAL. The table names
-                // are resolved through its own default, not through connection_string.
-                CLS_MAESTRA mdal = new CLS_MAESTRA();
+                // The table names are resolved in the database the procedure is installed in.
+                CLS_MAESTRA mdal = new CLS_MAESTRA() { ConnectionString = connection_string };
 
                 string headerTableNameSAT = mdal.GetHeaderTableName("gMaestraSAT");
                 string metadataTableNameSAT = mdal.GetHeaderTableName("gMetadatosSAT");
@@ -355,9 +354,8 @@ namespace SATProcessCore.DataLayer.SATProcess
 
                 #region verify procedure
 
-                // The existence check does not receive connection_string, while the update check
-                // and the execution do.
-                if (SqlHelper.StoreProcedureExists("SP_INSERTINTO_BITACORACANCELADOS"))
+                // The existence check, the update check and the execution all use connection_string.
+                if (Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM sys.procedures WHERE name = 'SP_INSERTINTO_BITACORACANCELADOS'", connection_string)) > 0)
                 {
                     if (Funciones.StoredProcedureRequiresUpdate("SP_INSERTINTO_BITACORACANCELADOS",
                         procedure, connection_string))
