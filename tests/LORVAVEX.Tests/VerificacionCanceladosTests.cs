@@ -344,5 +344,20 @@ namespace LORVAVEX.Tests
             new CLS_BitacoraCanceladosSAT_DAL(otra).CreateStoredProcedure_SP_INSERTINTO_BITACORACANCELADOS(otra);
             Assert.Equal(1, Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM sys.procedures WHERE name = 'SP_INSERTINTO_BITACORACANCELADOS'", otra)));
         }
+
+        /// <summary>
+        /// La descarga por UUID que sólo revisa cancelados, de un CFDI recibido que no está cancelado: no marca nada y
+        /// no falla.
+        /// </summary>
+        [Fact]
+        public void DescargaPorUuid_SinCanceladosEnLosMetadatos_NoFalla()
+        {
+            Project proyecto = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance().GetProjectById(2);
+            var faltante = new CLS_MissingInvoice_Info { UUID = "1B2E1A52-4D2C-4F4E-9C0B-0A1E2B3C4D04" };
+            int descargados = new CLS_PhpWebScraping_BAL(proyecto.Id, proyecto.EbookConnectionString).DownloadAndImportXmlByUUIDs(new List<CLS_MissingInvoice_Info> { faltante },
+                new DateTime(2024, 1, 1), new DateTime(2024, 1, 31, 23, 59, 59), SATProcessCore.EntityObjects.Enums.SolicitudSAT.InvoiceType.Received, true);
+            Assert.Equal(0, descargados);
+            Assert.False(faltante.Downloaded);
+        }
     }
 }

@@ -1589,10 +1589,10 @@ namespace SATProcessCore.BusinessLayer.WebScraping
         {
             if (onlyDownloaded)
             {
-                return Convert.ToInt32(Regex.Match(downloadResult, @"TOTAL DOWNLOADED:\s?([0-9]+)")?.Groups[1]?.Value ?? "0");
+                return int.TryParse(Regex.Match(downloadResult, @"TOTAL DOWNLOADED:\s?([0-9]+)").Groups[1].Value, out int downloaded) ? downloaded : 0;
             }
 
-            return Convert.ToInt32(Regex.Match(downloadResult, @"TOTAL FOUND:\s?([0-9]+)")?.Groups[1]?.Value ?? "0");
+            return int.TryParse(Regex.Match(downloadResult, @"TOTAL FOUND:\s?([0-9]+)").Groups[1].Value, out int found) ? found : 0;
         }
 
         private int ImportMetadata(string fileName, DateTime startDate, DateTime endDate, InvoiceType invoiceType, bool onlyCanceled)
@@ -1749,10 +1749,11 @@ namespace SATProcessCore.BusinessLayer.WebScraping
 
             GetMetadata(metadata, fileName);
 
-            // Cancelled rows are those with Estatus "0", as set in GetMetadata.
+            // Cancelled rows are those with Estatus "0", as set in GetMetadata. With none (or no
+            // file) the table comes back empty, with its columns.
             if (onlyCanceled)
             {
-                return metadata.Select("Estatus = '0'")?.CopyToDataTable();
+                return new DataView(metadata, "Estatus = '0'", "", DataViewRowState.CurrentRows).ToTable();
             }
 
             return metadata;
