@@ -359,5 +359,38 @@ namespace LORVAVEX.Tests
             Assert.Equal(0, descargados);
             Assert.False(faltante.Downloaded);
         }
+
+        /// <summary>
+        /// Con el servicio de descarga masiva apagado, el error de cada mes de la verificación manual y de la diaria
+        /// queda en el registro del programa.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void VerificacionSinServicioWeb_ElErrorDelMesQuedaEnElRegistro(bool diaria)
+        {
+            string registro = Path.Combine(Programa, "LOG", DateTime.Now.ToString("yyyyMMdd") + ".txt");
+            Func<int> errores = () =>
+            {
+                if (!File.Exists(registro)) return 0;
+                using (var lector = new StreamReader(new FileStream(registro, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return lector.ReadToEnd().Split('\n').Count(x => x.Contains("Verificar Emitidos Cancelados: ProjectId=2,"));
+            };
+            int antes = errores();
+            Project proyecto = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance().GetProjectById(2);
+            var verificacion = new CLS_VerificarCancelados_BAL(proyecto.Id, proyecto.EbookConnectionString);
+            if (diaria)
+            {
+                SATProcessCore.Global.CLS_ServiceSettings.ServiceUserInitials = "JPR";
+                SATProcessCore.Global.CLS_ServiceSettings.SourcePermissions = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.eSourceData.ConfigFile;
+                File.Delete(Path.Combine(new ServerZeroCore.BusinessLayer.CLS_Execution_BAL().FolderPath, "CANCELADOS_2.exec"));
+                verificacion.VerificarMetadatosCancelados(new CancellationTokenSource(), DateTime.Today);
+            }
+            else
+                verificacion.RequestCanceledMetadata(new List<Project> { proyecto }, new DateTime(2024, 1, 1), new DateTime(2024, 1, 31, 23, 59, 59), new LORVAVEX.PROCNASA.BackgroundTask.CLS_BackgroundCallBack());
+            // La diaria corre en su tarea: termina cuando deja su ejecución en la bitácora.
+            Assert.True(EsperarQue(() => Valor("SELECT COUNT(*) FROM dbBitacora WHERE Clave = 'VerificacionCanceladosAuto'") == 1));
+            Assert.True(errores() > antes);
+        }
     }
 }

@@ -399,8 +399,10 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                     try
                     {
                         // Issued and received invoices are checked separately, so a failure in one
-                        // type does not skip the other for the same month.
-                        VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Emitidos);
+                        // type does not skip the other for the same month. VerificarCancelados
+                        // returns its error as text, which is thrown here so the catch logs it.
+                        string resultado = VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Emitidos);
+                        if (!string.IsNullOrEmpty(resultado)) throw new Exception(resultado);
                     }
                     catch (Exception error)
                     {
@@ -409,7 +411,8 @@ namespace SATProcessCore.BusinessLayer.SATProcess
 
                     try
                     {
-                        VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Recibidos);
+                        string resultado = VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Recibidos);
+                        if (!string.IsNullOrEmpty(resultado)) throw new Exception(resultado);
                     }
                     catch (Exception error)
                     {
@@ -568,7 +571,8 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                         try
                         {
                             callBack.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SHOWLOADING", MssgGral = "Verificando emitidos cancelados", MssgDet = "Fechas: " + StartDate.ToShortDateString() + " - " + EndDate.ToShortDateString() });
-                            VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Emitidos);
+                            string resultado = VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Emitidos);
+                            if (!string.IsNullOrEmpty(resultado)) throw new Exception(resultado);
                         }
                         catch (Exception error)
                         {
@@ -578,7 +582,8 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                         try
                         {
                             callBack.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SHOWLOADING", MssgGral = "Verificando recibidos cancelados", MssgDet = "Fechas: " + StartDate.ToShortDateString() + " - " + EndDate.ToShortDateString() });
-                            VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Recibidos);
+                            string resultado = VerificarCancelados(project, StartDate, EndDate, CLS_SatCfdiDiarioInfo.Tipo.Recibidos);
+                            if (!string.IsNullOrEmpty(resultado)) throw new Exception(resultado);
                         }
                         catch (Exception error)
                         {
