@@ -392,5 +392,47 @@ namespace LORVAVEX.Tests
             Assert.True(EsperarQue(() => Valor("SELECT COUNT(*) FROM dbBitacora WHERE Clave = 'VerificacionCanceladosAuto'") == 1));
             Assert.True(errores() > antes);
         }
+
+        /// <summary>
+        /// El aviso web: un proyecto del usuario que no está entre las empresas del documento también se avisa, y el
+        /// contenido que se rehace en un reintento es el mismo.
+        /// </summary>
+        [Fact]
+        public void AvisoWeb_ProyectoFueraDelDocumentoYReintento()
+        {
+            int puertoApi = PuertoLibre();
+            string pedidos = Path.Combine(Temporal, "pedidos");
+            Sustituto(Path.Combine("webapi", "webapi_server.py"), puertoApi, "--store \"" + pedidos + "\"");
+            Directory.CreateDirectory(Path.GetDirectoryName(Avisos));
+            File.WriteAllText(Avisos, string.Format("[APIURL=http://127.0.0.1:{0}/api/notificaciones][Active=true][NotificationProjectID=7][NotificationID=CANCELADOS]", puertoApi));
+            CLS_SchedulingDocument_Info documento = Documento(eDownloadBy.WebService, DateTime.Now.AddDays(1));
+            string norte = Cs.Replace("eBookSur", "eBookNorte");
+            foreach (string sql in new[] { "dbMAESTRA", "BitacoraCanceladosSAT" })
+                SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(Programa, "sql", sql + ".sql")), norte);
+            File.WriteAllText(Path.Combine(Programa, "Permisos.cfg"), "<Permisos><Usuario Iniciales=\"JPR\"><Proyecto Id=\"1\"/><Proyecto Id=\"2\"/></Usuario></Permisos>");
+            foreach (string cs in new[] { Cs, norte })
+                SqlHelper.ExecuteNonQuery("INSERT INTO BitacoraCanceladosSAT (RFCEmisor, RFCReceptor, UUID, Total, FechaEmision, SchedulingDocumentId, Sent) VALUES ('"
+                    + Rfc + "', 'XAXX010101000', '" + Cancelado + "', 10, '2024-01-10', " + documento.Id + ", 0)", cs);
+
+            Assert.True(new CLS_WebNotifications_BAL().SendCancelledNotification(documento.Id).Result);
+            string aviso = File.ReadAllText(Assert.Single(Directory.GetFiles(pedidos)));
+            Assert.Contains("Norte", aviso);
+            Assert.Contains("\"Code\": \"cantidad\",\n    \"Value\": \"2\"", aviso);
+            Assert.Equal(0, Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM BitacoraCanceladosSAT WHERE Sent = 0", norte)));
+
+            // Un reintento arma el contenido otra vez con el mismo resumen: sale la misma tabla (sin la hora).
+            var anteriores = new List<CLS_UUIDCancelado_Info> { new CLS_UUIDCancelado_Info { UUID = Cancelado, RFCEmisor = Rfc, FechaEmision = new DateTime(2024, 1, 10) } };
+            var resumen = new List<CLS_ResumenCancelados_Info> { new CLS_ResumenCancelados_Info { Proyecto = "Sur", Total = "1", Datos = new List<CLS_InformacionCancelados_Info> {
+                new CLS_InformacionCancelados_Info("Cancelados encontrados.", "1", anteriores),
+                new CLS_InformacionCancelados_Info("Cancelados emitidos del ejercicio actual.", "0", new List<CLS_UUIDCancelado_Info>()),
+                new CLS_InformacionCancelados_Info("Cancelados recibidos del ejercicio actual.", "0", new List<CLS_UUIDCancelado_Info>()),
+                new CLS_InformacionCancelados_Info("Cancelados emitidos de ejercicios anteriores.", "1", anteriores),
+                new CLS_InformacionCancelados_Info("Cancelados recibidos de ejercicios anteriores.", "0", new List<CLS_UUIDCancelado_Info>()) } } };
+            var avisos = new CLS_WebNotifications_BAL();
+            Func<string> tabla = () => string.Join("\n", avisos.GetNotificationContent(resumen).Split('\n').Skip(1));
+            string primera = tabla();
+            Assert.Contains("Ejercicio actual", primera);
+            Assert.Equal(primera, tabla());
+        }
     }
 }

@@ -19,6 +19,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Funciones = SATProcessCore.Global.Funciones;
 
 namespace SATProcessCore.BusinessLayer.WebProcesses
 {
@@ -115,8 +116,9 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                 };
 
                 // Find returns null when the user can access a project that is not among the
-                // scheduled companies, and reading Rfc then throws.
-                var rfc = programación.Companies.Find(x => x.CompanyId == project.Id).Rfc;
+                // scheduled companies. Its RFC is then unknown, so its cancellations show only in
+                // the overall row.
+                var rfc = programación.Companies.Find(x => x.CompanyId == project.Id)?.Rfc;
                 // The current fiscal year starts on 1 January of the local year, so anything
                 // issued before that date counts as an earlier year.
                 var exercice = new DateTime(DateTime.Now.Year, 1, 1, 0, 0, 0);
@@ -149,8 +151,9 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
             int attempts = 3;
             bool result = false;
 
-            // Up to three attempts. Only an exception waits 20 seconds first. A plain false result
-            // retries at once, and the finally block takes away one attempt either way.
+            // Up to three attempts. An exception is logged and, unless it was the last attempt,
+            // waits 20 seconds first. A plain false result retries at once, and the finally block
+            // takes away one attempt either way.
             while (attempts > 0)
             {
                 try
@@ -158,9 +161,10 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                     result = await SendCancelledNotification(scheduledDocumentId, resume);
                     if (result) break;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    await Task.Delay(20000);
+                    Funciones.Log("SendCancelledNotification: " + ex.Message, "CLS_WebNotifications_BAL");
+                    if (attempts > 1) await Task.Delay(20000);
                     continue;
                 }
                 finally
@@ -244,7 +248,8 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
 
         /// <summary>
         /// Returns an empty string for a null or empty list, and the caller then skips sending.
-        /// Note that this rewrites each summary's Datos in place.
+        /// The summaries are rewritten on copies, so the caller's list stays as it was and a retry
+        /// builds the same content.
         /// </summary>
         public string GetNotificationContent(List<CLS_ResumenCancelados_Info> canceledinvoices)
         {
@@ -257,6 +262,7 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                     mexicoCulture.DateTimeFormat.AMDesignator = "a.\u202Fm";
                     mexicoCulture.DateTimeFormat.PMDesignator = "p.\u202Fm";
 
+                    canceledinvoices = canceledinvoices.Select(x => new CLS_ResumenCancelados_Info { Proyecto = x.Proyecto, Total = x.Total, Datos = x.Datos }).ToList();
                     ProcessSummaries(canceledinvoices);
                     string fecha = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt", mexicoCulture);
                     builder.AppendLine("<p style=\"padding-left: 10px;\"><strong>Fecha de consulta:</strong> " + fecha + "</p>");
@@ -296,8 +302,9 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
                 AddTotalsByType("Recibidos", item.Datos, closInformacionCanceladosInfos);
 
                 // Running this twice on the same list would match on "Emitidos" and "Ejercicio"
-                // labels and lose rows, so call it only once per list.
-                item.Datos = closInformacionCanceladosInfos;
+                // labels and lose rows, so call it only once per list. A summary that matches no
+                // group (the no-news placeholder) keeps its own rows.
+                item.Datos = closInformacionCanceladosInfos.Any() ? closInformacionCanceladosInfos : item.Datos;
             }
         }
 
