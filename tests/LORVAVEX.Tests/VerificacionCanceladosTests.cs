@@ -6,11 +6,16 @@ using LORVAVEX.PROCNASA.DataAccess;
 using SATProcessCore.BusinessLayer.Configuration.Service;
 using SATProcessCore.BusinessLayer.DownloadCenter;
 using SATProcessCore.BusinessLayer.SATProcess;
+using SATProcessCore.BusinessLayer.WebProcesses;
+using SATProcessCore.BusinessLayer.WebScraping;
 using SATProcessCore.DataLayer.SATProcess;
+using SATProcessCore.EntityObjects.CLS_Notificacion;
 using SATProcessCore.EntityObjects.Configuration.Service;
 using SATProcessCore.EntityObjects.DownloadCenter;
 using SATProcessCore.EntityObjects.Enums.DownloadCenter;
+using SATProcessCore.EntityObjects.MissingInvoices;
 using SATProcessCore.EntityObjects.Permissions;
+using SATProcessCore.EntityObjects.SATProcess;
 using SATProcessCore.Properties;
 using System;
 using System.Collections.Generic;
@@ -338,6 +343,118 @@ namespace LORVAVEX.Tests
                         .Rows.Cast<DataRow>().Select(x => (string)x["Step"]).Take(2));
             }
             Assert.Equal((int)eStatus.INPROGRESS, Valor("SELECT Status FROM dbSchedulingDocument WHERE Id = " + vivo.Id));
+        }
+
+        /// <summary>
+        /// El libro de cancelados: una entrada que nadie ha visto (VistoPor null) se inserta y se actualiza, y el
+        /// procedimiento se instala en la base que se pide aunque no sea la del sistema.
+        /// </summary>
+        [Fact]
+        public void BitacoraCancelados_EntradaSinVerYProcedimientoEnOtraBase()
+        {
+            var libro = new CLS_BitacoraCanceladosSAT_DAL(Cs);
+            var entrada = new CLS_BitacoraCanceladosSAT_Info { RFCEmisor = Rfc, RFCReceptor = "XAXX010101000", TipoComprobante = "I", UUID = Cancelado, Total = 10,
+                FechaEmision = new DateTime(2024, 1, 10), FechaTimbrado = new DateTime(2024, 1, 10), FechaCancelacion = new DateTime(2024, 2, 1), SchedulingDocumentId = 5 };
+            entrada.ID = libro.Insert(entrada);
+            entrada.Sent = true;
+            Assert.Equal(1, libro.Update(entrada));
+            Assert.Equal(new object[] { Cancelado, null, true }, new object[] { libro.GetEntityObject(entrada.ID).UUID, libro.GetEntityObject(entrada.ID).VistoPor, libro.GetEntityObject(entrada.ID).Sent });
+
+            string otra = Cs.Replace("eBookSur", "eBookOtra");
+            foreach (string sql in new[] { "dbMAESTRA", "gMaestraSAT", "gMetadatosSAT", "BitacoraCanceladosSAT" })
+                SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(Programa, "sql", sql + ".sql")), otra);
+            new CLS_BitacoraCanceladosSAT_DAL(otra).CreateStoredProcedure_SP_INSERTINTO_BITACORACANCELADOS(otra);
+            Assert.Equal(1, Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM sys.procedures WHERE name = 'SP_INSERTINTO_BITACORACANCELADOS'", otra)));
+        }
+
+        /// <summary>
+        /// La descarga por UUID que sólo revisa cancelados, de un CFDI recibido que no está cancelado: no marca nada y
+        /// no falla.
+        /// </summary>
+        [Fact]
+        public void DescargaPorUuid_SinCanceladosEnLosMetadatos_NoFalla()
+        {
+            Project proyecto = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance().GetProjectById(2);
+            var faltante = new CLS_MissingInvoice_Info { UUID = "1B2E1A52-4D2C-4F4E-9C0B-0A1E2B3C4D04" };
+            int descargados = new CLS_PhpWebScraping_BAL(proyecto.Id, proyecto.EbookConnectionString).DownloadAndImportXmlByUUIDs(new List<CLS_MissingInvoice_Info> { faltante },
+                new DateTime(2024, 1, 1), new DateTime(2024, 1, 31, 23, 59, 59), SATProcessCore.EntityObjects.Enums.SolicitudSAT.InvoiceType.Received, true);
+            Assert.Equal(0, descargados);
+            Assert.False(faltante.Downloaded);
+        }
+
+        /// <summary>
+        /// Con el servicio de descarga masiva apagado, el error de cada mes de la verificación manual y de la diaria
+        /// queda en el registro del programa.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void VerificacionSinServicioWeb_ElErrorDelMesQuedaEnElRegistro(bool diaria)
+        {
+            string registro = Path.Combine(Programa, "LOG", DateTime.Now.ToString("yyyyMMdd") + ".txt");
+            Func<int> errores = () =>
+            {
+                if (!File.Exists(registro)) return 0;
+                using (var lector = new StreamReader(new FileStream(registro, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return lector.ReadToEnd().Split('\n').Count(x => x.Contains("Verificar Emitidos Cancelados: ProjectId=2,"));
+            };
+            int antes = errores();
+            Project proyecto = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.GetPermissionsInstance().GetProjectById(2);
+            var verificacion = new CLS_VerificarCancelados_BAL(proyecto.Id, proyecto.EbookConnectionString);
+            if (diaria)
+            {
+                SATProcessCore.Global.CLS_ServiceSettings.ServiceUserInitials = "JPR";
+                SATProcessCore.Global.CLS_ServiceSettings.SourcePermissions = SATProcessCore.BusinessLayer.Permissions.CLS_ProjectPermissionFactory_BAL.eSourceData.ConfigFile;
+                File.Delete(Path.Combine(new ServerZeroCore.BusinessLayer.CLS_Execution_BAL().FolderPath, "CANCELADOS_2.exec"));
+                verificacion.VerificarMetadatosCancelados(new CancellationTokenSource(), DateTime.Today);
+            }
+            else
+                verificacion.RequestCanceledMetadata(new List<Project> { proyecto }, new DateTime(2024, 1, 1), new DateTime(2024, 1, 31, 23, 59, 59), new LORVAVEX.PROCNASA.BackgroundTask.CLS_BackgroundCallBack());
+            // La diaria corre en su tarea: termina cuando deja su ejecución en la bitácora.
+            Assert.True(EsperarQue(() => Valor("SELECT COUNT(*) FROM dbBitacora WHERE Clave = 'VerificacionCanceladosAuto'") == 1));
+            Assert.True(errores() > antes);
+        }
+
+        /// <summary>
+        /// El aviso web: un proyecto del usuario que no está entre las empresas del documento también se avisa, y el
+        /// contenido que se rehace en un reintento es el mismo.
+        /// </summary>
+        [Fact]
+        public void AvisoWeb_ProyectoFueraDelDocumentoYReintento()
+        {
+            int puertoApi = PuertoLibre();
+            string pedidos = Path.Combine(Temporal, "pedidos");
+            Sustituto(Path.Combine("webapi", "webapi_server.py"), puertoApi, "--store \"" + pedidos + "\"");
+            Directory.CreateDirectory(Path.GetDirectoryName(Avisos));
+            File.WriteAllText(Avisos, string.Format("[APIURL=http://127.0.0.1:{0}/api/notificaciones][Active=true][NotificationProjectID=7][NotificationID=CANCELADOS]", puertoApi));
+            CLS_SchedulingDocument_Info documento = Documento(eDownloadBy.WebService, DateTime.Now.AddDays(1));
+            string norte = Cs.Replace("eBookSur", "eBookNorte");
+            foreach (string sql in new[] { "dbMAESTRA", "BitacoraCanceladosSAT" })
+                SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(Programa, "sql", sql + ".sql")), norte);
+            File.WriteAllText(Path.Combine(Programa, "Permisos.cfg"), "<Permisos><Usuario Iniciales=\"JPR\"><Proyecto Id=\"1\"/><Proyecto Id=\"2\"/></Usuario></Permisos>");
+            foreach (string cs in new[] { Cs, norte })
+                SqlHelper.ExecuteNonQuery("INSERT INTO BitacoraCanceladosSAT (RFCEmisor, RFCReceptor, UUID, Total, FechaEmision, SchedulingDocumentId, Sent) VALUES ('"
+                    + Rfc + "', 'XAXX010101000', '" + Cancelado + "', 10, '2024-01-10', " + documento.Id + ", 0)", cs);
+
+            Assert.True(new CLS_WebNotifications_BAL().SendCancelledNotification(documento.Id).Result);
+            string aviso = File.ReadAllText(Assert.Single(Directory.GetFiles(pedidos)));
+            Assert.Contains("Norte", aviso);
+            Assert.Contains("\"Code\": \"cantidad\",\n    \"Value\": \"2\"", aviso);
+            Assert.Equal(0, Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM BitacoraCanceladosSAT WHERE Sent = 0", norte)));
+
+            // Un reintento arma el contenido otra vez con el mismo resumen: sale la misma tabla (sin la hora).
+            var anteriores = new List<CLS_UUIDCancelado_Info> { new CLS_UUIDCancelado_Info { UUID = Cancelado, RFCEmisor = Rfc, FechaEmision = new DateTime(2024, 1, 10) } };
+            var resumen = new List<CLS_ResumenCancelados_Info> { new CLS_ResumenCancelados_Info { Proyecto = "Sur", Total = "1", Datos = new List<CLS_InformacionCancelados_Info> {
+                new CLS_InformacionCancelados_Info("Cancelados encontrados.", "1", anteriores),
+                new CLS_InformacionCancelados_Info("Cancelados emitidos del ejercicio actual.", "0", new List<CLS_UUIDCancelado_Info>()),
+                new CLS_InformacionCancelados_Info("Cancelados recibidos del ejercicio actual.", "0", new List<CLS_UUIDCancelado_Info>()),
+                new CLS_InformacionCancelados_Info("Cancelados emitidos de ejercicios anteriores.", "1", anteriores),
+                new CLS_InformacionCancelados_Info("Cancelados recibidos de ejercicios anteriores.", "0", new List<CLS_UUIDCancelado_Info>()) } } };
+            var avisos = new CLS_WebNotifications_BAL();
+            Func<string> tabla = () => string.Join("\n", avisos.GetNotificationContent(resumen).Split('\n').Skip(1));
+            string primera = tabla();
+            Assert.Contains("Ejercicio actual", primera);
+            Assert.Equal(primera, tabla());
         }
     }
 }
