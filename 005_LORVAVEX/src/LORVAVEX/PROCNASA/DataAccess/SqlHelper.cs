@@ -26,11 +26,11 @@ namespace LORVAVEX.PROCNASA.DataAccess
         }
 
         /// <summary>
-        /// True si el procedimiento almacenado existe en la base del sistema (GLOBAL.CONFIG).
+        /// True si el procedimiento almacenado existe en la base indicada o, sin ella, en la del sistema (GLOBAL.CONFIG).
         /// </summary>
-        public static bool StoreProcedureExists(string Name)
+        public static bool StoreProcedureExists(string Name, string ConnectionString = null)
         {
-            using (SqlConnection connection = new SqlConnection(GLOBAL.CONFIG.SystemConnectionString))
+            using (SqlConnection connection = new SqlConnection(ConnectionString ?? GLOBAL.CONFIG.SystemConnectionString))
             using (SqlCommand command = new SqlCommand("SELECT COUNT(*) FROM sys.procedures WHERE name = @Name", connection))
             {
                 command.Parameters.AddWithValue("@Name", Name);

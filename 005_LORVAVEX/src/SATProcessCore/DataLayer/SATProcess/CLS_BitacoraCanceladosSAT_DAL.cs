@@ -355,7 +355,7 @@ namespace SATProcessCore.DataLayer.SATProcess
                 #region verify procedure
 
                 // The existence check, the update check and the execution all use connection_string.
-                if (Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM sys.procedures WHERE name = 'SP_INSERTINTO_BITACORACANCELADOS'", connection_string)) > 0)
+                if (SqlHelper.StoreProcedureExists("SP_INSERTINTO_BITACORACANCELADOS", connection_string))
                 {
                     if (Funciones.StoredProcedureRequiresUpdate("SP_INSERTINTO_BITACORACANCELADOS",
                         procedure, connection_string))
