@@ -28,6 +28,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private DateTime ToProcessDate;
         private string MonitorConfigPath = SATProcessCore.Properties.Resources.ConfigMonitorSatFileName;
         private List<CLS_SolicitudInfo> SolicitudesListInfo;
+        // The verification and the queue cycle run on pool threads and share the state file and
+        // the process-wide connection, so they run one at a time under this lock.
+        private readonly object CycleLock = new object();
         #endregion
         private Timer TimerTest = new Timer();
 
@@ -108,11 +111,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private void StopBarButtonItem_ItemClick()
         {
             // The countdown timer stops first, and Processing is cleared before the work timers
-            // stop.
-            WaitTimer.Stop();
-            Processing = false;
-            VerifyTimer.Stop();
-            ContinuosTimer.Stop();
+            // stop. The lock waits for a running cycle, which then restarts nothing.
+            lock (CycleLock)
+            {
+                WaitTimer.Stop();
+                Processing = false;
+                VerifyTimer.Stop();
+                ContinuosTimer.Stop();
+            }
         }
         #endregion
 
@@ -152,6 +158,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         private void ContinuosTimer_Tick(object sender, EventArgs e)
         {
+            System.Threading.Monitor.Enter(CycleLock);
             try
             {
                 // System.Timers raises Elapsed on the thread pool. Stopping here keeps a slow
@@ -348,11 +355,18 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 SATWSMonitor = MonitorSAT.LoadFromFile(MonitorConfigPath);
                 #endregion
 
-                ContinuosTimer.Start();
+                if (Processing)
+                {
+                    ContinuosTimer.Start();
+                }
             }
             catch (Exception ex)
             {
                 Log("ContinuosTimer_Tick: " + ex.Message);
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(CycleLock);
             }
         }
         #endregion
@@ -447,25 +461,33 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         private void ExecuteVerifyRequests()
         {
-            // All timers stop while verifying, so no queue cycle or new verification runs during
-            // the web service calls. They restart afterwards.
-            WaitTimer.Stop();
-            VerifyTimer.Stop();
-            ContinuosTimer.Stop();
-            LoadData();
-            VerifyRequests();
-            ContinuosTimer.Start();
+            // All timers stop while verifying, and the lock waits for a queue cycle already
+            // running, so no queue cycle or new verification runs during the web service calls.
+            // They restart afterwards, unless the monitor was stopped meanwhile.
+            lock (CycleLock)
+            {
+                WaitTimer.Stop();
+                VerifyTimer.Stop();
+                ContinuosTimer.Stop();
+                LoadData();
+                VerifyRequests();
+                if (!Processing)
+                {
+                    return;
+                }
+                ContinuosTimer.Start();
 
-            if (SecondsToWait > 0)
-            {
-                VerifyTimer.Start();
-                // The target time of the next verification is recorded for the countdown timer.
-                ToProcessDate = DateTime.Now.AddSeconds(SecondsToWait);
-                WaitTimer.Start();
-            }
-            else
-            {
-                Processing = false;
+                if (SecondsToWait > 0)
+                {
+                    VerifyTimer.Start();
+                    // The target time of the next verification is recorded for the countdown timer.
+                    ToProcessDate = DateTime.Now.AddSeconds(SecondsToWait);
+                    WaitTimer.Start();
+                }
+                else
+                {
+                    Processing = false;
+                }
             }
         }
 
