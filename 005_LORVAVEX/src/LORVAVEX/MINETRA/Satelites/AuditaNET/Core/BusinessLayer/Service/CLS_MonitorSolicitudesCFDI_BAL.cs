@@ -516,9 +516,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     CLS_SolicitudInfo iSolicitud = cSolicitudesListInfo[i];
                     VerifySelectProject(iSolicitud.ProjectId);
 
-                    // A request already marked Terminada at load time, and not yet waiting for
-                    // download, is set back to Aceptada. It is then verified again on a later
-                    // cycle. One that is already queued is left as it is.
+                    // A request already marked Terminada at load time, and neither waiting for
+                    // download nor downloading, is set back to Aceptada. It is then verified again
+                    // on a later cycle. One that is already queued or launched is left as it is.
                     if (iSolicitud.EstatusAuditaNET == Status.Terminada)
                     {
                         MonitorSAT _SATWSMonitor = MonitorSAT.LoadFromFile(MonitorConfigPath);
@@ -528,7 +528,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                         }
                         // The match is on the tax authority's request id, not on the local
                         // document number.
-                        if (_SATWSMonitor.EnEsperaDescarga.Exists(x => x.IdSolicitudSAT == iSolicitud.IdSolicitud) == false)
+                        if (_SATWSMonitor.EnEsperaDescarga.Exists(x => x.IdSolicitudSAT == iSolicitud.IdSolicitud) == false
+                            && (_SATWSMonitor.Descargando == null || _SATWSMonitor.Descargando.Exists(x => x.IdSolicitudSAT == iSolicitud.IdSolicitud) == false))
                         {
                             iSolicitud.EstatusAuditaNET = Status.Aceptada;
                             iSolicitud.DescEstatusAuditaNET = Enum.GetName(typeof(Status), iSolicitud.EstatusAuditaNET);
