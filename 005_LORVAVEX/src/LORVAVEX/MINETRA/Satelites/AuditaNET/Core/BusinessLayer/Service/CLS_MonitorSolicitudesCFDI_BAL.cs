@@ -632,8 +632,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 }
                 catch (Exception ex)
                 {
-                    // Every outcome, error or not, ends up as the row's status text.
+                    // Every outcome, error or not, ends up as the row's status text and in the log.
                     SetEstatusToRow(i, ex.Message);
+                    Log(string.Format("Verificación (Proyecto: {0}, NumDocSolicitud: {1}). {2}", cSolicitudesListInfo[i].ProjectId, cSolicitudesListInfo[i].Id, ex.Message));
                 }
             }
         }
@@ -655,9 +656,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 SATWSMonitor.SaveToFile(MonitorConfigPath);
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
-
+                Log(string.Format("Error al poner en espera la descarga (Proyecto: {0}, NumDocSolicitud: {1}). {2}", _Solicitud.ProjectId, _Solicitud.Id, ex.Message));
             }
         }
 
