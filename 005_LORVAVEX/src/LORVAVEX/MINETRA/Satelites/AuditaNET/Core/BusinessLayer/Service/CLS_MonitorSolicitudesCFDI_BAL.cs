@@ -672,31 +672,35 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             Log(string.Format("Descarga ejecutada: {{Proyecto: {0}, NumDocSolicitud: {1}}}", _solicitudInfo.ProjectId, _solicitudInfo.Id));
             // The job runs as a separate hidden process and is not waited on. Its progress is
             // followed through the request status on later cycles.
-            Process pFouanda = new Process();
-            pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
+            using (Process pFouanda = new Process())
+            {
+                pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
 
-            // The credentials are quoted because they may contain spaces or quotes. The id and
-            // project values are numeric and passed as they stand.
-            string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDA", _solicitudInfo.Id, _solicitudInfo.ProjectId);
-            pFouanda.StartInfo.Arguments = pParam;
-            pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
+                // The credentials are quoted because they may contain spaces or quotes. The id and
+                // project values are numeric and passed as they stand.
+                string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDA", _solicitudInfo.Id, _solicitudInfo.ProjectId);
+                pFouanda.StartInfo.Arguments = pParam;
+                pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
 
-            pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            pFouanda.Start();
+                pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                pFouanda.Start();
+            }
         }
 
         public void LaunchImport(CLS_SolicitudInfo _solicitudInfo)
         {
             Log(string.Format("Importación ejecutada: {{Proyecto: {0}, NumDocSolicitud: {1}}}", _solicitudInfo.ProjectId, _solicitudInfo.Id));
-            Process pFouanda = new Process();
-            pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
+            using (Process pFouanda = new Process())
+            {
+                pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
 
-            string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDB", _solicitudInfo.Id, _solicitudInfo.ProjectId);
-            pFouanda.StartInfo.Arguments = pParam;
-            pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
+                string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDB", _solicitudInfo.Id, _solicitudInfo.ProjectId);
+                pFouanda.StartInfo.Arguments = pParam;
+                pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
 
-            pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            pFouanda.Start();
+                pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                pFouanda.Start();
+            }
         }
 
         private static string QuoteArgument(string value)
