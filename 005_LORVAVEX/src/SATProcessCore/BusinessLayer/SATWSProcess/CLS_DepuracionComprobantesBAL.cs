@@ -147,14 +147,11 @@ namespace SATProcessCore.BusinessLayer.SATWSProcess
                             if (!string.IsNullOrWhiteSpace(directory) && Directory.Exists(directory))
                             {
                                 // Deletes the whole folder that contains the zip, recursively,
-                                // including any other files in it. The counter only advances when
-                                // a folder was actually deleted, so rows whose folder is missing
-                                // repeat the same progress number.
+                                // including any other files in it.
                                 Directory.Delete(directory, true);
-                                rowMetadata++;
                             }
                         }
-
+                        rowMetadata++;
                     }
 
                     Log("Archivo de metadatos eliminado");
