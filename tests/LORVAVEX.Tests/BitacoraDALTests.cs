@@ -46,9 +46,9 @@ namespace LORVAVEX.Tests
                 SqlHelper.ExecuteNonQuery(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sql", script)), cs);
             }
             SqlHelper.ExecuteNonQuery(@"
-INSERT INTO gBitacoraSAT (OrigenSAT, EventoSAT, MessageSAT, FechaDeEventoSAT) VALUES ('EncontradosE', '05/1/2024 10:00', '7', '2024-01-05 10:00:00');
-INSERT INTO gBitacoraSAT (OrigenSAT, EventoSAT, MessageSAT, FechaDeEventoSAT) VALUES ('EncontradosR', '05/1/2024 10:05', '3', '2024-01-10 18:00:00');
-INSERT INTO gBitacoraSAT (OrigenSAT, EventoSAT, MessageSAT, FechaDeEventoSAT) VALUES ('Mas500', '01/2/2024 09:00', '10/01/2024 - 12/01/2024', '2024-02-01 09:00:00');
+INSERT INTO gBitacoraSAT (OrigenSAT, EventoSAT, MessageSAT, FechaDeEventoSAT) VALUES ('EncontradosE', '05/01/2024 10:00', '7', '2024-01-05 10:00:00');
+INSERT INTO gBitacoraSAT (OrigenSAT, EventoSAT, MessageSAT, FechaDeEventoSAT) VALUES ('EncontradosR', '05/01/2024 10:05', '3', '2024-01-10 18:00:00');
+INSERT INTO gBitacoraSAT (OrigenSAT, EventoSAT, MessageSAT, FechaDeEventoSAT) VALUES ('Mas500', '01/02/2024 09:00', '10/01/2024 - 12/01/2024', '2024-02-01 09:00:00');
 INSERT INTO gMaestraSAT (UUIDSAT, FechaFacturacionSAT, OrigenSAT) VALUES ('A', '2024-01-05 08:00:00', 'Clientes');
 INSERT INTO gMaestraSAT (UUIDSAT, FechaFacturacionSAT, OrigenSAT) VALUES ('B', '2024-01-05 23:59:00', 'Recibos de Nómina');
 INSERT INTO gMaestraSAT (UUIDSAT, FechaFacturacionSAT, OrigenSAT) VALUES ('C', '2024-01-05 12:00:00', 'Proveedores');

@@ -75,8 +75,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 {
                     // Days come from master..spt_values numbers (type 'P') added to the first of
                     // the month and stop before the next month, so February yields 28 or 29 rows.
-                    // Day totals are parsed from dd/mm/yyyy text (style 103), and days without log
-                    // rows report 0.
+                    // Day totals are parsed from dd/mm/yyyy text (style 103), so the month is matched
+                    // zero-padded, and days without log rows report 0.
                     return SqlHelper.ExecuteDatatable($@"declare @month int, @year int
                                     declare @tab table (total numeric(10,0), fecha date, origensat varchar(50))
                                     set @month = {int.Parse(mes)} 
@@ -87,7 +87,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 		                                    ,convert(date,left(eventosat,10),103) as fecha
 		                                    ,origensat
                                     FROM {Table} 
-                                    where eventosat like '%/' + cast(@month as varchar(10)) + '/' + cast(@year as varchar(10)) + '%'
+                                    where eventosat like '%/' + right('0' + cast(@month as varchar(10)), 2) + '/' + cast(@year as varchar(10)) + '%'
                                     group by eventosat, origensat
 
                                     select A.fecha
