@@ -243,7 +243,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.MonitorSAT
 			try
 			{
 				string xmlString = Serialize(encoding);
-				streamWriter = new StreamWriter(fileName, false, Encoding.UTF8);
+				streamWriter = new StreamWriter(fileName, false, encoding);
 				streamWriter.WriteLine(xmlString);
 				streamWriter.Close();
 			}
