@@ -45,9 +45,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 
                 for (int i = 0; i < urls.Count; i++)
                 {
-                    WebClient client = new WebClient();
-                    client.Headers.Add(HttpRequestHeader.Cookie, cookie);
-                    client.DownloadFile(urls[i], Path.Combine(path, names[i]));
+                    using (WebClient client = new WebClient())
+                    {
+                        client.Headers.Add(HttpRequestHeader.Cookie, cookie);
+                        client.DownloadFile(urls[i], Path.Combine(path, names[i]));
+                    }
                     // Downloads run one after another, with a 200 ms pause between requests.
                     Thread.Sleep(200);
                 }
@@ -69,9 +71,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     Directory.CreateDirectory(path);
                 }
 
-                WebClient client = new WebClient();
-                client.Headers.Add(HttpRequestHeader.Cookie, cookie);
-                client.DownloadFile(url, Path.Combine(path, uuid + ".xml"));
+                using (WebClient client = new WebClient())
+                {
+                    client.Headers.Add(HttpRequestHeader.Cookie, cookie);
+                    client.DownloadFile(url, Path.Combine(path, uuid + ".xml"));
+                }
             }
             catch (WebException wex)
             {
@@ -107,21 +111,23 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     // UUID column, so a repeated UUID overwrites the earlier file.
                     if (!string.IsNullOrEmpty(dt.Rows[index]["XML"].ToString()))
                     {
-                        System.Net.WebClient client = new System.Net.WebClient();
-                        client.Headers.Add(HttpRequestHeader.Cookie, cookie);
-                        try
+                        using (System.Net.WebClient client = new System.Net.WebClient())
                         {
-                            client.DownloadFile(dt.Rows[index]["XML"].ToString(), Path.Combine(path, dt.Rows[index]["UUID"] + ".xml"));
-                        }
-                        catch (WebException wex)
-                        {
-                            Console.WriteLine("WebException: " + wex.Message);
-                            //Se detiene la descarga
-                            loopState.Stop();
-                            // An exception thrown inside Parallel.For reaches the caller wrapped
-                            // in an AggregateException. It is therefore caught by the last catch
-                            // below, not by the TimeoutException or WebException ones.
-                            throw new Exception("La descarga se detuvo por problemas con el Internet");
+                            client.Headers.Add(HttpRequestHeader.Cookie, cookie);
+                            try
+                            {
+                                client.DownloadFile(dt.Rows[index]["XML"].ToString(), Path.Combine(path, dt.Rows[index]["UUID"] + ".xml"));
+                            }
+                            catch (WebException wex)
+                            {
+                                Console.WriteLine("WebException: " + wex.Message);
+                                //Se detiene la descarga
+                                loopState.Stop();
+                                // An exception thrown inside Parallel.For reaches the caller wrapped
+                                // in an AggregateException. It is therefore caught by the last catch
+                                // below, not by the TimeoutException or WebException ones.
+                                throw new Exception("La descarga se detuvo por problemas con el Internet");
+                            }
                         }
                     }
                 });
