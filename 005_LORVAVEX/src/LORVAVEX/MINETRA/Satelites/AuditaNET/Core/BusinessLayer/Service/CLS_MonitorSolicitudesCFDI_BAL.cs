@@ -28,6 +28,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private DateTime ToProcessDate;
         private string MonitorConfigPath = SATProcessCore.Properties.Resources.ConfigMonitorSatFileName;
         private List<CLS_SolicitudInfo> SolicitudesListInfo;
+        // The verification and the queue cycle run on pool threads and share the state file and
+        // the process-wide connection, so they run one at a time under this lock.
+        private readonly object CycleLock = new object();
         #endregion
         private Timer TimerTest = new Timer();
 
@@ -108,11 +111,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private void StopBarButtonItem_ItemClick()
         {
             // The countdown timer stops first, and Processing is cleared before the work timers
-            // stop.
-            WaitTimer.Stop();
-            Processing = false;
-            VerifyTimer.Stop();
-            ContinuosTimer.Stop();
+            // stop. The lock waits for a running cycle, which then restarts nothing.
+            lock (CycleLock)
+            {
+                WaitTimer.Stop();
+                Processing = false;
+                VerifyTimer.Stop();
+                ContinuosTimer.Stop();
+            }
         }
         #endregion
 
@@ -152,6 +158,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         private void ContinuosTimer_Tick(object sender, EventArgs e)
         {
+            System.Threading.Monitor.Enter(CycleLock);
             try
             {
                 // System.Timers raises Elapsed on the thread pool. Stopping here keeps a slow
@@ -348,11 +355,18 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 SATWSMonitor = MonitorSAT.LoadFromFile(MonitorConfigPath);
                 #endregion
 
-                ContinuosTimer.Start();
+                if (Processing)
+                {
+                    ContinuosTimer.Start();
+                }
             }
             catch (Exception ex)
             {
                 Log("ContinuosTimer_Tick: " + ex.Message);
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(CycleLock);
             }
         }
         #endregion
@@ -447,25 +461,33 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         private void ExecuteVerifyRequests()
         {
-            // All timers stop while verifying, so no queue cycle or new verification runs during
-            // the web service calls. They restart afterwards.
-            WaitTimer.Stop();
-            VerifyTimer.Stop();
-            ContinuosTimer.Stop();
-            LoadData();
-            VerifyRequests();
-            ContinuosTimer.Start();
+            // All timers stop while verifying, and the lock waits for a queue cycle already
+            // running, so no queue cycle or new verification runs during the web service calls.
+            // They restart afterwards, unless the monitor was stopped meanwhile.
+            lock (CycleLock)
+            {
+                WaitTimer.Stop();
+                VerifyTimer.Stop();
+                ContinuosTimer.Stop();
+                LoadData();
+                VerifyRequests();
+                if (!Processing)
+                {
+                    return;
+                }
+                ContinuosTimer.Start();
 
-            if (SecondsToWait > 0)
-            {
-                VerifyTimer.Start();
-                // The target time of the next verification is recorded for the countdown timer.
-                ToProcessDate = DateTime.Now.AddSeconds(SecondsToWait);
-                WaitTimer.Start();
-            }
-            else
-            {
-                Processing = false;
+                if (SecondsToWait > 0)
+                {
+                    VerifyTimer.Start();
+                    // The target time of the next verification is recorded for the countdown timer.
+                    ToProcessDate = DateTime.Now.AddSeconds(SecondsToWait);
+                    WaitTimer.Start();
+                }
+                else
+                {
+                    Processing = false;
+                }
             }
         }
 
@@ -494,9 +516,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     CLS_SolicitudInfo iSolicitud = cSolicitudesListInfo[i];
                     VerifySelectProject(iSolicitud.ProjectId);
 
-                    // A request already marked Terminada at load time, and not yet waiting for
-                    // download, is set back to Aceptada. It is then verified again on a later
-                    // cycle. One that is already queued is left as it is.
+                    // A request already marked Terminada at load time, and neither waiting for
+                    // download nor downloading, is set back to Aceptada. It is then verified again
+                    // on a later cycle. One that is already queued or launched is left as it is.
                     if (iSolicitud.EstatusAuditaNET == Status.Terminada)
                     {
                         MonitorSAT _SATWSMonitor = MonitorSAT.LoadFromFile(MonitorConfigPath);
@@ -506,7 +528,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                         }
                         // The match is on the tax authority's request id, not on the local
                         // document number.
-                        if (_SATWSMonitor.EnEsperaDescarga.Exists(x => x.IdSolicitudSAT == iSolicitud.IdSolicitud) == false)
+                        if (_SATWSMonitor.EnEsperaDescarga.Exists(x => x.IdSolicitudSAT == iSolicitud.IdSolicitud) == false
+                            && (_SATWSMonitor.Descargando == null || _SATWSMonitor.Descargando.Exists(x => x.IdSolicitudSAT == iSolicitud.IdSolicitud) == false))
                         {
                             iSolicitud.EstatusAuditaNET = Status.Aceptada;
                             iSolicitud.DescEstatusAuditaNET = Enum.GetName(typeof(Status), iSolicitud.EstatusAuditaNET);
@@ -609,8 +632,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 }
                 catch (Exception ex)
                 {
-                    // Every outcome, error or not, ends up as the row's status text.
+                    // Every outcome, error or not, ends up as the row's status text and in the log.
                     SetEstatusToRow(i, ex.Message);
+                    Log(string.Format("Verificación (Proyecto: {0}, NumDocSolicitud: {1}). {2}", cSolicitudesListInfo[i].ProjectId, cSolicitudesListInfo[i].Id, ex.Message));
                 }
             }
         }
@@ -632,9 +656,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 SATWSMonitor.SaveToFile(MonitorConfigPath);
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
-
+                Log(string.Format("Error al poner en espera la descarga (Proyecto: {0}, NumDocSolicitud: {1}). {2}", _Solicitud.ProjectId, _Solicitud.Id, ex.Message));
             }
         }
 
@@ -648,31 +672,35 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             Log(string.Format("Descarga ejecutada: {{Proyecto: {0}, NumDocSolicitud: {1}}}", _solicitudInfo.ProjectId, _solicitudInfo.Id));
             // The job runs as a separate hidden process and is not waited on. Its progress is
             // followed through the request status on later cycles.
-            Process pFouanda = new Process();
-            pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
+            using (Process pFouanda = new Process())
+            {
+                pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
 
-            // The credentials are quoted because they may contain spaces or quotes. The id and
-            // project values are numeric and passed as they stand.
-            string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDA", _solicitudInfo.Id, _solicitudInfo.ProjectId);
-            pFouanda.StartInfo.Arguments = pParam;
-            pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
+                // The credentials are quoted because they may contain spaces or quotes. The id and
+                // project values are numeric and passed as they stand.
+                string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDA", _solicitudInfo.Id, _solicitudInfo.ProjectId);
+                pFouanda.StartInfo.Arguments = pParam;
+                pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
 
-            pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            pFouanda.Start();
+                pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                pFouanda.Start();
+            }
         }
 
         public void LaunchImport(CLS_SolicitudInfo _solicitudInfo)
         {
             Log(string.Format("Importación ejecutada: {{Proyecto: {0}, NumDocSolicitud: {1}}}", _solicitudInfo.ProjectId, _solicitudInfo.Id));
-            Process pFouanda = new Process();
-            pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
+            using (Process pFouanda = new Process())
+            {
+                pFouanda.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuditaNET.exe");
 
-            string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDB", _solicitudInfo.Id, _solicitudInfo.ProjectId);
-            pFouanda.StartInfo.Arguments = pParam;
-            pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
+                string pParam = string.Format("{0} {1} {2} {3} [ProjectId={4}] [EXEC]", QuoteArgument(GLOBAL.gUsuario.Login), QuoteArgument(GLOBAL.gUsuario.Password), "ANDB", _solicitudInfo.Id, _solicitudInfo.ProjectId);
+                pFouanda.StartInfo.Arguments = pParam;
+                pFouanda.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
 
-            pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            pFouanda.Start();
+                pFouanda.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                pFouanda.Start();
+            }
         }
 
         private static string QuoteArgument(string value)
