@@ -97,10 +97,7 @@ namespace AZCopyStorage
 
 
             // Generar el SAS Token
-            var sasToken = sasBuilder.ToSasQueryParameters(storageSharedKeyCredential).ToString();
-
-
-            return sasToken;
+            return sasBuilder.ToSasQueryParameters(storageSharedKeyCredential).ToString();
         }
     }
 }
