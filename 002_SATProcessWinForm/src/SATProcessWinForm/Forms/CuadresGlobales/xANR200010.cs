@@ -129,28 +129,28 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
             try
             {
                 e.Appearance.ForeColor = Color.Black;
-                object obj2 = e.GetFieldValue(this.MesPivotGridField);
-                object obj3 = e.GetFieldValue(this.ProjectPivotGridField);
-                object obj4 = e.GetFieldValue(this.PorcentajePivotGridField);
+                object monthValue = e.GetFieldValue(this.MesPivotGridField);
+                object projectValue = e.GetFieldValue(this.ProjectPivotGridField);
+                object percentageValue = e.GetFieldValue(this.PorcentajePivotGridField);
                 // A cell with no value counts as 0.0, so it is painted Salmon.
-                double num = (obj4 != null) ? Convert.ToDouble(obj4) : 0.0;
-                string text = (obj2 != null) ? obj2.ToString() : "";
-                string projectName = (obj3 != null) ? obj3.ToString() : "";
+                double percentage = (percentageValue != null) ? Convert.ToDouble(percentageValue) : 0.0;
+                string month = (monthValue != null) ? monthValue.ToString() : "";
+                string projectName = (projectValue != null) ? projectValue.ToString() : "";
                 if ((this.dtResult != null) && (this.dtResult.Rows.Count > 0))
                 {
                     // Single quotes are doubled because they are string delimiters in
                     // DataTable.Select filter expressions.
-                    DataRow[] rowArray = this.dtResult.Select(string.Format("PORCENTAJE = {0} AND MES = '{1}' AND PROYECTO = '{2}'", num, text.Replace("'", "''"), projectName.Replace("'", "''")));
-                    if (((rowArray != null) && (rowArray.Length > 0)) && Convert.ToBoolean(rowArray[0]["METADATOSCOMPLETOS"]))
+                    DataRow[] resultRows = this.dtResult.Select(string.Format("PORCENTAJE = {0} AND MES = '{1}' AND PROYECTO = '{2}'", percentage, month.Replace("'", "''"), projectName.Replace("'", "''")));
+                    if (((resultRows != null) && (resultRows.Length > 0)) && Convert.ToBoolean(resultRows[0]["METADATOSCOMPLETOS"]))
                     {
                     }
                 }
                 // The test for 1.0 is exact. For example, 0.9999 is still painted Salmon.
-                if ((num >= 0.0) && (num < 1.0))
+                if ((percentage >= 0.0) && (percentage < 1.0))
                 {
                     e.Appearance.BackColor = Color.Salmon;
                 }
-                else if (num == 1.0)
+                else if (percentage == 1.0)
                 {
                     e.Appearance.BackColor = Color.YellowGreen;
                 }
@@ -251,7 +251,7 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                 this.ProjectsLookUpEdit.Enabled = false;
                 CLS_CompaniaInfo companiaInfo = new CLS_CompaniaBAL().GetCompaniaInfo();
                 // RazonSocial is used when it has text. Otherwise NombreComercial is used.
-                string str = !string.IsNullOrWhiteSpace(companiaInfo.RazonSocial) ? companiaInfo.RazonSocial : companiaInfo.NombreComercial;
+                string companyName = !string.IsNullOrWhiteSpace(companiaInfo.RazonSocial) ? companiaInfo.RazonSocial : companiaInfo.NombreComercial;
                 DataTable table = new DataTable() {
                     Columns = { 
                         new DataColumn { ColumnName = "PROJECTID" },
@@ -260,7 +260,7 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                 };
                 DataRow row = table.NewRow();
                 row["PROJECTID"] = CONFIG.ProjectCode;
-                row["PROJECTNAME"] = str;
+                row["PROJECTNAME"] = companyName;
                 table.Rows.Add(row);
                 row = table.NewRow();
                 // Here PROJECTID is stored as the string "0". This table declares no column types,
@@ -395,25 +395,24 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                 string filterProject = selectedProject.Replace("'", "''");
                 // dtEmpresasPorcentaje is set only after a search has bound data. Before that,
                 // this line throws and the failure is reported as an ERROR step.
-                DataRow[] rowArray = this.dtEmpresasPorcentaje.Select("MES = '" + filterMonth + "' AND PROYECTO = '" + filterProject + "'");
-                DataRow[] rowArray2 = this.dtResult.Select("MES = '" + filterMonth + "' AND PROYECTO = '" + filterProject + "'");
+                DataRow[] percentageRows = this.dtEmpresasPorcentaje.Select("MES = '" + filterMonth + "' AND PROYECTO = '" + filterProject + "'");
+                DataRow[] resultRows = this.dtResult.Select("MES = '" + filterMonth + "' AND PROYECTO = '" + filterProject + "'");
                 // Metadata counts as incomplete when no row in dtResult matches the month and
                 // company.
                 bool complete = false;
-                if ((rowArray2 != null) && (rowArray2.Length > 0))
+                if ((resultRows != null) && (resultRows.Length > 0))
                 {
-                    complete = Convert.ToBoolean(rowArray2[0]["METADATOSCOMPLETOS"]);
+                    complete = Convert.ToBoolean(resultRows[0]["METADATOSCOMPLETOS"]);
                 }
                 // If the month and company are not found, no message is shown; only the closing
                 // FINISHED is raised.
-                if ((rowArray != null) && (rowArray.Count<DataRow>() > 0))
+                if ((percentageRows != null) && (percentageRows.Count<DataRow>() > 0))
                 {
-                    DataTable dataTableComprobantesFaltantesMultiempresa = this.CuadresGlobalesBAL.GetDataTableComprobantesFaltantesMultiempresa(Convert.ToInt32(rowArray[0]["ANIO"]), Convert.ToInt32(rowArray[0]["NUMEROMES"]), Convert.ToString(rowArray[0]["PROYECTO"]));
-                    char[] separator = new char[] { ' ' };
+                    DataTable dataTableComprobantesFaltantesMultiempresa = this.CuadresGlobalesBAL.GetDataTableComprobantesFaltantesMultiempresa(Convert.ToInt32(percentageRows[0]["ANIO"]), Convert.ToInt32(percentageRows[0]["NUMEROMES"]), Convert.ToString(percentageRows[0]["PROYECTO"]));
                     // Splitting the label on spaces turns "01. Enero" into "01." and "Enero".
-                    // strArray[1] is the month name used in the messages. A label without a space
+                    // monthParts[1] is the month name used in the messages. A label without a space
                     // makes this index throw, which ends up in the ERROR step.
-                    string[] strArray = selectedMonth.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+                    string[] monthParts = selectedMonth.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     // There are four outcomes from metadata complete or not and missing receipts
                     // present or not. Only when receipts are missing does the detail dialog open
                     // through SETFORM. Otherwise a message box is shown.
@@ -421,25 +420,25 @@ namespace SATProcessWinForm.Forms.CuadresGlobales
                     {
                         if (dataTableComprobantesFaltantesMultiempresa.Rows.Count > 0)
                         {
-                            this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETFORM", TableValue = dataTableComprobantesFaltantesMultiempresa, BoolValue = false, MssgGral = "Metadatos incompletos del mes de " + strArray[1] + ".\n Comprobantes incompletos del mes de " + strArray[1] + " " });
+                            this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETFORM", TableValue = dataTableComprobantesFaltantesMultiempresa, BoolValue = false, MssgGral = "Metadatos incompletos del mes de " + monthParts[1] + ".\n Comprobantes incompletos del mes de " + monthParts[1] + " " });
                         }
                         else
                         {
                             this.Callback.FireEvent(new CLS_BackgroundResponseInfo {
                                 StepCustom = "FINISHED",
-                                MssgGral = "Metadatos incompletos del mes de " + strArray[1] + ".\n Comprobantes completos del mes de " + strArray[1]
+                                MssgGral = "Metadatos incompletos del mes de " + monthParts[1] + ".\n Comprobantes completos del mes de " + monthParts[1]
                             });
                         }
                     }
                     else if (dataTableComprobantesFaltantesMultiempresa.Rows.Count > 0)
                     {
-                        this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETFORM", TableValue = dataTableComprobantesFaltantesMultiempresa, BoolValue = true, MssgGral = "Metadatos completos del mes de " + strArray[1] + ".\n Comprobantes incompletos del mes de " + strArray[1] });
+                        this.Callback.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "SETFORM", TableValue = dataTableComprobantesFaltantesMultiempresa, BoolValue = true, MssgGral = "Metadatos completos del mes de " + monthParts[1] + ".\n Comprobantes incompletos del mes de " + monthParts[1] });
                     }
                     else
                     {
                         this.Callback.FireEvent(new CLS_BackgroundResponseInfo {
                             StepCustom = "FINISHED",
-                            MssgGral = "Metadatos completos del mes de " + strArray[1] + ".\n Comprobantes completos del mes de " + strArray[1]
+                            MssgGral = "Metadatos completos del mes de " + monthParts[1] + ".\n Comprobantes completos del mes de " + monthParts[1]
                         });
                     }
                 }
