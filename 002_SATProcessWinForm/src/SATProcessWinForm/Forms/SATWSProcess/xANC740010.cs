@@ -429,8 +429,8 @@ namespace SATProcessWinForm.Forms.SATWSProcess
         {
             if (File.Exists(PathOrigin))
             {
-                string lorvavexSys = Path.Combine(PathDestiny, FileName);
-                File.Copy(PathOrigin, lorvavexSys, true);
+                string pathFileDestiny = Path.Combine(PathDestiny, FileName);
+                File.Copy(PathOrigin, pathFileDestiny, true);
             }
         }
 
@@ -483,11 +483,11 @@ namespace SATProcessWinForm.Forms.SATWSProcess
         {
             try
             {
-                CLS_PHPCFDI_BAL phpcfdiSynchrnoize = new CLS_PHPCFDI_BAL(_Monitor.Configuracion.RutaInstalacion, false);
+                CLS_PHPCFDI_BAL phpcfdiSynchronize = new CLS_PHPCFDI_BAL(_Monitor.Configuracion.RutaInstalacion, false);
 
                 // A fresh download is followed by CreateScriptsVersion. An existing install only
                 // runs UpdateScripts.
-                if (!phpcfdiSynchrnoize.VerifyIfPhpAndScriptsExist())
+                if (!phpcfdiSynchronize.VerifyIfPhpAndScriptsExist())
                 {
                     _CallBack.FireEvent(new CLS_BackgroundResponseInfo()
                     {
@@ -495,7 +495,7 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                         MssgDet = "Descargando recurso..."
                     });
 
-                    string zipPath = phpcfdiSynchrnoize.DownloadZipResource();
+                    string zipPath = phpcfdiSynchronize.DownloadZipResource();
 
                     _CallBack.FireEvent(new CLS_BackgroundResponseInfo()
                     {
@@ -503,7 +503,7 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                         MssgDet = "Descomprimiendo recurso..."
                     });
 
-                    phpcfdiSynchrnoize.DescompressZip(zipPath);
+                    phpcfdiSynchronize.DescompressZip(zipPath);
 
                     _CallBack.FireEvent(new CLS_BackgroundResponseInfo()
                     {
@@ -512,7 +512,7 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                         MssgDet = "Asignando version..."
                     });
 
-                    phpcfdiSynchrnoize.CreateScriptsVersion();
+                    phpcfdiSynchronize.CreateScriptsVersion();
                 }
                 else
                 {
@@ -523,12 +523,12 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                         MssgDet = "Actualizando scripts..."
                     });
 
-                    phpcfdiSynchrnoize.UpdateScripts();
+                    phpcfdiSynchronize.UpdateScripts();
                 }
 
                 // A non-empty message means the user must be told about a redistributable package.
                 // SHOW_INFO shows it without stopping the install.
-                var redistPackageMssg = phpcfdiSynchrnoize.VerifyIfPHPNeedRedistPackage();
+                var redistPackageMssg = phpcfdiSynchronize.VerifyIfPHPNeedRedistPackage();
                 if (!string.IsNullOrWhiteSpace(redistPackageMssg))
                 {
                     _CallBack.FireEvent(new CLS_BackgroundResponseInfo()
@@ -558,8 +558,8 @@ namespace SATProcessWinForm.Forms.SATWSProcess
         /// </summary>
         private void RunCHKPerConfiguredProject()
         {
-            int i = 0;
-            string T = string.Empty;
+            int projectId = 0;
+            string projectName = string.Empty;
             string systemConnectionString = CONFIG.SystemConnectionString;
 
             try
@@ -586,8 +586,8 @@ namespace SATProcessWinForm.Forms.SATWSProcess
                     // The check runs against the global connection, so it must be switched before
                     // ExecuteAssemblyBookStructure.
                     CONFIG.SystemConnectionString = item.EbookConnectionString;
-                    i = item.Id;
-                    T = item.Name;
+                    projectId = item.Id;
+                    projectName = item.Name;
 
                     // The progress form is shown without being modal, and the check runs
                     // synchronously on the calling thread.
@@ -602,9 +602,9 @@ namespace SATProcessWinForm.Forms.SATWSProcess
             }
             catch (Exception ex)
             {
-                // T and i name the project whose check failed. The inner exception keeps the real
-                // cause.
-                throw new Exception(string.Format("RunCHKPerConfiguredProject:\r\n\r\nError en Projecto {0} con ID {1}\r\n\r\n{2}", T, i, ex.Message), ex);
+                // projectName and projectId name the project whose check failed. The inner
+                // exception keeps the real cause.
+                throw new Exception(string.Format("RunCHKPerConfiguredProject:\r\n\r\nError en Projecto {0} con ID {1}\r\n\r\n{2}", projectName, projectId, ex.Message), ex);
             }
             finally
             {
