@@ -102,7 +102,7 @@ namespace SATProcessWinForm.Forms.Asistente
             ConfigurationInfo = ConfigurationBAL.LoadFromFile();
             CLS_GeneralFunctions_BAL.servicePath = ConfigurationInfo.InstallationPath;
             // The service type is passed as the enum member's name, not its number.
-            CLS_GeneralFunctions_BAL.TipoServicio = Enum.GetName(typeof(SATProcessCore.EntityObjects.Enums.eServiceType), (int)ConfigurationInfo.ServiceType);
+            CLS_GeneralFunctions_BAL.TipoServicio = Enum.GetName(typeof(SATProcessCore.EntityObjects.Enums.eServiceType), ConfigurationInfo.ServiceType);
             CLS_GeneralFunctions_BAL.InstallService();
         }
 
@@ -220,11 +220,11 @@ namespace SATProcessWinForm.Forms.Asistente
                     // Hacer la copia de archivos que no existan.
                     foreach (var sateliteInfo in listOfFiles)
                     {
-                        var pathOfile = Path.Combine(pathToBase, sateliteInfo.NameDll);
+                        var pathOfFile = Path.Combine(pathToBase, sateliteInfo.NameDll);
 
                         // Entries whose source file is missing in the base directory are skipped
                         // without error, and existing targets are overwritten.
-                        CopiarArchivo(sateliteInfo.NameDll, pathOfile, ConfigurationInfo.InstallationPath);
+                        CopiarArchivo(sateliteInfo.NameDll, pathOfFile, ConfigurationInfo.InstallationPath);
                     }
 
                     // Copiar archivo Lorvavex.sys
@@ -363,16 +363,16 @@ namespace SATProcessWinForm.Forms.Asistente
                     projectName = config.Name;
 
                     //Ensamblar estructuras necesarias!
-                    using (var baseMethods = new xFrmProgress(audBal.ProgressTable))
+                    using (var progressForm = new xFrmProgress(audBal.ProgressTable))
                     {
                         // The progress form is shown and closed around each project's structure
                         // assembly and disposed after each project.
-                        baseMethods.Text = String.Format("Verificando proyecto: [{0} - {1}]", config.Id, config.Name);
-                        baseMethods.Show();
+                        progressForm.Text = String.Format("Verificando proyecto: [{0} - {1}]", config.Id, config.Name);
+                        progressForm.Show();
 
                         audBal.ExecuteAssemblyBookStructure();
 
-                        baseMethods.Close();
+                        progressForm.Close();
                     }
                 }
             }
