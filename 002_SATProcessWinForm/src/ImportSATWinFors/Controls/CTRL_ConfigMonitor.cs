@@ -470,7 +470,7 @@ namespace ImportSATWinFors.Controls
 
                 // The source is stored both in the monitor file and in the shared application
                 // settings.
-                SATWSMonitor.Configuracion.SourcePermissions = Convert.ToInt32(SourcePermissionsComboBoxEdit.SelectedIndex);
+                SATWSMonitor.Configuracion.SourcePermissions = SourcePermissionsComboBoxEdit.SelectedIndex;
                 SATProcessCore.Properties.Settings.Default.SourcePermissionsData = SATWSMonitor.Configuracion.SourcePermissions;
                 SATProcessCore.Properties.Settings.Default.Save();
 
