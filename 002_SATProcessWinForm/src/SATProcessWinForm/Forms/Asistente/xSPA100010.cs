@@ -88,8 +88,6 @@ namespace SATProcessWinForm.Forms.Asistente
 
             try
             {
-                string StrConnection = CONFIG.SystemConnectionString;
-
                 // The fetch and save run on a separate thread so the window stays responsive;
                 // progress returns through GralCallback.
                 CallBack.RunMethod(new System.Threading.Thread(LoadSolicitud));
