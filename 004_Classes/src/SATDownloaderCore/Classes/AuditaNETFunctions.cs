@@ -15,15 +15,15 @@ namespace SATDownloaderCore.Classes
         /// </summary>
         public static string GetImportationFolder()
         {
-            var cvsRuta = (string)SQLFunctions.ExecuteScalar($"SELECT top 1 dirImport FROM SATBrowserConfig where NUM_DOC>0 order by NUM_DOC desc;");
+            var importFolder = (string)SQLFunctions.ExecuteScalar($"SELECT top 1 dirImport FROM SATBrowserConfig where NUM_DOC>0 order by NUM_DOC desc;");
             // A path without a drive marker such as "C:\" is treated as relative to the
             // auditaNETPath setting. A null query result throws here.
-            if (!cvsRuta.Contains(":\\"))
-                cvsRuta = Path.Combine(GetAuditaNETFolder(), cvsRuta);
-            cvsRuta = Path.Combine(cvsRuta, "Downloader");
-            if (!Directory.Exists(cvsRuta))
-                Directory.CreateDirectory(cvsRuta);
-            return cvsRuta;
+            if (!importFolder.Contains(":\\"))
+                importFolder = Path.Combine(GetAuditaNETFolder(), importFolder);
+            importFolder = Path.Combine(importFolder, "Downloader");
+            if (!Directory.Exists(importFolder))
+                Directory.CreateDirectory(importFolder);
+            return importFolder;
         }
 
         /// <summary>
@@ -65,8 +65,8 @@ namespace SATDownloaderCore.Classes
         {
             // The table name comes from the database and is concatenated into the SQL text as it
             // stands.
-            var bysSql = "SELECT Top 1 RFC,RazonSocial from " + tableName + " WHERE NUM_DOC>0 Order By NUM_DOC DESC";
-            return SQLFunctions.ExecuteDataTable(bysSql);
+            var companySql = "SELECT Top 1 RFC,RazonSocial from " + tableName + " WHERE NUM_DOC>0 Order By NUM_DOC DESC";
+            return SQLFunctions.ExecuteDataTable(companySql);
         }
 
         private static string GetAuditaNETFolder()
