@@ -19,8 +19,7 @@ public class CLS_Execute
         // Splitting on single spaces means a value with spaces, such as a folder, becomes several
         // parameters, and doubled spaces yield empty entries.
         var parameters = args.Split(' ').ToList();
-        var result = ExecuteOptionByList(id, parameters, path);
-        return result;
+        return ExecuteOptionByList(id, parameters, path);
     }
 
     public object ExecuteOptionByList(string id, List<string> parameters, string path)
@@ -43,7 +42,7 @@ public class CLS_Execute
                     var downloadResult = DownloadCfdis(parameters);
                     // The result is packed into ten pipe-separated fields, because
                     // GetResponseFromString builds nothing when fewer than ten are present.
-                    return GetResponseFromString($"{1}|{true}|{downloadResult?.Trim()}|||||||"); ;
+                    return GetResponseFromString($"{1}|{true}|{downloadResult?.Trim()}|||||||");
                 default:
                     throw new Exception($"La opción especificada [{option}] no existe");
             }

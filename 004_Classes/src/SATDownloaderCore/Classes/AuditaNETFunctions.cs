@@ -46,8 +46,7 @@ namespace SATDownloaderCore.Classes
 
         public static string GetCiec()
         {
-            var password = (string)SQLFunctions.ExecuteScalar($"SELECT TOP 1 ContrasenaSAT FROM SATBrowserConfig WHERE NUM_DOC>0 order by NUM_DOC desc");
-            return password;
+            return (string)SQLFunctions.ExecuteScalar($"SELECT TOP 1 ContrasenaSAT FROM SATBrowserConfig WHERE NUM_DOC>0 order by NUM_DOC desc");
         }
 
         private static string GetCompanyTableName()
@@ -57,8 +56,7 @@ namespace SATDownloaderCore.Classes
             var companyTableSql = $@"SELECT TAB_ENC FROM dbMAESTRA 
                              WHERE cve_bloq=(SELECT top 1 CVE_BLOQ from dbCONF_BLOQ 
                              WHERE DES_BLOQ like '%eFact_CompanyInfo%' and ESTATUS='A')";
-            var result = SQLFunctions.ExecuteScalar(companyTableSql);
-            return (string)result;
+            return (string)SQLFunctions.ExecuteScalar(companyTableSql);
         }
 
         private static DataTable GetCompanyDataTableByTableName(string tableName)
