@@ -150,12 +150,12 @@ public class CLS_Execute
                 response.OK = result[1].ToLower().Trim() == "true";
                 response.Description = result[2];
                 var data = new System.Data.DataTable("Response");
-                for (int i = 1; i <= 10; i++)
+                for (int i = 1; i <= minResponse; i++)
                 {
                     data.Columns.Add($"Campo{i.ToString()}", typeof(string));
                 }
                 var row = data.NewRow();
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < minResponse; i++)
                 {
                     row[i] = result[i];
                 }
