@@ -26,11 +26,11 @@ namespace SATDownloaderCore.Classes
 
         private static void ConfigureConnectionsByProjectSys(int projectId)
         {
-            var xml = XmlToTable(GetXmlDataFromSys(_projectSysFileName), "project");
+            var projects = XmlToTable(GetXmlDataFromSys(_projectSysFileName), "project");
             var id = Encryption.Encrypt(projectId.ToString());
             // Stored ids are encrypted, so the lookup encrypts the requested id and compares
             // ciphertext. This relies on Encrypt giving the same output for the same input.
-            var dataRow = xml.Select("ProjectId='" + id + "'")?.FirstOrDefault();
+            var dataRow = projects.Select("ProjectId='" + id + "'")?.FirstOrDefault();
             // If no row matches, the globals are left as they were and the caller's empty check
             // falls back to the web service.
             if (dataRow == null)
@@ -93,18 +93,18 @@ namespace SATDownloaderCore.Classes
         {
             // Lorvavex.sys is read as key/value "add" elements, and each value is decrypted
             // individually.
-            var xml = XmlToTable(GetXmlDataFromSys(_lorvavexSysFileName), "add");
-            var server = GetValueByTable(xml, "Server");
-            var user = GetValueByTable(xml, "Username");
-            var pass = GetValueByTable(xml, "Password");
-            var db = GetValueByTable(xml, "DbSystem");
+            var settings = XmlToTable(GetXmlDataFromSys(_lorvavexSysFileName), "add");
+            var server = GetValueByTable(settings, "Server");
+            var user = GetValueByTable(settings, "Username");
+            var pass = GetValueByTable(settings, "Password");
+            var db = GetValueByTable(settings, "DbSystem");
             Global.EbookConnectionString = GenerateConnectionString(server, user, pass, db);
-            server = GetValueByTable(xml, "ServerPassword");
-            user = GetValueByTable(xml, "UsernamePassword");
-            pass = GetValueByTable(xml, "PasswordPassword");
-            db = GetValueByTable(xml, "DbPassword");
+            server = GetValueByTable(settings, "ServerPassword");
+            user = GetValueByTable(settings, "UsernamePassword");
+            pass = GetValueByTable(settings, "PasswordPassword");
+            db = GetValueByTable(settings, "DbPassword");
             Global.PasswordConnectionString = GenerateConnectionString(server, user, pass, db);
-            var (projectId, projectName) = GetProjectDataByTable(xml);
+            var (projectId, projectName) = GetProjectDataByTable(settings);
             Global.ProjectId = projectId;
             Global.ProjectName = projectName;
         }
