@@ -15,15 +15,15 @@ namespace SATDownloaderCore.Classes
         /// </summary>
         public static string GetImportationFolder()
         {
-            var cvsRuta = (string)SQLFunctions.ExecuteScalar($"SELECT top 1 dirImport FROM SATBrowserConfig where NUM_DOC>0 order by NUM_DOC desc;");
+            var importFolder = (string)SQLFunctions.ExecuteScalar($"SELECT top 1 dirImport FROM SATBrowserConfig where NUM_DOC>0 order by NUM_DOC desc;");
             // A path without a drive marker such as "C:\" is treated as relative to the
             // auditaNETPath setting. A null query result throws here.
-            if (!cvsRuta.Contains(":\\"))
-                cvsRuta = Path.Combine(GetAuditaNETFolder(), cvsRuta);
-            cvsRuta = Path.Combine(cvsRuta, "Downloader");
-            if (!Directory.Exists(cvsRuta))
-                Directory.CreateDirectory(cvsRuta);
-            return cvsRuta;
+            if (!importFolder.Contains(":\\"))
+                importFolder = Path.Combine(GetAuditaNETFolder(), importFolder);
+            importFolder = Path.Combine(importFolder, "Downloader");
+            if (!Directory.Exists(importFolder))
+                Directory.CreateDirectory(importFolder);
+            return importFolder;
         }
 
         /// <summary>
@@ -46,8 +46,7 @@ namespace SATDownloaderCore.Classes
 
         public static string GetCiec()
         {
-            var password = (string)SQLFunctions.ExecuteScalar($"SELECT TOP 1 ContrasenaSAT FROM SATBrowserConfig WHERE NUM_DOC>0 order by NUM_DOC desc");
-            return password;
+            return (string)SQLFunctions.ExecuteScalar($"SELECT TOP 1 ContrasenaSAT FROM SATBrowserConfig WHERE NUM_DOC>0 order by NUM_DOC desc");
         }
 
         private static string GetCompanyTableName()
@@ -57,16 +56,15 @@ namespace SATDownloaderCore.Classes
             var companyTableSql = $@"SELECT TAB_ENC FROM dbMAESTRA 
                              WHERE cve_bloq=(SELECT top 1 CVE_BLOQ from dbCONF_BLOQ 
                              WHERE DES_BLOQ like '%eFact_CompanyInfo%' and ESTATUS='A')";
-            var result = SQLFunctions.ExecuteScalar(companyTableSql);
-            return (string)result;
+            return (string)SQLFunctions.ExecuteScalar(companyTableSql);
         }
 
         private static DataTable GetCompanyDataTableByTableName(string tableName)
         {
             // The table name comes from the database and is concatenated into the SQL text as it
             // stands.
-            var bysSql = "SELECT Top 1 RFC,RazonSocial from " + tableName + " WHERE NUM_DOC>0 Order By NUM_DOC DESC";
-            return SQLFunctions.ExecuteDataTable(bysSql);
+            var companySql = "SELECT Top 1 RFC,RazonSocial from " + tableName + " WHERE NUM_DOC>0 Order By NUM_DOC DESC";
+            return SQLFunctions.ExecuteDataTable(companySql);
         }
 
         private static string GetAuditaNETFolder()
