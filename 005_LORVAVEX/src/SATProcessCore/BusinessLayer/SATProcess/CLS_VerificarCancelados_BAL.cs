@@ -156,8 +156,8 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                     // The filter rebuilds, from the metadata result, only the rows whose UUID was
                     // updated, for example "UUID = 'a' OR UUID = 'b'".
                     DataTable dataTable = UUIDCancelados.Select(string.Join(" OR ", listUuidCanceledMetadata.Select(x => "UUID = '" + x + "'"))).CopyToDataTable();
-                    CLS_BitacoraCanceladosSAT_DAL bitacoraCanceladosSAT_BAL = new CLS_BitacoraCanceladosSAT_DAL("");
-                    bitacoraCanceladosSAT_BAL.InsertFromMetadata(dataTable, ConnectionString, scheduledDocumentId);
+                    CLS_BitacoraCanceladosSAT_DAL bitacoraCanceladosSAT_DAL = new CLS_BitacoraCanceladosSAT_DAL("");
+                    bitacoraCanceladosSAT_DAL.InsertFromMetadata(dataTable, ConnectionString, scheduledDocumentId);
                 }
             }
             catch (Exception)
@@ -246,8 +246,8 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                     // This is guarded by Any because CopyToDataTable throws on an empty selection.
                     // The logged rows come from the web service data, not from the database.
                     DataTable dataTable = MetadataCanceledWS.Select(string.Join(" OR ", listUuidCanceledMetadata.Select(x => "UUID = '" + x + "'"))).CopyToDataTable();
-                    CLS_BitacoraCanceladosSAT_DAL bitacoraCanceladosSAT_BAL = new CLS_BitacoraCanceladosSAT_DAL("");
-                    bitacoraCanceladosSAT_BAL.InsertFromMetadata(dataTable, ConnectionString, scheduledDocumentId);
+                    CLS_BitacoraCanceladosSAT_DAL bitacoraCanceladosSAT_DAL = new CLS_BitacoraCanceladosSAT_DAL("");
+                    bitacoraCanceladosSAT_DAL.InsertFromMetadata(dataTable, ConnectionString, scheduledDocumentId);
                 }
             }
             catch (Exception error)
@@ -470,20 +470,20 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                     // The template's invoice type decides which kinds are checked. Any value other
                     // than issued or received checks both.
                     int TipoComprobante = Convert.ToInt32(DownloadCenterTemplateFieldsInfo.TipoComprobante);
-                    eDownloadBy NumberOfAttempts = DownloadCenterTemplateFieldsInfo.MetodoDescarga;
+                    eDownloadBy DownloadBy = DownloadCenterTemplateFieldsInfo.MetodoDescarga;
 
                     switch (TipoComprobante)
                     {
                         case (int)CLS_SolicitudUsuario_Info.Tipo_Comprobante.C_Emitidos:
                             NumVerifications += 1;
                             CheckCancelledWithHandlingErrors(project, initialDate, finalDate, CLS_SatCfdiDiarioInfo.Tipo.Emitidos, 
-                                SchedulingDocument, Company, NumberOfAttempts, ref NumVerificationsOk);
+                                SchedulingDocument, Company, DownloadBy, ref NumVerificationsOk);
                             break;
 
                         case (int)CLS_SolicitudUsuario_Info.Tipo_Comprobante.C_Recibidos:
                             NumVerifications += 1;
                             CheckCancelledWithHandlingErrors(project, initialDate, finalDate, CLS_SatCfdiDiarioInfo.Tipo.Recibidos,
-                                SchedulingDocument, Company, NumberOfAttempts, ref NumVerificationsOk);
+                                SchedulingDocument, Company, DownloadBy, ref NumVerificationsOk);
                             break;
 
                         default:
@@ -491,9 +491,9 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                             // verifications that follow.
                             NumVerifications += 2;
                             CheckCancelledWithHandlingErrors(project, initialDate, finalDate, CLS_SatCfdiDiarioInfo.Tipo.Emitidos, 
-                                SchedulingDocument, Company, NumberOfAttempts, ref NumVerificationsOk);
+                                SchedulingDocument, Company, DownloadBy, ref NumVerificationsOk);
                             CheckCancelledWithHandlingErrors(project, initialDate, finalDate, CLS_SatCfdiDiarioInfo.Tipo.Recibidos, 
-                                SchedulingDocument, Company, NumberOfAttempts, ref NumVerificationsOk);
+                                SchedulingDocument, Company, DownloadBy, ref NumVerificationsOk);
                             break;
                     }
                 }
@@ -644,8 +644,8 @@ namespace SATProcessCore.BusinessLayer.SATProcess
                 // to be among the results.
                 string recover_msg = analisisMetadatos.StartProcess(ConnectorSATCore.EntityObjects.Enumeradores.Estado_Comprobante.Todos, false);
                 // Anything that is not issued is treated as received.
-                InvoiceType TipoComprobanteString = (TipoComprobante == Tipo.Emitidos) ? InvoiceType.Emited : InvoiceType.Received;
-                analisisMetadatos.VerificacionCancelados(project, TipoComprobanteString, recover_msg);
+                InvoiceType TipoComprobanteSolicitud = (TipoComprobante == Tipo.Emitidos) ? InvoiceType.Emited : InvoiceType.Received;
+                analisisMetadatos.VerificacionCancelados(project, TipoComprobanteSolicitud, recover_msg);
                 return string.Empty;
             }
             catch (Exception error)
