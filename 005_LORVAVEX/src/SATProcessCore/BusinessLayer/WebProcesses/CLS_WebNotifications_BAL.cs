@@ -287,24 +287,24 @@ namespace SATProcessCore.BusinessLayer.WebProcesses
             this.Cantidad = 0;
             foreach (var item in canceledinvoices)
             {
-                var closInformacionCanceladosInfos = new List<CLS_InformacionCancelados_Info>();
+                var datosAgrupados = new List<CLS_InformacionCancelados_Info>();
                 this.Cantidad = this.Cantidad + Convert.ToInt32(item.Total);
                 // Matches on the description text set by SendCancelledNotification, so changing
                 // that wording breaks the grouping.
                 var cancelados = item.Datos.FirstOrDefault(d => d.Descripcion.Contains("Cancelados encontrados"));
                 if (cancelados != null)
                 {
-                    closInformacionCanceladosInfos.Add(cancelados);
+                    datosAgrupados.Add(cancelados);
                 }
 
-                AddTotalsByType("Emitidos", item.Datos, closInformacionCanceladosInfos);
+                AddTotalsByType("Emitidos", item.Datos, datosAgrupados);
 
-                AddTotalsByType("Recibidos", item.Datos, closInformacionCanceladosInfos);
+                AddTotalsByType("Recibidos", item.Datos, datosAgrupados);
 
                 // Running this twice on the same list would match on "Emitidos" and "Ejercicio"
                 // labels and lose rows, so call it only once per list. A summary that matches no
                 // group (the no-news placeholder) keeps its own rows.
-                item.Datos = closInformacionCanceladosInfos.Any() ? closInformacionCanceladosInfos : item.Datos;
+                item.Datos = datosAgrupados.Any() ? datosAgrupados : item.Datos;
             }
         }
 
