@@ -14,8 +14,7 @@ namespace SATProcessCore.BusinessLayer
         {
             var Certificate = new CLS_PFX(ConnectionString, ProyectId);
             var Certificado = Certificate.GetOrCreatePFX();
-            CLS_SATWS_Peticiones sATWS_Peticiones = new CLS_SATWS_Peticiones( Certificado.FullNamePFX,Certificado.PasswordPfx,"");
-            return sATWS_Peticiones;
+            return new CLS_SATWS_Peticiones( Certificado.FullNamePFX,Certificado.PasswordPfx,"");
 
         }
     }

@@ -59,9 +59,7 @@ namespace SATProcessCore.BusinessLayer.Validations
 
                 // Metadata is complete only when there is one daily record for every day in the
                 // range. An empty range, or an empty result, gives false.
-                bool downloadMetadata = dailyCfdiDicto.Count > 0 && dailyCfdiDicto.Count == totalDailyCfdi;
-
-                return downloadMetadata;
+                return dailyCfdiDicto.Count > 0 && dailyCfdiDicto.Count == totalDailyCfdi;
             }
             catch (Exception ex)
             {

@@ -1573,9 +1573,7 @@ namespace SATProcessCore.BusinessLayer.WebScraping
             {
                 // Takes the text after "[METAFILE=" up to the next "]". If no match follows the
                 // word METAFILE, the value is an empty string.
-                string result = Regex.Match(downloadResult, @"\[METAFILE=([^\]]*)")?.Groups[1].Value;
-
-                return result;
+                return Regex.Match(downloadResult, @"\[METAFILE=([^\]]*)")?.Groups[1].Value;
             }
 
             return string.Empty;

@@ -241,11 +241,7 @@ namespace SATProcessCore.DataLayer.SATProcess
 
                 #region Insert record
 
-                int result = 0;
-
-				result = Functions.InsertinBook(BookName, fieldValues, null, ConnectionString);
-
-				return result;
+				return Functions.InsertinBook(BookName, fieldValues, null, ConnectionString);
                 #endregion
             }
             catch (Exception ex)
@@ -294,11 +290,7 @@ namespace SATProcessCore.DataLayer.SATProcess
 
                 #region Update record
 
-                int result = 0;
-
-				result = Functions.UpdateinBook(BookName, fieldValues, null, bitacoraCanceladosSAT.ID, ConnectionString);
-				
-				return result;
+				return Functions.UpdateinBook(BookName, fieldValues, null, bitacoraCanceladosSAT.ID, ConnectionString);
 				#endregion
 			}
 			catch (Exception ex)
@@ -322,7 +314,7 @@ namespace SATProcessCore.DataLayer.SATProcess
 				// is whatever ExecuteNonQuery reports, not the selected row.
 				sb.AppendLine(string.Format(@"WHERE {0} = {1}; SELECT @@RowCount ", "NUM_DOC", Id));
 
-				return Convert.ToInt32(SqlHelper.ExecuteNonQuery(sb.ToString(), ConnectionString));
+				return SqlHelper.ExecuteNonQuery(sb.ToString(), ConnectionString);
 				#endregion
 			}
 			catch (Exception ex)
