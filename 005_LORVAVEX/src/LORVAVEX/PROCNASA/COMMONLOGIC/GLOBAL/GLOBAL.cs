@@ -1,4 +1,4 @@
-// Espacio de nombres que CLS_MonitorSolicitudesSat_BAL.3 importa; no usa ningún tipo de él: basta con que exista.
+// Espacio de nombres que CLS_MonitorSolicitudesSat_BAL.SolicitudesProgramadas importa; no usa ningún tipo de él: basta con que exista.
 namespace LORVAVEX.PROCNASA.COMMONLOGIC.GLOBAL
 {
 }
