@@ -71,7 +71,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     // tighter than ?:. The CFDI total is compared only when the day count matches,
                     // no day is flagged, the metadata-vs-CFDI difference sums to zero, and the
                     // metadata total equals the downloaded total. Otherwise the result is false.
-                    allClear = squaringDailies.Count == daysInBetween && !squaringDailies.Any(x => x.TipoComprobantesFaltantes == 0 && x.Estatus == DOWNLOAD_COMPLETE)
+                    allClear = squaringDailies.Count == daysInBetween && !squaringDailies.Any(x => x.TipoComprobantesFaltantes == eMissingInvoiceType.Emitidos && x.Estatus == DOWNLOAD_COMPLETE)
                                 && (squaringDailies.Sum(x => x.DiferenciaEmitidasMetaVsCFDI) == 0 &&
                                 downloadedInvoices.Count == daysInBetween &&
                                 squaringDailies.Sum(x => x.EmitidasMeta) == downloadedInvoices.Sum(x => x.Cantidad)) ?
@@ -129,7 +129,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     {
                         // Same rule as the scheduled check above, applied to this single child
                         // request's own date range.
-                        allClear = squaringDailies.Count == daysInBetween && !squaringDailies.Any(x => x.TipoComprobantesFaltantes == 0 && x.Estatus == DOWNLOAD_COMPLETE)
+                        allClear = squaringDailies.Count == daysInBetween && !squaringDailies.Any(x => x.TipoComprobantesFaltantes == eMissingInvoiceType.Emitidos && x.Estatus == DOWNLOAD_COMPLETE)
                                     && (squaringDailies.Sum(x => x.DiferenciaEmitidasMetaVsCFDI) == 0 &&
                                     downloadedInvoices.Count == daysInBetween &&
                                     squaringDailies.Sum(x => x.EmitidasMeta) == downloadedInvoices.Sum(x => x.Cantidad)) ?
