@@ -240,11 +240,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 // Response type. Only Id, OK, Description and Data are copied; OK must be a bool
                 // and the others strings, or the casts throw. A null response throws at GetType, and that
                 // exception is recorded as an Error.
-                Type t = ((Object)response).GetType();
+                Type t = response.GetType();
                 PropertyInfo[] props = t.GetProperties();
                 foreach (PropertyInfo p in props)
                 {
-                    object propValue = p.GetValue((Object)response);
+                    object propValue = p.GetValue(response);
                     switch (p.Name)
                     {
                         case "Id":

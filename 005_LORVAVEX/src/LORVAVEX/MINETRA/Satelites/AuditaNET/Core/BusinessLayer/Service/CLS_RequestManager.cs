@@ -189,7 +189,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 // UserInitials keeps the configured value, which is the initials. UserLogin and
                 // UserPassword are then overwritten with the values stored for that user.
                 UserInitials = UserLogin;
-                PROCNASA.GLOBAL.gUsuario = CLS_User_BAL.GetUserByInitials(UserLogin) as CLS_USUARIO;
+                PROCNASA.GLOBAL.gUsuario = CLS_User_BAL.GetUserByInitials(UserLogin);
                 if (PROCNASA.GLOBAL.gUsuario == null)
                 {
                     // An unknown user stops startup; the message asks for the configuration to be
