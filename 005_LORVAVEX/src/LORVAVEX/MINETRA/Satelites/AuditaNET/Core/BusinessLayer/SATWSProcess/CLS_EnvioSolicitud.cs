@@ -72,7 +72,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
             {
                 var response = new CLS_ServerZeroClient.Response(e.Id);
 
-                if (e.ResquestType == CLS_ServerZeroClient.eRequestType.Onró)
+                if (e.ResquestType == CLS_ServerZeroClient.eRequestType.Status)
                 {
                     response.OK = true;
                     response.Description = this.ServerZeroFeedBack;
