@@ -52,7 +52,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 ProgrammedTasks?.RemoveAll(x => x.Status == eStatus.TOSTART);
 
                 if (VerificationCancellationPendingTask != null && VerificationCancellationPendingTask.Any()) {
-                    new CLS_ExceptionsDictionary_BAL();
                     // Ordering by a bool puts false before true, so recurring and other non-UNICA
                     // documents are launched first and UNICA ones last.
                     foreach (CLS_SchedulingDocument_Info iSchedulingDocument in VerificationCancellationPendingTask.OrderBy(x => x.ExecutionType == eExecutionType.UNICA).ToList())

@@ -144,7 +144,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         {
             ServerZeroCore.EntityObjects.CLS_TaskResult_Info result = new ServerZeroCore.EntityObjects.CLS_TaskResult_Info();
             CancellationTokenSource _TokenSource = new CancellationTokenSource();
-            CLS_ServerZeroClient.Response ResepseOfCLient = new CLS_ServerZeroClient.Response();
 
             try
             {
