@@ -9,7 +9,7 @@ namespace ServerZeroCore.EntityObjects
         public string ApplicationPath { get; set; }
         public string Params { get; set; }
         /// <summary>
-        /// The shown code does not fix the unit of this value.
+        /// Minutes the application may run before it is killed; 0 or less waits without a limit.
         /// </summary>
         public int TimeOut { get; set; }
 
