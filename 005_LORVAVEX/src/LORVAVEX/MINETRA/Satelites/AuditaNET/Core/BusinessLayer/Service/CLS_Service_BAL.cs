@@ -114,8 +114,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     SZClient?.Disconnect();
                     SZClient = new CLS_ServerZeroClient(clientInfo);
                     SZClient.OnResquest += SZClient_OnResquest;
-                    // The last argument is passed as 1000 to Connect; what it governs is decided
-                    // inside the client.
+                    // The last argument is the time, in milliseconds, that Connect waits for the
+                    // connection to open.
                     SZClient.Connect(ServerZeroHostName, ServerZeroPort, 1000);
                 }
             }
