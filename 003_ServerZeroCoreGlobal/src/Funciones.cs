@@ -1161,7 +1161,7 @@ namespace ServerZeroCore.Global {
         /// <param name="DaysOfMonth"></param>
         /// <returns></returns>
         public static List<int> GetSelectedDaysOfMonth(string DaysOfMonth) {
-            List<int> months = new List<int>();
+            List<int> days = new List<int>();
 
             try {
                 if (!string.IsNullOrWhiteSpace(DaysOfMonth)) {
@@ -1170,8 +1170,8 @@ namespace ServerZeroCore.Global {
                             int curday = Convert.ToInt32(day.ToString().Trim());
                             // Comma-separated days from 1 to 31. Invalid entries and repeats are
                             // skipped, so "5, 31,x,5" gives 5, 31.
-                            if (curday >= 1 && curday <= 31 && !months.Contains(curday)) {
-                                months.Add(curday);
+                            if (curday >= 1 && curday <= 31 && !days.Contains(curday)) {
+                                days.Add(curday);
                             }
                         }
                         catch {
@@ -1183,7 +1183,7 @@ namespace ServerZeroCore.Global {
             catch (Exception ex) {
                 //ignore
             }
-            return months.OrderBy(x => x).ToList();
+            return days.OrderBy(x => x).ToList();
         }
 
         /// <summary>
