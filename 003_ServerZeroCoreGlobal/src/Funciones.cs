@@ -1167,7 +1167,7 @@ namespace ServerZeroCore.Global {
                 if (!string.IsNullOrWhiteSpace(DaysOfMonth)) {
                     foreach (string day in DaysOfMonth.Trim().Split(',')) {
                         try {
-                            int curday = Convert.ToInt32(day.ToString().Trim());
+                            int curday = Convert.ToInt32(day.Trim());
                             // Comma-separated days from 1 to 31. Invalid entries and repeats are
                             // skipped, so "5, 31,x,5" gives 5, 31.
                             if (curday >= 1 && curday <= 31 && !days.Contains(curday)) {
