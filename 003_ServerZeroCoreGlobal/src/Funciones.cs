@@ -943,13 +943,13 @@ namespace ServerZeroCore.Global {
         public static List<FileVersionInfo> GetVersions(string Path) {
             try {
 
-                FileInfo dlldir = new FileInfo(Path);
-                DirectoryInfo dir = new DirectoryInfo(dlldir.DirectoryName);
+                FileInfo dllfile = new FileInfo(Path);
+                DirectoryInfo dir = new DirectoryInfo(dllfile.DirectoryName);
 
                 Regex regex = new Regex(@"\.v\d+(\.\d+)+");
                 // Strips a ".vN.N…" version suffix to get the base name: "Tool.v1.2.dll" gives
                 // "tool". Every dll starting with that base name is then considered.
-                string dllname = regex.Replace(System.IO.Path.GetFileNameWithoutExtension(dlldir.Name.ToLower()), "");
+                string dllname = regex.Replace(System.IO.Path.GetFileNameWithoutExtension(dllfile.Name.ToLower()), "");
 
                 FileInfo[] files = dir.GetFiles("*.dll").Where(x => x.Name.StartsWith(dllname, StringComparison.OrdinalIgnoreCase)).OrderByDescending(x => x.Name).ToArray();
                 Regex regexver = new Regex(@"\w*\.v\d+(\.\d+)+\.dll");
