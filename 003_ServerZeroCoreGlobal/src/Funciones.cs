@@ -502,10 +502,10 @@ namespace ServerZeroCore.Global {
             try {
                 // Both values go through EscapeWql so a quote or backslash in a domain or user
                 // name cannot end the WQL string early.
-                ManagementObjectSearcher managementObject = new ManagementObjectSearcher("select * From Win32_UserAccount Where Domain = '" + EscapeWql(Domain) + "' and Name = '" + EscapeWql(Name) + "'");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * From Win32_UserAccount Where Domain = '" + EscapeWql(Domain) + "' and Name = '" + EscapeWql(Name) + "'");
 
 
-                return managementObject.Get().Count > 0;
+                return searcher.Get().Count > 0;
             }
             catch (Exception ex) {
                 throw new Exception(string.Format("WinUserExists: {0}", ex.Message));
