@@ -43,8 +43,8 @@ namespace ServerZeroCore.Global {
         /// <returns></returns>
         public static char GetRandomLetter(Random rnd) {
             // 65 is 'A', so this picks A–Z, then lowercases it about half the time.
-            char characters = (char)(65 + rnd.Next(26));
-            return Convert.ToChar(rnd.Next(100) >= 50 ? characters.ToString() : characters.ToString().ToLower());
+            char letter = (char)(65 + rnd.Next(26));
+            return Convert.ToChar(rnd.Next(100) >= 50 ? letter.ToString() : letter.ToString().ToLower());
         }
 
         /// <summary>
