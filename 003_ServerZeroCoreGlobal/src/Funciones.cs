@@ -198,9 +198,9 @@ namespace ServerZeroCore.Global {
                 List<string> Receivers = new List<string>();
                 // Receivers are separated by ';'. Blank or invalid addresses are dropped silently.
                 // Only an empty result after filtering is an error.
-                foreach (string receptors in MailTemplateInfo.Receivers.Split(';')) {
-                    if (!string.IsNullOrWhiteSpace(receptors) && CLS_Email.IsValidEmailAddress(receptors.Trim())) {
-                        Receivers.Add(receptors.Trim());
+                foreach (string receptor in MailTemplateInfo.Receivers.Split(';')) {
+                    if (!string.IsNullOrWhiteSpace(receptor) && CLS_Email.IsValidEmailAddress(receptor.Trim())) {
+                        Receivers.Add(receptor.Trim());
                     }
                 }
 
@@ -208,9 +208,9 @@ namespace ServerZeroCore.Global {
                 // with no copies.
                 List<string> CCReceivers = new List<string>();
                 if (!string.IsNullOrWhiteSpace(MailTemplateInfo.CC)) {
-                    foreach (string receptors in MailTemplateInfo.CC.Split(';')) {
-                        if (!string.IsNullOrWhiteSpace(receptors) && CLS_Email.IsValidEmailAddress(receptors.Trim())) {
-                            CCReceivers.Add(receptors.Trim());
+                    foreach (string receptor in MailTemplateInfo.CC.Split(';')) {
+                        if (!string.IsNullOrWhiteSpace(receptor) && CLS_Email.IsValidEmailAddress(receptor.Trim())) {
+                            CCReceivers.Add(receptor.Trim());
                         }
                     }
                 }
