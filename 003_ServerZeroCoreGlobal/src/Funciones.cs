@@ -43,8 +43,8 @@ namespace ServerZeroCore.Global {
         /// <returns></returns>
         public static char GetRandomLetter(Random rnd) {
             // 65 is 'A', so this picks A–Z, then lowercases it about half the time.
-            char characters = (char)(65 + rnd.Next(26));
-            return Convert.ToChar(rnd.Next(100) >= 50 ? characters.ToString() : characters.ToString().ToLower());
+            char letter = (char)(65 + rnd.Next(26));
+            return Convert.ToChar(rnd.Next(100) >= 50 ? letter.ToString() : letter.ToString().ToLower());
         }
 
         /// <summary>
@@ -198,9 +198,9 @@ namespace ServerZeroCore.Global {
                 List<string> Receivers = new List<string>();
                 // Receivers are separated by ';'. Blank or invalid addresses are dropped silently.
                 // Only an empty result after filtering is an error.
-                foreach (string receptors in MailTemplateInfo.Receivers.Split(';')) {
-                    if (!string.IsNullOrWhiteSpace(receptors) && CLS_Email.IsValidEmailAddress(receptors.Trim())) {
-                        Receivers.Add(receptors.Trim());
+                foreach (string receptor in MailTemplateInfo.Receivers.Split(';')) {
+                    if (!string.IsNullOrWhiteSpace(receptor) && CLS_Email.IsValidEmailAddress(receptor.Trim())) {
+                        Receivers.Add(receptor.Trim());
                     }
                 }
 
@@ -208,9 +208,9 @@ namespace ServerZeroCore.Global {
                 // with no copies.
                 List<string> CCReceivers = new List<string>();
                 if (!string.IsNullOrWhiteSpace(MailTemplateInfo.CC)) {
-                    foreach (string receptors in MailTemplateInfo.CC.Split(';')) {
-                        if (!string.IsNullOrWhiteSpace(receptors) && CLS_Email.IsValidEmailAddress(receptors.Trim())) {
-                            CCReceivers.Add(receptors.Trim());
+                    foreach (string receptor in MailTemplateInfo.CC.Split(';')) {
+                        if (!string.IsNullOrWhiteSpace(receptor) && CLS_Email.IsValidEmailAddress(receptor.Trim())) {
+                            CCReceivers.Add(receptor.Trim());
                         }
                     }
                 }
@@ -502,10 +502,10 @@ namespace ServerZeroCore.Global {
             try {
                 // Both values go through EscapeWql so a quote or backslash in a domain or user
                 // name cannot end the WQL string early.
-                ManagementObjectSearcher managementObject = new ManagementObjectSearcher("select * From Win32_UserAccount Where Domain = '" + EscapeWql(Domain) + "' and Name = '" + EscapeWql(Name) + "'");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * From Win32_UserAccount Where Domain = '" + EscapeWql(Domain) + "' and Name = '" + EscapeWql(Name) + "'");
 
 
-                return managementObject.Get().Count > 0;
+                return searcher.Get().Count > 0;
             }
             catch (Exception ex) {
                 throw new Exception(string.Format("WinUserExists: {0}", ex.Message));
@@ -943,13 +943,13 @@ namespace ServerZeroCore.Global {
         public static List<FileVersionInfo> GetVersions(string Path) {
             try {
 
-                FileInfo dlldir = new FileInfo(Path);
-                DirectoryInfo dir = new DirectoryInfo(dlldir.DirectoryName);
+                FileInfo dllfile = new FileInfo(Path);
+                DirectoryInfo dir = new DirectoryInfo(dllfile.DirectoryName);
 
                 Regex regex = new Regex(@"\.v\d+(\.\d+)+");
                 // Strips a ".vN.N…" version suffix to get the base name: "Tool.v1.2.dll" gives
                 // "tool". Every dll starting with that base name is then considered.
-                string dllname = regex.Replace(System.IO.Path.GetFileNameWithoutExtension(dlldir.Name.ToLower()), "");
+                string dllname = regex.Replace(System.IO.Path.GetFileNameWithoutExtension(dllfile.Name.ToLower()), "");
 
                 FileInfo[] files = dir.GetFiles("*.dll").Where(x => x.Name.StartsWith(dllname, StringComparison.OrdinalIgnoreCase)).OrderByDescending(x => x.Name).ToArray();
                 Regex regexver = new Regex(@"\w*\.v\d+(\.\d+)+\.dll");
@@ -1161,17 +1161,17 @@ namespace ServerZeroCore.Global {
         /// <param name="DaysOfMonth"></param>
         /// <returns></returns>
         public static List<int> GetSelectedDaysOfMonth(string DaysOfMonth) {
-            List<int> months = new List<int>();
+            List<int> days = new List<int>();
 
             try {
                 if (!string.IsNullOrWhiteSpace(DaysOfMonth)) {
                     foreach (string day in DaysOfMonth.Trim().Split(',')) {
                         try {
-                            int curday = Convert.ToInt32(day.ToString().Trim());
+                            int curday = Convert.ToInt32(day.Trim());
                             // Comma-separated days from 1 to 31. Invalid entries and repeats are
                             // skipped, so "5, 31,x,5" gives 5, 31.
-                            if (curday >= 1 && curday <= 31 && !months.Contains(curday)) {
-                                months.Add(curday);
+                            if (curday >= 1 && curday <= 31 && !days.Contains(curday)) {
+                                days.Add(curday);
                             }
                         }
                         catch {
@@ -1183,7 +1183,7 @@ namespace ServerZeroCore.Global {
             catch (Exception ex) {
                 //ignore
             }
-            return months.OrderBy(x => x).ToList();
+            return days.OrderBy(x => x).ToList();
         }
 
         /// <summary>
