@@ -298,56 +298,59 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
             foreach (CLS_SolicitudUsuario_Info centralRequest in projectPendentUserRequests)
             {
-                // This searches the same list being iterated, so it finds the first entry with the
-                // same IdInterno, compared case-insensitively. That is usually centralRequest
-                // itself.
-                CLS_SolicitudUsuario_Info projectRequest = projectPendentUserRequests.Find(x => x.IdInterno.Equals(centralRequest.IdInterno, StringComparison.OrdinalIgnoreCase));
-                CLS_SolicitudUsuario_Info entityObject = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(centralRequest.IdInterno);
-
-                bool synchronized = false;
-
-                // Stopped or pending requests that are not checks are completed through the
-                // scheduled or unscheduled path. Any other request counts as synchronized only
-                // when no SAT requests remain for it and it is not already Completado.
-                if ((entityObject.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Detenido || entityObject.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente) && !entityObject.IsACheck)
+                lock (_UserRequestsLock)
                 {
-                    if (entityObject.IsScheduled)
+                    // This searches the same list being iterated, so it finds the first entry with the
+                    // same IdInterno, compared case-insensitively. That is usually centralRequest
+                    // itself.
+                    CLS_SolicitudUsuario_Info projectRequest = projectPendentUserRequests.Find(x => x.IdInterno.Equals(centralRequest.IdInterno, StringComparison.OrdinalIgnoreCase));
+                    CLS_SolicitudUsuario_Info entityObject = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(centralRequest.IdInterno);
+
+                    bool synchronized = false;
+
+                    // Stopped or pending requests that are not checks are completed through the
+                    // scheduled or unscheduled path. Any other request counts as synchronized only
+                    // when no SAT requests remain for it and it is not already Completado.
+                    if ((entityObject.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Detenido || entityObject.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente) && !entityObject.IsACheck)
                     {
-                        synchronized = CompleteScheduledUserRequest(entityObject, project, verifyComplete);
+                        if (entityObject.IsScheduled)
+                        {
+                            synchronized = CompleteScheduledUserRequest(entityObject, project, verifyComplete);
+                        }
+                        else
+                        {
+                            synchronized = CompleteUserRequest(entityObject, project);
+                        }
                     }
                     else
                     {
-                        synchronized = CompleteUserRequest(entityObject, project);
-                    }
-                }
-                else
-                {
-                    synchronized = !project.Solicitud_BAL.GetRequestsInfoByIDRequest(centralRequest.IdInterno).Any() && entityObject.EstatusSolicitud != CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado;
-                }
-
-                if (synchronized)
-                {
-                    entityObject.EstatusSolicitud = CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado;
-                    entityObject.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
-                    entityObject.Mensaje = string.Empty;
-
-                    // The in-memory list entry is updated as well as the stored object, so later
-                    // lookups in this loop see the request as completed.
-                    projectRequest.EstatusSolicitud = CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado;
-                    projectRequest.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
-                    project.CentralSolicitudUsuario_BAL.Save(entityObject);
-
-                    if (entityObject.IsAHistoric)
-                    {
-                        FinishHistoricalUserRequests(project, entityObject);
+                        synchronized = !project.Solicitud_BAL.GetRequestsInfoByIDRequest(centralRequest.IdInterno).Any() && entityObject.EstatusSolicitud != CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado;
                     }
 
-                    if (entityObject.IsScheduled && !string.IsNullOrWhiteSpace(entityObject.ParentUserRequest))
+                    if (synchronized)
                     {
-                        CLS_SolicitudUsuario_Info originUserRequest = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(entityObject.ParentUserRequest);
-                        // Closing a scheduled child request also closes its parent, provided the
-                        // parent can still be found.
-                        if (originUserRequest != null) project.RescheduleBAL.CompleteParentRequest(originUserRequest);
+                        entityObject.EstatusSolicitud = CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado;
+                        entityObject.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
+                        entityObject.Mensaje = string.Empty;
+
+                        // The in-memory list entry is updated as well as the stored object, so later
+                        // lookups in this loop see the request as completed.
+                        projectRequest.EstatusSolicitud = CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado;
+                        projectRequest.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
+                        project.CentralSolicitudUsuario_BAL.Save(entityObject);
+
+                        if (entityObject.IsAHistoric)
+                        {
+                            FinishHistoricalUserRequests(project, entityObject);
+                        }
+
+                        if (entityObject.IsScheduled && !string.IsNullOrWhiteSpace(entityObject.ParentUserRequest))
+                        {
+                            CLS_SolicitudUsuario_Info originUserRequest = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(entityObject.ParentUserRequest);
+                            // Closing a scheduled child request also closes its parent, provided the
+                            // parent can still be found.
+                            if (originUserRequest != null) project.RescheduleBAL.CompleteParentRequest(originUserRequest);
+                        }
                     }
                 }
             }

@@ -34,6 +34,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         private readonly CLS_SolicitudesQueue _DescargasPendientes = new CLS_SolicitudesQueue();
         private readonly CLS_SolicitudesQueue _ExtraccionesPendientes = new CLS_SolicitudesQueue();
         private readonly CLS_SolicitudesQueue _ImportacionesPendientes = new CLS_SolicitudesQueue();
+        // FinishImportedRequest y la integridad (VerificateUserRequestsAndSatRequestsStatus) leen, cambian y guardan la
+        // misma solicitud de usuario desde tareas distintas; nunca lo hacen a la vez.
+        private readonly object _UserRequestsLock = new object();
         #endregion
 
         #region "Solicitudes de usuario"
@@ -287,38 +290,41 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         {
             _ImportacionesPendientes.Remove(request.IdSolicitud);
             ProjectSettings project = CLS_ServiceSettings.ProjectsMonitored[request.ProjectId];
-            request.Procesando = false;
-            request.Status = SolicitudStatus.Finalizado;
-            request.EstatusAuditaNET = SolicitudStatus.Finalizado;
-            project.Solicitud_BAL.Save(request);
-            project.ControlSolicitud_BAL.EliminarRegistro(request.IdSolicitud);
+            lock (_UserRequestsLock)
+            {
+                request.Procesando = false;
+                request.Status = SolicitudStatus.Finalizado;
+                request.EstatusAuditaNET = SolicitudStatus.Finalizado;
+                project.Solicitud_BAL.Save(request);
+                project.ControlSolicitud_BAL.EliminarRegistro(request.IdSolicitud);
 
-            CLS_SolicitudUsuario_Info userRequest = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(request.IdSolicitudUsuario);
-            if (userRequest == null)
-                return;
-            List<CLS_SolicitudInfo> all = project.Solicitud_BAL.GetAllSATRequestsByIDRequest(request.IdSolicitudUsuario);
-            int finished = all.Count(x => x.EstatusAuditaNET == SolicitudStatus.Finalizado);
-            userRequest.PorcentajeDescarga = finished * 100.0 / all.Count;
-            userRequest.GlobalPercentage = userRequest.PorcentajeDescarga.ToString("0") + "%";
-            userRequest.Mensaje = request.Mensaje;
-            bool completed = false;
-            if (finished == all.Count && userRequest.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Procesando)
-            {
-                completed = userRequest.IsScheduled && CompleteScheduledUserRequest(userRequest, project, true) && CompleteUserRequest(userRequest, project);
-                userRequest.EstatusSolicitud = completed ? CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado : CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente;
-                if (completed)
+                CLS_SolicitudUsuario_Info userRequest = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(request.IdSolicitudUsuario);
+                if (userRequest == null)
+                    return;
+                List<CLS_SolicitudInfo> all = project.Solicitud_BAL.GetAllSATRequestsByIDRequest(request.IdSolicitudUsuario);
+                int finished = all.Count(x => x.EstatusAuditaNET == SolicitudStatus.Finalizado);
+                userRequest.PorcentajeDescarga = finished * 100.0 / all.Count;
+                userRequest.GlobalPercentage = userRequest.PorcentajeDescarga.ToString("0") + "%";
+                userRequest.Mensaje = request.Mensaje;
+                bool completed = false;
+                if (finished == all.Count && userRequest.EstatusSolicitud == CLS_SolicitudUsuario_Info.Estatus_Solicitud.Procesando)
                 {
-                    userRequest.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
-                    userRequest.Mensaje = string.Empty;
+                    completed = userRequest.IsScheduled && CompleteScheduledUserRequest(userRequest, project, true) && CompleteUserRequest(userRequest, project);
+                    userRequest.EstatusSolicitud = completed ? CLS_SolicitudUsuario_Info.Estatus_Solicitud.Completado : CLS_SolicitudUsuario_Info.Estatus_Solicitud.Pendiente;
+                    if (completed)
+                    {
+                        userRequest.Status = CLS_SolicitudUsuario_Info.InternalStatus.Done;
+                        userRequest.Mensaje = string.Empty;
+                    }
                 }
-            }
-            project.CentralSolicitudUsuario_BAL.Save(userRequest);
-            if (completed && userRequest.IsAHistoric)
-                FinishHistoricalUserRequests(project, userRequest);
-            if (completed && !string.IsNullOrWhiteSpace(userRequest.ParentUserRequest))
-            {
-                CLS_SolicitudUsuario_Info origin = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(userRequest.ParentUserRequest);
-                if (origin != null) project.RescheduleBAL.CompleteParentRequest(origin);
+                project.CentralSolicitudUsuario_BAL.Save(userRequest);
+                if (completed && userRequest.IsAHistoric)
+                    FinishHistoricalUserRequests(project, userRequest);
+                if (completed && !string.IsNullOrWhiteSpace(userRequest.ParentUserRequest))
+                {
+                    CLS_SolicitudUsuario_Info origin = project.CentralSolicitudUsuario_BAL.GetEntityObjectByIdInterno(userRequest.ParentUserRequest);
+                    if (origin != null) project.RescheduleBAL.CompleteParentRequest(origin);
+                }
             }
             Funciones.Log(string.Format("Importada {0}: {1}", request.IdSolicitud, request.Mensaje), "Solicitud_" + request.IdSolicitudUsuario);
         }
